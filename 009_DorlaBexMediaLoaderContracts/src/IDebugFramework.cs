@@ -1,0 +1,10 @@
+namespace DorlaBex.MediaLoader.Contracts
+{
+    /// <summary>
+    /// Hook used while debugging to ask for a synchronization.
+    /// </summary>
+    public interface IDebugFramework
+    {
+        void RequestSynchronization();
+    }
+}

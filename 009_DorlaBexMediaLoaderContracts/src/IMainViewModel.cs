@@ -1,0 +1,14 @@
+using System.ComponentModel;
+using DorlaBex.ComputerTelephony.Contracts;
+using DorlaBex.Core.Contracts;
+
+namespace DorlaBex.MediaLoader.Contracts
+{
+    /// <summary>
+    /// Main window state; the active region is raised through property change notification.
+    /// </summary>
+    public interface IMainViewModel : INotifyPropertyChanged
+    {
+        IApplicationState RegionActiveControl { get; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace DorlaBex.MediaLoader.Core.Persistence
+{
+    /// <summary>
+    /// Kind of pending change on a tracked item.
+    /// </summary>
+    public enum DirtyType
+    {
+        Add,
+
+        Remove,
+
+        Update,
+    }
+}

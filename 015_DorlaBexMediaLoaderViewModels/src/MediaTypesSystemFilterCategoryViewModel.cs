@@ -1,0 +1,18 @@
+using DorlaBex.Callezo.Core;
+using DorlaBex.Callezo.DataStructureExtensions;
+using DorlaBex.MediaLoader.Contracts;
+using GalaSoft.MvvmLight.Command;
+
+namespace DorlaBex.MediaLoader.ViewModels
+{
+    /// <summary>
+    /// Adds nothing to its base; the constructor only forwards the node.
+    /// </summary>
+    public class MediaTypesSystemFilterCategoryViewModel : SystemFilterCategoryFolderRootViewModel
+    {
+        public MediaTypesSystemFilterCategoryViewModel(ICategoryTreeNode customFilterCategoryNode)
+            : base(customFilterCategoryNode)
+        {
+        }
+    }
+}

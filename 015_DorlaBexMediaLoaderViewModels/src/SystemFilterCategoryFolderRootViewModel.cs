@@ -1,0 +1,15 @@
+using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Model;
+
+namespace DorlaBex.MediaLoader.ViewModels
+{
+    public class SystemFilterCategoryFolderRootViewModel  : CategoryTreeNodeViewModel
+    {
+        /// <summary>
+        /// Passes null as the second base argument; the constructor accepts only the node.
+        /// </summary>
+        public SystemFilterCategoryFolderRootViewModel(ICategoryTreeNode treeNode) : base(treeNode, null)
+        {
+        }
+    }
+}
