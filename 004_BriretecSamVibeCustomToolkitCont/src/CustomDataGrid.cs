@@ -3,7 +3,7 @@ namespace Briretec.SamVibe.CustomToolkitControls
     using System;
     using System.Windows;
     using System.Windows.Input;
-    using Microsoft.Windows.Controls;
+    using System.Windows.Controls;
 
     /// <summary>
     /// CustomDataGrid overrides behaviour of default DataGrid.
