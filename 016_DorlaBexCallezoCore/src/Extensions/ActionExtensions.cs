@@ -84,11 +84,6 @@ namespace DorlaBex.Callezo.DataStructureExtensions
 			Start(() => action(arg1, arg2, arg3), timeout);
 		}
 
-		private static ArgumentNullException ErrorGeneratorNull(object action)
-		{
-			return DorlaBex.Callezo.Core.ErrorGenerator.NullException(action, "action");
-		}
-
 		/// <summary>
 		/// Runs the call on the thread pool. With a tracker the pending task goes to it; the check
 		/// action rethrows the call's exception. Without one, a failure is only logged here.
