@@ -1,6 +1,5 @@
 using System.IO;
 using DorlaBex.MediaLoader.Contracts.Exceptions;
-using Contracts = DorlaBex.ComputerTelephony.Contracts;
 
 namespace DorlaBex.MediaLoader.Contracts
 {

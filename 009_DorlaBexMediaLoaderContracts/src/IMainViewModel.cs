@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using DorlaBex.ComputerTelephony.Contracts;
-using DorlaBex.Core.Contracts;
 
 namespace DorlaBex.MediaLoader.Contracts
 {

@@ -1,0 +1,10 @@
+namespace DorlaBex.MediaLoader.Contracts
+{
+    /// <summary>
+    /// Kind of a StateTransitionMessage.
+    /// </summary>
+    public enum StateTransitionMessageType
+    {
+
+    }
+}
