@@ -6,9 +6,9 @@ using System.Runtime.Serialization;
 using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Contracts.Exceptions;
-using Iesi.Collections.Generic;
 using System.Globalization;
 using System.Linq.Expressions;
+using MediaLoader.Model.Policies;
 
 namespace MediaLoader.Model
 {
@@ -26,7 +26,7 @@ namespace MediaLoader.Model
     [DataMember(Name = "ClockwheelLineItem")]
     private IList<ClockwheelLineItem> _sortedList;
 
-    private Iesi.Collections.Generic.ISet<IClockwheelLineItem> _lineItems;
+    private ISet<IClockwheelLineItem> _lineItems;
     private long _stationReferenceId;
 
     public virtual event PropertyChangedEventHandler PropertyChanged
@@ -111,7 +111,7 @@ namespace MediaLoader.Model
     public Clockwheel(IEnumerable<IClockwheelLineItem> items)
       : this()
     {
-      _lineItems = new HashedSet<IClockwheelLineItem>(items.ToList());      
+      _lineItems = new HashSet<IClockwheelLineItem>(items.ToList());      
     }
 
     public virtual Guid ClockwheelId

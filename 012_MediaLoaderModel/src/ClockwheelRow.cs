@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Iesi.Collections.Generic;
 
 namespace MediaLoader.Model
 {
@@ -25,12 +24,12 @@ namespace MediaLoader.Model
             Name = name.TrimConstrainStringLength(100);
             // The set drops duplicate line items according to their own equality, and a null
             // lineItems sequence throws at ToList.
-            _lineItems = new HashedSet<ClockwheelLineItemRow>(lineItems.ToList());
+            _lineItems = new HashSet<ClockwheelLineItemRow>(lineItems.ToList());
             _stationReferenceId = stationReferenceId;
         }
 
         private string _name;
-        private Iesi.Collections.Generic.ISet<ClockwheelLineItemRow> _lineItems;
+        private ISet<ClockwheelLineItemRow> _lineItems;
         private long _stationReferenceId;
 
         public virtual Guid ClockwheelId { get; protected set; }

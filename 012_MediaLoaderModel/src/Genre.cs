@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using Iesi.Collections;
+using System.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 using System.ComponentModel.Design;
 using System.Linq.Expressions;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
-using Iesi.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 using System.Linq.Expressions;
 using System.Collections.Generic;
@@ -41,14 +40,14 @@ namespace MediaLoader.Model
     /// made by OnDeserializing.
     /// </summary>
     [NonSerialized]
-    private Iesi.Collections.Generic.ISet<IGenre> _genres;
+    private ISet<IGenre> _genres;
     /// <summary>
     /// Wrapper over _genres, built lazily by GenreSet.
     /// </summary>
     [NonSerialized]
     private ISimpleSet<IGenre> _genreSet;
     [NonSerialized]
-    private Iesi.Collections.Generic.ISet<IMood> _moods;
+    private ISet<IMood> _moods;
     [NonSerialized]
     private ISimpleSet<IMood> _moodSet;
     private MediaStatus _mediaStatus;
@@ -124,8 +123,8 @@ namespace MediaLoader.Model
       MediaType = mediaType;
       // The sequences are copied into new sets, so later changes to the caller's collections do
       // not reach this item. Duplicates collapse by the elements' own equality.
-      _genres = new HashedSet<IGenre>(genres.ToList());
-      _moods = new HashedSet<IMood>(moods.ToList());
+      _genres = new HashSet<IGenre>(genres.ToList());
+      _moods = new HashSet<IMood>(moods.ToList());
       _weight = mediaItemInfo.Weight;
       _artist = mediaItemInfo.Artist;
       _album = mediaItemInfo.Album;
@@ -224,8 +223,8 @@ namespace MediaLoader.Model
     /// </summary>
     internal void Initialize()
     {
-      _genres = new HashedSet<IGenre>();
-      _moods = new HashedSet<IMood>();
+      _genres = new HashSet<IGenre>();
+      _moods = new HashSet<IMood>();
     }
 
     #endregion

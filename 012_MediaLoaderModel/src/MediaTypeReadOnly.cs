@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 
 namespace MediaLoader.Model

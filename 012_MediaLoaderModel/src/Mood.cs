@@ -227,7 +227,7 @@ namespace MediaLoader.Model
 				if (this._name != value)
 				{
                     this._name = value.TrimConstrainStringLength(100);
-                    this.PropertyChangedEvent.RaisePropertyChanged(() => this.Name);
+                    this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.Name);
 				}
 			}
 		}

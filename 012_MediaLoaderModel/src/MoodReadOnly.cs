@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel; // for INotifyPropertyChanged
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 using System.Xml.XPath;
 

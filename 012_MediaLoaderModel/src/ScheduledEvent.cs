@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using Iesi.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 
 #pragma warning disable 659
@@ -198,7 +197,7 @@ namespace MediaLoader.Model
 
         public ScheduledEvent()
         {
-            _scheduledEventTasks = new HashedSet<IScheduledEventTask>();
+            _scheduledEventTasks = new HashSet<IScheduledEventTask>();
         }
 
         public virtual void RemoveTask(ITaskReadOnly task)

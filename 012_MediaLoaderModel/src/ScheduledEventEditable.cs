@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Iesi.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 
 namespace MediaLoader.Model
@@ -223,7 +222,7 @@ namespace MediaLoader.Model
 
                     var days = rDays.Where(x => !string.IsNullOrEmpty(x)).Select(x => IntToDay(int.Parse(x)));
 
-                    _repeatDays.AddAll(days.ToList());
+                    _repeatDays.UnionWith(days.ToList());
                 }
             }
         }
@@ -247,7 +246,7 @@ namespace MediaLoader.Model
 
                     var hours = rHours.Where(x => !string.IsNullOrEmpty(x)).Select(x => int.Parse(x));
 
-                    _repeatHours.AddAll(hours.ToList());
+                    _repeatHours.UnionWith(hours.ToList());
                 }
             }
         }
@@ -267,9 +266,9 @@ namespace MediaLoader.Model
         /// </summary>
         public ScheduledEventEditable()
         {
-            _scheduledEventTasks = new HashedSet<ScheduledEventEditableTask>();
-            _repeatDays = new HashedSet<DayOfWeek>();
-            _repeatHours = new HashedSet<int>();
+            _scheduledEventTasks = new HashSet<ScheduledEventEditableTask>();
+            _repeatDays = new HashSet<DayOfWeek>();
+            _repeatHours = new HashSet<int>();
 
             DisplayDuration = TimeSpan.FromMinutes(30);
             RepeatDuration = TimeSpan.FromHours(1);
@@ -282,9 +281,9 @@ namespace MediaLoader.Model
         /// </summary>
         public ScheduledEventEditable(IEnumerable<ScheduledEventEditableTask> items)
         {
-            _scheduledEventTasks = new HashedSet<ScheduledEventEditableTask>(items.ToList());
-            _repeatDays = new HashedSet<DayOfWeek>();
-            _repeatHours = new HashedSet<int>();
+            _scheduledEventTasks = new HashSet<ScheduledEventEditableTask>(items.ToList());
+            _repeatDays = new HashSet<DayOfWeek>();
+            _repeatHours = new HashSet<int>();
             DisplayDuration = TimeSpan.FromMinutes(30);
         }
 
@@ -381,7 +380,7 @@ namespace MediaLoader.Model
             DisplayDuration = sourceInstance.DisplayDuration;
             TimeZone = sourceInstance.TimeZone;
             ClearTasks();
-            _scheduledEventTasks.AddAll(sourceInstance.ScheduledEventTasks.ToList());
+            _scheduledEventTasks.UnionWith(sourceInstance.ScheduledEventTasks.ToList());
         }
 
         public virtual void RemoveTask(Task task)
@@ -504,7 +503,7 @@ namespace MediaLoader.Model
             // The deserializer skips constructors, so the task set is null here and must be
             // rebuilt from the serialized sorted list.
             if (_scheduledEventTasks==null || (_scheduledEventTasks!=null && _scheduledEventTasks.Count==0))
-                _scheduledEventTasks = new HashedSet<ScheduledEventEditableTask>(_sortedList.ToList());
+                _scheduledEventTasks = new HashSet<ScheduledEventEditableTask>(_sortedList.ToList());
             EnforceRequirements();
         }
     }

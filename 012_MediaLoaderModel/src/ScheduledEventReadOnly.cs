@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Iesi.Collections.Generic;
 using System.Linq;
 using DorlaBex.MediaLoader.Contracts;
 
@@ -177,7 +176,7 @@ namespace MediaLoader.Model
             _scheduledEventTasks.Clear();
             // The source must be a ScheduledEventReadOnly, since its task set is read through that
             // type.
-            _scheduledEventTasks.AddAll((sourceInstance as ScheduledEventReadOnly).ScheduledEventTasks.ToList());
+            _scheduledEventTasks.UnionWith((sourceInstance as ScheduledEventReadOnly).ScheduledEventTasks.ToList());
         }
 
         public virtual bool IsInPeriod(DateTime periodStart, DateTime periodEnd)
@@ -377,7 +376,7 @@ namespace MediaLoader.Model
         {
             // Created here so the task accessors and RefreshFromInstance have a set to work on
             // from construction.
-            this._scheduledEventTasks = new HashedSet<IScheduledEventTask>();
+            this._scheduledEventTasks = new HashSet<IScheduledEventTask>();
         }
     }
 }

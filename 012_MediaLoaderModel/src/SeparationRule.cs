@@ -12,6 +12,7 @@ namespace MediaLoader.Model
     using System.Xml.Serialization;
     
     using DorlaBex.MediaLoader.Contracts;
+    using MediaLoader.Model.Policies;
     
     /// <summary>
     /// The separation rule class.
@@ -190,7 +191,7 @@ namespace MediaLoader.Model
 						// The name is stored trimmed and limited to 50 characters, so the stored
 						// value can differ from the one assigned.
 						this._name = value.TrimConstrainStringLength(50);
-						this.PropertyChangedEvent.RaisePropertyChanged(() => this.Name);
+						this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.Name);
 					}
 					else
 					{
@@ -214,7 +215,7 @@ namespace MediaLoader.Model
 				if (this._albumRepeatLimit != value)
 				{
 					this._albumRepeatLimit = value;
-					this.PropertyChangedEvent.RaisePropertyChanged(() => this.AlbumRepeatLimit);
+					this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.AlbumRepeatLimit);
 				}
 			}
 		}
@@ -232,7 +233,7 @@ namespace MediaLoader.Model
 				if (this._artistRepeatLimit != value)
 				{
 					this._artistRepeatLimit = value;
-					this.PropertyChangedEvent.RaisePropertyChanged(() => this.ArtistRepeatLimit);
+					this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.ArtistRepeatLimit);
 				}
 			}
 		}
@@ -250,7 +251,7 @@ namespace MediaLoader.Model
 				if (this._titleRepeatLimit != value)
 				{
 					this._titleRepeatLimit = value;
-					this.PropertyChangedEvent.RaisePropertyChanged(() => this.TitleRepeatLimit);
+					this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.TitleRepeatLimit);
 				}
 			}
 		}
@@ -268,7 +269,7 @@ namespace MediaLoader.Model
 				if (this._trackRepeatLimit != value)
 				{
 					this._trackRepeatLimit = value;
-					this.PropertyChangedEvent.RaisePropertyChanged(() => this.TrackRepeatLimit);
+					this.RaisePropertyChanged(this.PropertyChangedEvent, () => this.TrackRepeatLimit);
 				}
 			}
 		}

@@ -10,6 +10,7 @@ namespace MediaLoader.Model
     using System.Xml.Serialization;
     
     using DorlaBex.MediaLoader.Contracts;
+    using MediaLoader.Model.Policies;
 
     /// <summary>
     /// The separation rule read only class.
@@ -159,7 +160,7 @@ namespace MediaLoader.Model
             {
                 // The helper's scope encloses the lock, so its disposal runs after the lock is
                 // released. Only the comparison and the assignment happen under the lock.
-                using (var helper = this.PropertyChangedEvent.CreatePropertyChangedHelper(() => this.Name))
+                using (var helper = this.CreatePropertyChangedHelper(this.PropertyChangedEvent, () => this.Name))
                 {
                     lock (_locker)
                     {
@@ -185,7 +186,7 @@ namespace MediaLoader.Model
 
             protected set
             {
-                using (var helper = this.PropertyChangedEvent.CreatePropertyChangedHelper(() => this.AlbumRepeatLimit))
+                using (var helper = this.CreatePropertyChangedHelper(this.PropertyChangedEvent, () => this.AlbumRepeatLimit))
                 {
                     lock (_locker)
                     {
@@ -207,7 +208,7 @@ namespace MediaLoader.Model
 
 			protected set
             {
-                using (var helper = this.PropertyChangedEvent.CreatePropertyChangedHelper(() => this.ArtistRepeatLimit))
+                using (var helper = this.CreatePropertyChangedHelper(this.PropertyChangedEvent, () => this.ArtistRepeatLimit))
                 {
                     lock (_locker)
                     {
@@ -229,7 +230,7 @@ namespace MediaLoader.Model
 
 			protected set
             {
-                using (var helper = this.PropertyChangedEvent.CreatePropertyChangedHelper(() => this.TitleRepeatLimit))
+                using (var helper = this.CreatePropertyChangedHelper(this.PropertyChangedEvent, () => this.TitleRepeatLimit))
                 {
                     lock (_locker)
                     {
@@ -251,7 +252,7 @@ namespace MediaLoader.Model
 
 			protected set
             {
-                using (var helper = this.PropertyChangedEvent.CreatePropertyChangedHelper(() => this.TrackRepeatLimit))
+                using (var helper = this.CreatePropertyChangedHelper(this.PropertyChangedEvent, () => this.TrackRepeatLimit))
                 {
                     lock (_locker)
                     {

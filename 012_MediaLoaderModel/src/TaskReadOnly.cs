@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel; // for INotifyPropertyChanged
 using System.Linq;
 using System.Runtime.Serialization;
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
 
 namespace MediaLoader.Model
