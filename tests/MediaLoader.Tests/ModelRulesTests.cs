@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DorlaBex.MediaLoader.Contracts;
+using MediaLoader.Model;
+using Xunit;
+
+namespace MediaLoader.Tests
+{
+    public class ModelRulesTests
+    {
+        [Fact]
+        public void DefaultClockwheelCannotBeRenamedOrRemoved()
+        {
+            var clockwheel = new Clockwheel(Enumerable.Empty<IClockwheelLineItem>()) { Name = "Default" };
+
+            Assert.False(clockwheel.CanRemove());
+            Assert.False(clockwheel.CanRename());
+            Assert.Throws<InvalidOperationException>(() => clockwheel.Name = "Other");
+            Assert.Equal("Default", clockwheel.Name);
+        }
+
+        [Fact]
+        public void OtherClockwheelCanBeRenamedAndRemoved()
+        {
+            var clockwheel = new Clockwheel(Enumerable.Empty<IClockwheelLineItem>()) { Name = "Morning" };
+
+            Assert.True(clockwheel.CanRemove());
+            clockwheel.Name = "Evening";
+            Assert.Equal("Evening", clockwheel.Name);
+        }
+
+        [Fact]
+        public void BuiltInSeparationRulesAreProtected()
+        {
+            var noRules = new SeparationRule { Name = "no rules" };
+            var defaultRule = new SeparationRule { Name = "Default" };
+            var ownRule = new SeparationRule { Name = "Rare" };
+
+            Assert.False(noRules.CanEdit());
+            Assert.False(noRules.CanRemove());
+            Assert.True(defaultRule.CanEdit());
+            Assert.False(defaultRule.CanRemove());
+            Assert.Throws<InvalidOperationException>(() => defaultRule.Name = "Renamed");
+            Assert.True(ownRule.CanEdit());
+            Assert.True(ownRule.CanRemove());
+        }
+
+        [Fact]
+        public void MediaItemFromDrmProtectedInfoIsMarkedDrmProtected()
+        {
+            var info = new TestMediaItemInfo { MediaLocation = "song.wma", Title = "Song", Artist = "Band", Weight = 50 };
+            info.SetIsDrmProtected(true);
+
+            var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
+
+            Assert.Equal(MediaStatus.DrmProtected, item.MediaStatus);
+            Assert.Equal("Song", item.Title);
+            Assert.Equal("song.wma", item.MediaLocation);
+        }
+
+        [Fact]
+        public void MediaItemFromPlainInfoIsNormal()
+        {
+            var info = new TestMediaItemInfo { MediaLocation = "song.mp3" };
+
+            var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
+
+            Assert.Equal(MediaStatus.Normal, item.MediaStatus);
+        }
+
+        [Fact]
+        public void HourlyEventKeepsMinutesAndGetsItsHourAndDay()
+        {
+            // Wednesday 6 March 2024, 14:30 UTC.
+            var scheduledEvent = new ScheduledEventEditable
+            {
+                DateStart = new DateTime(2024, 3, 6, 14, 30, 0, DateTimeKind.Utc),
+                DateEnd = new DateTime(2024, 3, 10, 0, 0, 0, DateTimeKind.Utc),
+                RepeatMode = ScheduledEventRepeatMode.Hourly,
+                RepeatInterval = TimeSpan.FromMinutes(1),
+                DisplayDuration = TimeSpan.Zero
+            };
+
+            scheduledEvent.EnforceRequirements();
+
+            Assert.Equal(new DateTime(2024, 3, 6, 0, 30, 0), scheduledEvent.DateStart);
+            Assert.Equal(new[] { DayOfWeek.Wednesday }, scheduledEvent.RepeatDaysList.ToArray());
+            Assert.Equal(new[] { 0 }, scheduledEvent.RepeatHoursList.ToArray());
+            Assert.Equal(new DateTime(2024, 3, 11, 0, 29, 59), scheduledEvent.DateEnd);
+            Assert.Equal(TimeSpan.FromMinutes(5), scheduledEvent.RepeatInterval);
+            Assert.Equal(TimeSpan.FromMinutes(1), scheduledEvent.DisplayDuration);
+            Assert.Equal("UTC", scheduledEvent.TimeZone);
+        }
+
+        [Fact]
+        public void WeeklyEventKeepsChosenDaysAndOneOffEventEndsAtItsStart()
+        {
+            var weekly = new ScheduledEventEditable
+            {
+                DateStart = new DateTime(2024, 3, 6, 9, 0, 0, DateTimeKind.Utc),
+                RepeatMode = ScheduledEventRepeatMode.Weekly
+            };
+            weekly.AddDay(DayOfWeek.Monday);
+            weekly.AddDay(DayOfWeek.Friday);
+            var once = new ScheduledEventEditable
+            {
+                DateStart = new DateTime(2024, 3, 6, 9, 0, 0, DateTimeKind.Utc),
+                DateEnd = new DateTime(2024, 4, 6, 9, 0, 0, DateTimeKind.Utc),
+                RepeatMode = ScheduledEventRepeatMode.None
+            };
+
+            weekly.EnforceRequirements();
+            once.EnforceRequirements();
+
+            Assert.Equal(new[] { DayOfWeek.Monday, DayOfWeek.Friday }, weekly.RepeatDaysList.OrderBy(x => x).ToArray());
+            Assert.Equal("|2|6|", weekly.RepeatDays);
+            Assert.Empty(weekly.RepeatHoursList);
+            Assert.Equal(once.DateStart, once.DateEnd);
+        }
+
+        private sealed class TestMediaItemInfo : IMediaItemInfo
+        {
+            private IEnumerable<string> genres = Enumerable.Empty<string>();
+            private IEnumerable<string> moods = Enumerable.Empty<string>();
+
+            public Uri Picture { get; set; }
+            public byte Weight { get; set; }
+            public string Artist { get; set; }
+            public string Title { get; set; }
+            public string Album { get; set; }
+            public int? Year { get; set; }
+            public string Comment { get; set; }
+            public int? TrackNumber { get; set; }
+            public TimeSpan? Duration { get; set; }
+            public int? BeatsPerMinute { get; set; }
+            public string Lyrics { get; set; }
+            public string PLine { get; set; }
+            public string Composer { get; set; }
+            public Uri Website { get; set; }
+            public Uri BuyLink { get; set; }
+            public string Label { get; set; }
+            public string Isrc { get; set; }
+            public string Catalog { get; set; }
+            public string UniversalProductCode { get; set; }
+            public long StorageBytes { get; set; }
+            public string MediaLocation { get; set; }
+            public string MediaTypeCode { get; private set; }
+            public string MediaTypeName { get; private set; }
+            public IEnumerable<string> Genres { get { return genres; } }
+            public IEnumerable<string> Moods { get { return moods; } }
+            public bool IsDrmProtected { get; private set; }
+
+            public void SetGenres(IEnumerable<string> values) { genres = values; }
+            public void SetMoods(IEnumerable<string> values) { moods = values; }
+            public void SetMediaType(string mediaTypeCode, string mediaTypeName) { MediaTypeCode = mediaTypeCode; MediaTypeName = mediaTypeName; }
+            public void SetIsDrmProtected(bool isDrmProtected) { IsDrmProtected = isDrmProtected; }
+        }
+    }
+}
