@@ -5,7 +5,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     using DorlaBex.Callezo.DataStructureExtensions;
     using DorlaBex.MediaLoader.Contracts;
     using DorlaBex.MediaLoader.ViewModels.Common.Extensions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
     using System.Windows.Threading;

@@ -14,7 +14,7 @@ using log4net;
 using log4net.Appender;
 using log4net.Core;
 using MediaLoader.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.Callezo.DataStructureExtensions;
 using DorlaBex.MediaLoader.Contracts;
 

@@ -12,7 +12,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using DorlaBex.Callezo.Core;
 using DorlaBex.Callezo.DataStructureExtensions;

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.Callezo.DataStructureExtensions;
 using DorlaBex.MediaLoader.Contracts;
 using DataFormats = System.Windows.DataFormats;

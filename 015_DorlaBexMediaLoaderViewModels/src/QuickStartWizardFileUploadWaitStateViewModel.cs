@@ -10,7 +10,7 @@ using GalaSoft.MvvmLight.Command;
 
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Contracts.WebServiceDataContracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 #endregion
 

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GalaSoft.MvvmLight;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
 
 namespace DorlaBex.MediaLoader.ViewModels

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Data;
 using Evlalio.Utilities.Threading;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.Callezo.Core;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight;

@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 
 
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 using DorlaBex.Callezo.DataStructureExtensions;
 using System.Collections.ObjectModel;
         

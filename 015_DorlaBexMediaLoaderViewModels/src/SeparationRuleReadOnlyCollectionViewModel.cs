@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using MediaLoader.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
 using System;
 using System.Collections.ObjectModel;

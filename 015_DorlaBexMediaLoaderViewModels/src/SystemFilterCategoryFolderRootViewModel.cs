@@ -1,5 +1,5 @@
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels
 {

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.Callezo.DataStructureExtensions;
 using DorlaBex.MediaLoader.Contracts;
 

@@ -1,9 +1,9 @@
 using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels.DesignTimeTypes {
   /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels.DesignTimeTypes
 {
