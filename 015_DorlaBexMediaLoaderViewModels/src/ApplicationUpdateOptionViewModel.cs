@@ -2,7 +2,7 @@ using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DorlaBex.MediaLoader.Contracts;
-using XF.Core.WpfCommon;
+using Unity;
 using GalaSoft.MvvmLight.Messaging;
 using System.Runtime.CompilerServices;
 

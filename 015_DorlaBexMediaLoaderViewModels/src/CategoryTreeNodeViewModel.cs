@@ -4,7 +4,6 @@ namespace DorlaBex.MediaLoader.ViewModels
     using System.Collections.ObjectModel;
     using DorlaBex.Callezo.DataStructureExtensions;
     using DorlaBex.MediaLoader.Contracts;
-    using DorlaBex.MediaLoader.ViewModels.Common.Extensions;
     using Unity;
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;

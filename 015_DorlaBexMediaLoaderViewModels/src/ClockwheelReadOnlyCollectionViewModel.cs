@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using DorlaBex.MediaLoader.Contracts;
+using Unity;
 using System.Globalization;
 
 namespace DorlaBex.MediaLoader.ViewModels

@@ -125,11 +125,11 @@ namespace DorlaBex.MediaLoader.ViewModels
             return new List<HistoryItemViewModel>
                     {
                         new HistoryItemViewModel(new HistoryItemImmutable(Guid.NewGuid(), "Jimmy Hendrix", "All along the watchtower",new TimeSpan(0,4,50), Guid.NewGuid(),0  , 7,string.Empty ,string.Empty,
-                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
+                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
                         new HistoryItemViewModel(new HistoryItemImmutable(Guid.NewGuid(), "Nightwish", "Wishmaster",new TimeSpan(0,4,23), Guid.NewGuid(), 0, 5,string.Empty ,string.Empty,
-                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
+                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
                         new HistoryItemViewModel(new HistoryItemImmutable(Guid.NewGuid(), "Rodrigo Y Gabriela", "Orion",new TimeSpan(0,7,44), Guid.NewGuid(), 0, 9,string.Empty ,string.Empty,
-                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
+                                                               string.Empty,  string.Empty,  string.Empty,  string.Empty,  string.Empty,  Guid.NewGuid(),  2010,  new Uri("http://www.foo.com"),  new Uri("http://www.bar.com"), 0)),
                     };
 
 			

@@ -10,6 +10,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using DorlaBex.MediaLoader.Contracts;
+using Unity;
 using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels

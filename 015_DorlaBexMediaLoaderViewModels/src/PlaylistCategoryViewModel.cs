@@ -16,7 +16,6 @@ using Unity;
 using Microsoft.Win32;
 using DorlaBex.Callezo.Core;
 using DorlaBex.Callezo.DataStructureExtensions;
-using DorlaBex.Infrastructure.ModuleFramework;
 using DorlaBex.MediaLoader.Contracts;
 using MessageBox = System.Windows.MessageBox;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;

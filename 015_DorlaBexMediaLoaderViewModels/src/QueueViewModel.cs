@@ -38,6 +38,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     private Dispatcher mainUIDispatcher;
     private QueueSelectionManager _queueSelectionManager;
     private BufferedObservableCollectionManager _collectionManager;
+    private IUnityContainer ViewModelContainer { get { return DependencyInjectionContainer.GetContainer(); } }
     private string searchTerm = string.Empty;
     private INotifiableProgress progressIndicator;
     private IAbortable abortHandle;

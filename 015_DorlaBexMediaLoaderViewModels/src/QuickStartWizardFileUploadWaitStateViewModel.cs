@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Contracts.WebServiceDataContracts;
 using MediaLoader.Model;
 
 #endregion
@@ -85,10 +84,10 @@ namespace DorlaBex.MediaLoader.ViewModels
 			// Loops until at least one item is ready; with an empty library it never ends.
 			while(true)
 			{
-				// Re-reads the whole library each pass; only items whose status is Ready count, so
+				// Re-reads the whole library each pass; only items whose status is Available count, so
 				// uploads still in progress keep the loop going.
 				rtnVal = _mediaLibrary.RetrieveAll()
-					.Where(x => x.MediaStatus == PlayerTypeEnum.Ready)
+					.Where(x => x.MediaStatus == MediaStatus.Available)
 					.Count();
 				if(rtnVal>0)
                 {// we are ready to move on to the next state.

@@ -12,9 +12,10 @@ namespace DorlaBex.MediaLoader.ViewModels
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Messaging;
 
-    using Model;
+    using global::MediaLoader.Model;
 
     using DorlaBex.MediaLoader.Contracts;
+    using Unity;
 
     /// <summary>
     /// Lists the scheduled events of one month and year, expanded day by day, so a recurring event

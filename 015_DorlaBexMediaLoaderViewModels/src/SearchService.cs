@@ -14,7 +14,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using DorlaBex.MediaLoader;
-using DorlaBex.MediaLoader.Contracts.WebServiceDataContracts;
 
 using Microsoft.Win32;
 

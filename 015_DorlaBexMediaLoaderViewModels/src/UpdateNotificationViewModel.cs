@@ -37,7 +37,7 @@ namespace DorlaBex.MediaLoader.ViewModels
                 UINotificationVisibility = Visibility.Collapsed;
                 // Starts as mandatory until the first availability event replaces it with the
                 // priority that event carries.
-                updatePriority = ApplicationUpdatePriority.Mandatory;
+                updatePriority = ApplicationUpdatePriority.MandatoryUpdate;
 
 
                 //Set Commands Here:
