@@ -272,7 +272,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void RemoveRemovedClockwheelsFromClockwheelsCollection(SetChangedEventArgs<IClockwheelReadOnly> actions)
         {
-            if(actions.Action == SetChangedAction.Removed)
+            if(actions.Action == SetChangedAction.Remove)
             {
                 foreach(var item in actions.ChangedItems)
                 {
@@ -285,7 +285,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void AddAddedClockwheelsToClockwheelsCollection(SetChangedEventArgs<IClockwheelReadOnly> actions)
         {
-            if (actions.Action == SetChangedAction.Added)
+            if (actions.Action == SetChangedAction.Add)
             {
                 foreach (var item in actions.ChangedItems)
                 {

@@ -16,6 +16,12 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         public Visibility CancelVisibility { get; private set; }
         
+        /// <summary>
+        /// A warning without a Cancel button.
+        /// </summary>
+        public GeneralDialogMessage(string message)
+            : this(message, LogLevel.Warning, Visibility.Collapsed) { }
+
         public GeneralDialogMessage(
             string message,
             LogLevel logLevel,

@@ -17,6 +17,9 @@ namespace DorlaBex.MediaLoader.ViewModels
         public SecureRelayCommand(Action<T> execute)
             : this(execute, null, 0) {}
 
+        public SecureRelayCommand(Action<T> execute, ResourcePermissions permissions)
+            : this(execute, null, permissions) { }
+
         public SecureRelayCommand(Action<T> execute, Predicate<T> canExecute)
             : this(execute, canExecute, 0){}
 

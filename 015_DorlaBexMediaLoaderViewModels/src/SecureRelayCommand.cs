@@ -19,6 +19,9 @@ namespace DorlaBex.MediaLoader.ViewModels
         /// </summary>
         public SecureRelayCommand(Action execute) : this(execute, null, 0) { }
 
+        public SecureRelayCommand(Action execute, ResourcePermissions permissions)
+            : this(execute, null, permissions) { }
+
         public SecureRelayCommand(Action execute, Func<bool> canExecute)
             : this(execute, canExecute, 0) { }
 

@@ -225,7 +225,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void AddAddedRulesToSeparationRulesCollection(SetChangedEventArgs<ISeparationRuleReadOnly> actions)
         {
-            if (actions.Action == SetChangedAction.SetItemAdded)
+            if (actions.Action == SetChangedAction.Add)
             {
                 foreach (var rule in actions.ChangedItems)
                 {
@@ -237,7 +237,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void RemoveRemovedRulesFromSeparationRulesCollection(SetChangedEventArgs<ISeparationRuleReadOnly> actions)
         {
-            if (actions.Action == SetChangedAction.SetItemRemoved)
+            if (actions.Action == SetChangedAction.Remove)
             {
                 foreach (var rule in actions.ChangedItems)
                 {

@@ -153,15 +153,15 @@ namespace DorlaBex.MediaLoader.ViewModels
         /// <param name="e">the event arguments from the task changed event</param>
         private void HandleTasksChanged(SetChangedEventArgs<ITaskReadOnly> e)
         {
-            // Only Added and Removed are applied; any other action leaves Tasks unchanged.
-            if (e.Action == SetChangedAction.Added)
+            // Only Add and Remove are applied; any other action leaves Tasks unchanged.
+            if (e.Action == SetChangedAction.Add)
             {
                 lock (locker)
                 {
                     Tasks.AddRange(e.ChangedItems);
                 }
             }
-            else if (e.Action == SetChangedAction.Removed)
+            else if (e.Action == SetChangedAction.Remove)
             {
                 lock (locker)
                 {
