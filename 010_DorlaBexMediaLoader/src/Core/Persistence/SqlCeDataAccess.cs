@@ -1,0 +1,42 @@
+using System.Globalization;
+using NHibernate.Cfg;
+using DorlaBex.MediaLoader.Contracts;
+
+namespace DorlaBex.MediaLoader.Core.Persistence
+{
+    /// <summary>
+    /// Builds the NHibernate configuration for the local database file of one station. The file
+    /// keeps its SQL Server Compact name but is a SQLite database, reached through
+    /// <see cref="MonoSqliteDriver"/>.
+    /// </summary>
+    public static class SqlCeDataAccess
+    {
+        /// <summary>
+        /// Reads the configuration from configFile when one is given, otherwise uses the SQLite
+        /// dialect and driver with the model's mappings; either way the connection points at
+        /// databaseFile. The SQLite file carries no password (Debian's SQLite has no encryption),
+        /// so stationId and crypto, which gave the SQL Server Compact password, are not used.
+        /// </summary>
+        public static Configuration ResolveConfiguration(string configFile, string databaseFile, int stationId, ICryptographyUtilities crypto)
+        {
+            var cfg = new Configuration();
+
+            if (!string.IsNullOrEmpty(configFile))
+            {
+                cfg.Configure(configFile);
+            }
+            else
+            {
+                cfg.SetProperty(Environment.Dialect, typeof(NHibernate.Dialect.SQLiteDialect).AssemblyQualifiedName);
+                cfg.SetProperty(Environment.ConnectionDriver, typeof(MonoSqliteDriver).AssemblyQualifiedName);
+                cfg.AddAssembly(typeof(global::MediaLoader.Model.MediaItem).Assembly);
+            }
+
+            cfg.SetProperty(
+                Environment.ConnectionString,
+                string.Format(CultureInfo.InvariantCulture, "Data Source={0};BinaryGUID=False", databaseFile));
+
+            return cfg;
+        }
+    }
+}
