@@ -25,10 +25,5 @@ namespace DorlaBex.MediaLoader.ViewModels
             this.mediaItem = item;
             this.searchTermFunction = searchTermFunction;
         }
-
-        public override string ToString()
-        {
-            return "Category Item";
-        }
     }
 }
