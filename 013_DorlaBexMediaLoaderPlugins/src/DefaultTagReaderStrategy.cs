@@ -176,7 +176,7 @@ namespace DorlaBex.MediaLoader.Plugins
 		{
 			// Only ASF files expose DRM status; any other file type counts as unprotected.
 			var asfFile = file as TagLib.Asf.File;
-			return asfFile != null && asfFile.IsDrmProtected;
+			return asfFile != null && asfFile.IsDrmProtected();
 		}
 
 		#endregion
