@@ -1,6 +1,7 @@
 namespace DravoDex.DravoDexApi
 {
     using System;
+    using System.Configuration;
     using System.Globalization;
     using System.ServiceModel;
     using System.Text;
@@ -9,6 +10,7 @@ namespace DravoDex.DravoDexApi
     using Microsoft.Http;
     using Microsoft.Http.Headers;
 
+    using DorlaBex.Callezo.DataStructureExtensions;
     using DorlaBex.MediaLoader.Contracts;
 
     using DravoDex.DravoDexApi.FileUploadService;
@@ -48,7 +50,8 @@ namespace DravoDex.DravoDexApi
 
         private static readonly Uri MockApiUrl = new Uri("https://mock");
 
-        private static readonly Uri LocalApiUrl = new Uri("https://localhost:444");
+        // The local host can be set in the program's appSettings (LocalApiUrl); it is read on each use.
+        private static Uri LocalApiUrl => new Uri(ConfigurationManager.AppSettings["LocalApiUrl"] ?? "https://localhost:444");
 
         private static readonly Uri SandboxApiUrl = new Uri("https://staging.service.example");
 
@@ -219,7 +222,7 @@ namespace DravoDex.DravoDexApi
             var env = EnvironmentResolver.GetEnvironment(userName);
             var baseAddress = GetBaseAddress(env);
 
-            return baseAddress.Replace("/samvibeapi/", string.Format(CultureInfo.InvariantCulture, "webapi/station/{0}/listen", stationId));
+            return baseAddress.Replace("/samvibeapi/", string.Format(CultureInfo.InvariantCulture, "/webapi/station/{0}/listen", stationId));
         }
 
         /// <summary>
@@ -230,9 +233,9 @@ namespace DravoDex.DravoDexApi
         private static string GetBaseAddress(EnvironmentType environment)
         {
             string address = string.Empty;
-            // Every base address ends in "/samvibeapi/", and ResolvePlayerListenUri depends on
-            // that exact text being present.
-            const string format = "{0}/samvibeapi/";
+            // AbsoluteUri ends in "/", so every base address ends in "/samvibeapi/", and
+            // ResolvePlayerListenUri depends on that exact text being present.
+            const string format = "{0}samvibeapi/";
 
             switch (environment)
             {
