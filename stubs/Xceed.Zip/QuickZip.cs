@@ -15,8 +15,9 @@ namespace Xceed.Zip
         /// <summary>
         /// Extracts the named files from a zip file into a folder, replacing files already there.
         /// A name matches an entry's path, or else its file name, without regard to case (as on
-        /// Windows), and the file is written under the name as the caller gives it. Names that
-        /// match no entry extract nothing.
+        /// Windows), and the file is written under the entry's own file name (in the caller's folder
+        /// part), so a name that differs only in case lands as the zip names it. Names that match
+        /// no entry extract nothing.
         /// </summary>
         /// <param name="zipFileName">The zip file.</param>
         /// <param name="destinationFolder">The folder the files are written to; created if missing.</param>
@@ -38,7 +39,7 @@ namespace Xceed.Zip
 
                     if (match != null)
                     {
-                        string target = Path.Combine(destinationFolder, wanted.Replace('/', Path.DirectorySeparatorChar));
+                        string target = Path.Combine(destinationFolder, Path.GetDirectoryName(wanted.Replace('/', Path.DirectorySeparatorChar)), match.Name);
                         Directory.CreateDirectory(Path.GetDirectoryName(target));
                         match.ExtractToFile(target, true);
                     }
