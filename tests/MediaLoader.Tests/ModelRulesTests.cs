@@ -119,7 +119,7 @@ namespace MediaLoader.Tests
             Assert.Equal(once.DateStart, once.DateEnd);
         }
 
-        private sealed class TestMediaItemInfo : IMediaItemInfo
+        internal sealed class TestMediaItemInfo : IMediaItemInfo
         {
             private IEnumerable<string> genres = Enumerable.Empty<string>();
             private IEnumerable<string> moods = Enumerable.Empty<string>();
