@@ -5,11 +5,16 @@ using System.Runtime.Serialization;
 namespace Microsoft.Synchronization
 {
     /// <summary>
-    /// Statistics of a sync session, passed through the service's ApplyChanges. Nothing in this
-    /// project reads them, so the carrier holds no values.
+    /// Statistics of a sync session, passed through the service's ApplyChanges: the destination
+    /// adds the changes it applied and those it could not apply.
     /// </summary>
     [DataContract]
     public class SyncSessionStatistics
     {
+        [DataMember]
+        public int ChangesApplied { get; set; }
+
+        [DataMember]
+        public int ChangesFailed { get; set; }
     }
 }

@@ -32,6 +32,26 @@ namespace DorlaBex.MediaLoader.Contracts
             asyncWorkerQueue.DequeueRange(items);
 		}
 
+		/// <summary>
+		/// Queues one item through a producer of its own, which is closed at once.
+		/// </summary>
+		public static void QuickEnqueue<T>(this IAsyncWorkerQueueManager<T> asyncWorkerQueue, T item)
+		{
+			using (var producer = asyncWorkerQueue.NewProducer())
+			{
+				producer.Enqueue(item);
+			}
+		}
+
+		/// <summary>
+		/// Queues an event to be raised later by the queue's worker, with the given sender.
+		/// </summary>
+		public static void EnqueueEvent<T>(this IAsyncWorkerQueueProducer<EventQueueItem<T>> producer, object sender, T eventArgs)
+			where T : System.EventArgs
+		{
+			producer.Enqueue(new EventQueueItem<T>(sender, eventArgs));
+		}
+
 		#endregion //Public Methods
 	}
 }

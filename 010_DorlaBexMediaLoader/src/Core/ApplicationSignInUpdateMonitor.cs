@@ -2,7 +2,6 @@ using System.Security.Policy;
 using log4net;
 using DravoDex.Shared;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
 using Microsoft.Win32;
 using System.Security.Permissions;
 

@@ -1,6 +1,5 @@
 using System;
 using DorlaBex.MediaLoader.Contracts;
-using XF.Core.Logging;
 using System.IO;
 using System.Globalization;
 using DravoDex.Shared.Utilities;

@@ -25,5 +25,13 @@ namespace DorlaBex.MediaLoader.Core
                 return TimeSpan.Zero;
             }
         }
+
+        /// <summary>
+        /// The work cannot be interrupted; callers check the abort method first.
+        /// </summary>
+        public void Abort()
+        {
+            throw new InvalidOperationException("The operation cannot be aborted.");
+        }
     }
 }

@@ -11,8 +11,6 @@ using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core.Persistence;
 using TableType = DorlaBex.MediaLoader.Core.Persistence.MediaLibraryTableType;
 using DorlaBex.Callezo.Core;
-using DorlaBex.Callezo.Core.Extensions;
-using DorlaBex.Callezo.Core.Logging;
 using System.Data.SqlServerCe;
 
 namespace DorlaBex.MediaLoader.Core.Synchronization

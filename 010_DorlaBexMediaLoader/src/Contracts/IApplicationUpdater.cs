@@ -1,0 +1,26 @@
+namespace DorlaBex.MediaLoader.Contracts
+{
+    using System;
+    using System.Windows;
+
+    /// <summary>
+    /// Starts the update manager program and reports what it asks of the application.
+    /// </summary>
+    public interface IApplicationUpdater
+    {
+        /// <summary>
+        /// The update manager asks the application to close, so that it can install.
+        /// </summary>
+        event EventHandler ApplicationShutdown;
+
+        event EventHandler<ApplicationUpdateEventArgs> ApplicationUpdateAvailable;
+
+        /// <summary>
+        /// Lets the update manager reach the application through window messages sent to this
+        /// window.
+        /// </summary>
+        void AddWindowsMessageHook(Window window);
+
+        void StartUpdateManager(ApplicationUpdatePriority updatePriority, ApplicationUpdateOption updateOption, bool useWindowsMessaging);
+    }
+}
