@@ -8,5 +8,7 @@ namespace DorlaBex.MediaLoader.Contracts
         string UserName { get; }
 
         string Password { get; }
+
+        EnvironmentType Environment { get; }
     }
 }
