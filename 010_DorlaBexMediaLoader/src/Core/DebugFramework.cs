@@ -1,5 +1,5 @@
 using MediaLoader.Model;
-using Microsoft.Practices.Unity;
+using Unity;
 using NHibernate;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core.Persistence;

@@ -7,7 +7,7 @@ using System.Threading;
 
 using log4net;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using DorlaBex.Callezo.DataStructureExtensions.Structures;
 using DorlaBex.MediaLoader.Contracts;

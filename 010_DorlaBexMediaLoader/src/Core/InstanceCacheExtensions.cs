@@ -17,7 +17,7 @@ namespace DorlaBex.MediaLoader.Core
 
         public static T Evict<T>(this IInstanceCache<T> instanceCache, T instanceToRemove) where T : class
         {
-            return instanceCache.Cache(new[] { instanceToRemove }).FirstOrDefault();
+            return instanceCache.Evict(new[] { instanceToRemove }).FirstOrDefault();
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using System;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Core.Entities;
 using NHibernate.Linq;
 using MediaLoader.Model;
 

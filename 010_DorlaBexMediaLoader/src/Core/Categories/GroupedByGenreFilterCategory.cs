@@ -67,7 +67,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
 
         public override void Add(IGenreReadOnly groupByValue, IEnumerable<IMediaItemReadOnly> items)
         {
-            IMediaItemEditor editor = MediaItemLibrary.Edit(items);
+            IMediaItemEditor editor = MediaItemLibrary.Edit(items.Select(x => x.MediaItemId));
 
             // Adding the marker clears every genre from the chosen items instead of adding
             // anything.
@@ -127,7 +127,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
             }
 
             // Changes are made through the editor and kept only when Save is reached.
-            IMediaItemEditor editor = MediaItemLibrary.Edit(items);
+            IMediaItemEditor editor = MediaItemLibrary.Edit(items.Select(x => x.MediaItemId));
 
             IGenre genreInEditor = (
                                        from x in editor.GenreManager.Genres

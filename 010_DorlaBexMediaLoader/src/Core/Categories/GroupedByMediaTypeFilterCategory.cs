@@ -48,7 +48,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
             IMediaTypeReadOnly groupByValue,
             IEnumerable<IMediaItemReadOnly> items)
         {
-            var library = MediaItemLibrary.Edit(items);
+            var library = MediaItemLibrary.Edit(items.Select(x => x.MediaItemId));
             
             // An unknown MediaTypeId throws before any item changes, so the save only ever runs
             // with a valid type.

@@ -71,7 +71,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
             IMoodReadOnly groupByValue, 
             IEnumerable<IMediaItemReadOnly> items)
         {
-            var library = MediaItemLibrary.Edit(items);
+            var library = MediaItemLibrary.Edit(items.Select(x => x.MediaItemId));
             if (groupByValue.MoodId == _emptyMarker.MoodId)
             {
                 foreach (var item in library.MediaItems)
@@ -123,7 +123,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
                     " to remove the <None> mood, if no mode was assigned.");
             }
 
-            var library = MediaItemLibrary.Edit(items);
+            var library = MediaItemLibrary.Edit(items.Select(x => x.MediaItemId));
             var mood = library.MoodManager.Moods
                 .Where(x => x.MoodId == groupByValue.MoodId)
                 .FirstOrDefault();

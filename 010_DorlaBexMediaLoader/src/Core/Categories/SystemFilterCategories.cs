@@ -63,7 +63,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
         {
             // Adding means retyping the items. Their media type is set to this category's type and
             // saved in a single edit.
-            IMediaItemEditor mediaItemEditor = MediaItemLibrary.Edit(mediaItems);
+            IMediaItemEditor mediaItemEditor = MediaItemLibrary.Edit(mediaItems.Select(x => x.MediaItemId));
             // The type is looked up in the editor's own list so the assigned object is one the
             // editor knows.
             IMediaType mediaType = mediaItemEditor.MediaTypeManager.MediaTypes.Where(x => x.MediaTypeId == _mediaTypeId).FirstOrDefault();

@@ -64,9 +64,9 @@ namespace DorlaBex.MediaLoader.Core.Persistence
         {
         }
 
-        public override object Instantiate(string clazz, EntityMode entityMode, object id)
+        public override object Instantiate(string clazz, object id)
         {
-            return base.Instantiate(clazz, entityMode, id);
+            return base.Instantiate(clazz, id);
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ namespace DorlaBex.MediaLoader.Core.Persistence
     {
         Add,
 
+        Insert = Add,
+
         Remove,
 
         Update,

@@ -229,7 +229,7 @@ namespace DorlaBex.MediaLoader.Core.Persistence
                 var clasMetadata = _sessionFactory.GetClassMetadata(entityType);
                 if (clasMetadata != null)
                 {
-                    var id = clasMetadata.GetIdentifier(entity, EntityMode.Poco);
+                    var id = clasMetadata.GetIdentifier(entity);
 
                     cacheDirtyList.Add(new DirtyObject(DirtyType.Update, entity, id));
                 }
