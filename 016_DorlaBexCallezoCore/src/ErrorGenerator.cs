@@ -14,7 +14,7 @@ namespace DorlaBex.Callezo.Core
         /// <param name="parameter">Parameter being checked.</param>
         /// <param name="parameterName">Name of the parameter.</param>
         /// <returns>An exception to be thrown if the parameter is null.</returns>
-        public static ArgumentNullException NullException(object parameter, string parameterName)
+        public static ArgumentNullException NullException(this object parameter, string parameterName)
         {
             if (parameter == null)
             {
@@ -30,7 +30,7 @@ namespace DorlaBex.Callezo.Core
         /// <param name="parameter">Parameter being checked.</param>
         /// <param name="parameterName">Name of the parameter.</param>
         /// <returns>An exception to be thrown if the parameter is null.</returns>
-        public static ArgumentException NullOrEmpty(string parameter, string parameterName)
+        public static ArgumentException NullOrEmpty(this string parameter, string parameterName)
         {
             if (string.IsNullOrEmpty(parameter))
             {
