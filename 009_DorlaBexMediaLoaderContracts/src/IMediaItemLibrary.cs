@@ -26,6 +26,10 @@ namespace DorlaBex.MediaLoader.Contracts
         event EventHandler<MediaItemsUpdatedEventArgs> MediaItemsUpdated;
 
         IEnumerable<IMediaItemReadOnly> RetrieveItems(IEnumerable<Guid> itemIds);
+        /// <summary>
+        /// The track with this id, or null when the library holds none.
+        /// </summary>
+        IMediaItemReadOnly RetrieveItem(Guid itemId);
         IEnumerable<IMediaItemReadOnly> RetrieveAll();
         /// <summary>
         /// The function receives all tracks and returns those to keep.
