@@ -5,6 +5,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Microsoft.Http;
 using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Contracts.Exceptions;
 using Xceed.Zip;
 using Version = MediaLoader.Model.Version;
 

@@ -9,6 +9,7 @@ using Microsoft.Synchronization.Data;
 using DravoDex.DravoDexApi;
 using DorlaBex.Callezo.DataStructureExtensions;
 using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Contracts.Exceptions;
 using DorlaBex.MediaLoader.Core.Persistence;
 using System.ServiceModel;
 using System.ServiceModel.Security;
