@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using DorlaBex.MediaLoader.Contracts;
+using Unity;
 using System.Globalization;
 
 namespace DorlaBex.MediaLoader.ViewModels
@@ -271,7 +272,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void RemoveRemovedClockwheelsFromClockwheelsCollection(SetChangedEventArgs<IClockwheelReadOnly> actions)
         {
-            if(actions.Action == SetChangedAction.Removed)
+            if(actions.Action == SetChangedAction.Remove)
             {
                 foreach(var item in actions.ChangedItems)
                 {
@@ -284,7 +285,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void AddAddedClockwheelsToClockwheelsCollection(SetChangedEventArgs<IClockwheelReadOnly> actions)
         {
-            if (actions.Action == SetChangedAction.Added)
+            if (actions.Action == SetChangedAction.Add)
             {
                 foreach (var item in actions.ChangedItems)
                 {

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.Callezo.DataStructureExtensions;
 using DorlaBex.MediaLoader.Contracts;
 using DataFormats = System.Windows.DataFormats;
@@ -38,6 +38,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     private Dispatcher mainUIDispatcher;
     private QueueSelectionManager _queueSelectionManager;
     private BufferedObservableCollectionManager _collectionManager;
+    private IUnityContainer ViewModelContainer { get { return DependencyInjectionContainer.GetContainer(); } }
     private string searchTerm = string.Empty;
     private INotifiableProgress progressIndicator;
     private IAbortable abortHandle;
