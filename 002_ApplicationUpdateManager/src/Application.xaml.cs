@@ -91,7 +91,7 @@ namespace ApplicationUpdateManager
                     {
                         // Another copy already holds the mutex. This copy passes the update option
                         // on to it and then quits instead of opening its own window.
-                        WindowsMessageDispatcherNativeMethods messageDispatcher = new WindowsMessageDispatcherNativeMethods(executableArg);
+                        WindowsMessageDispatcherNativeMethods messageDispatcher = new WindowsMessageDispatcherNativeMethods(executableArg.Substring(executableArg.IndexOf(':') + 1));
 
                         string updateOptionText = updateOptionArg.Substring(updateOptionArg.IndexOf(':') + 1);
 

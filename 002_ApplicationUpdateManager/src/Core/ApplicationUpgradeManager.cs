@@ -740,6 +740,7 @@ namespace ApplicationUpdateManager.Core
                 case ApplicationMessage.ForceInstall:
                     UpdateOptions = ApplicationUpdateOption.ForceInstall;
                     break;
+                case ApplicationMessage.PostMessage:
                 case ApplicationMessage.SetUpdateOptions:
                     UpdateOptions = (ApplicationUpdateOption)e.WindowHandle.ToInt32();
                     break;
