@@ -1,7 +1,9 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe), with only the members this project
 // calls, handing on to SQLite through Mono.Data.Sqlite.
 // This file is the command of a SqlCeConnection, a wrapper around SqliteCommand that raises
-// SQLite's errors as SqlCeException (a failed foreign key as NativeError 25026).
+// SQLite's errors as SqlCeException (a failed foreign key as NativeError 25026). Its
+// SqlCeParameters are copied into SQLite's parameters when it executes, and SQL CE's ALTER TABLE
+// ... ADD CONSTRAINT (a default or a foreign key) goes to SqlCeTableConstraint.
 using System.Data.Common;
 using Mono.Data.Sqlite;
 
@@ -10,6 +12,7 @@ namespace System.Data.SqlServerCe
     public sealed class SqlCeCommand : DbCommand
     {
         private readonly SqliteCommand inner = new SqliteCommand();
+        private readonly SqlCeParameterCollection parameters = new SqlCeParameterCollection();
         private SqlCeConnection connection;
         private SqlCeTransaction transaction;
 
@@ -65,12 +68,12 @@ namespace System.Data.SqlServerCe
 
         protected override DbParameterCollection DbParameterCollection
         {
-            get { return inner.Parameters; }
+            get { return parameters; }
         }
 
         protected override DbParameter CreateDbParameter()
         {
-            return inner.CreateParameter();
+            return new SqlCeParameter();
         }
 
         public override void Cancel()
@@ -94,6 +97,12 @@ namespace System.Data.SqlServerCe
         {
             try
             {
+                if (SqlCeTableConstraint.Handles(CommandText))
+                {
+                    return SqlCeTableConstraint.Execute(connection.Inner, CommandText);
+                }
+
+                BindParameters();
                 return inner.ExecuteNonQuery();
             }
             catch (SqliteException ex)
@@ -106,6 +115,7 @@ namespace System.Data.SqlServerCe
         {
             try
             {
+                BindParameters();
                 return inner.ExecuteScalar();
             }
             catch (SqliteException ex)
@@ -118,11 +128,30 @@ namespace System.Data.SqlServerCe
         {
             try
             {
+                BindParameters();
                 return inner.ExecuteReader(behavior);
             }
             catch (SqliteException ex)
             {
                 throw SqlCeException.From(ex);
+            }
+        }
+
+        /// <summary>
+        /// Hands the parameters' names, types and values on to the SQLite command.
+        /// </summary>
+        private void BindParameters()
+        {
+            inner.Parameters.Clear();
+            foreach (SqlCeParameter parameter in parameters)
+            {
+                var bound = new SqliteParameter(parameter.ParameterName, parameter.Value);
+                if (parameter.HasDbType)
+                {
+                    bound.DbType = parameter.DbType;
+                }
+
+                inner.Parameters.Add(bound);
             }
         }
 

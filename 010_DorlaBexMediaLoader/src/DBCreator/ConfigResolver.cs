@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using NHibernate.Cfg;
+using Environment = System.Environment;
 
 namespace DorlaBex.MediaLoader.DBCreator
 {

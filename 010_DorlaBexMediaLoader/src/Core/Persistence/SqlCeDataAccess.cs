@@ -6,16 +6,17 @@ namespace DorlaBex.MediaLoader.Core.Persistence
 {
     /// <summary>
     /// Builds the NHibernate configuration for the local database file of one station. The file
-    /// keeps its SQL Server Compact name but is a SQLite database, reached through
-    /// <see cref="MonoSqliteDriver"/>.
+    /// keeps its SQL Server Compact name and NHibernate's SQL Server Compact driver, whose
+    /// System.Data.SqlServerCe hands on to a SQLite database, spoken to in the SQLite dialect.
     /// </summary>
     public static class SqlCeDataAccess
     {
         /// <summary>
-        /// Reads the configuration from configFile when one is given, otherwise uses the SQLite
-        /// dialect and driver with the model's mappings; either way the connection points at
-        /// databaseFile. The SQLite file carries no password (Debian's SQLite has no encryption),
-        /// so stationId and crypto, which gave the SQL Server Compact password, are not used.
+        /// Reads the configuration from configFile when one is given, otherwise uses the SQL Server
+        /// Compact driver and the SQLite dialect with the model's mappings; either way the
+        /// connection points at databaseFile. The SQLite file carries no password (Debian's SQLite
+        /// has no encryption), so stationId and crypto, which gave the SQL Server Compact
+        /// password, are not used.
         /// </summary>
         public static Configuration ResolveConfiguration(string configFile, string databaseFile, int stationId, ICryptographyUtilities crypto)
         {
@@ -27,8 +28,8 @@ namespace DorlaBex.MediaLoader.Core.Persistence
             }
             else
             {
-                cfg.SetProperty(Environment.Dialect, typeof(NHibernate.Dialect.SQLiteDialect).AssemblyQualifiedName);
-                cfg.SetProperty(Environment.ConnectionDriver, typeof(MonoSqliteDriver).AssemblyQualifiedName);
+                cfg.SetProperty(Environment.Dialect, "NHibernate.Dialect.SQLiteDialect");
+                cfg.SetProperty(Environment.ConnectionDriver, "NHibernate.Driver.SqlServerCeDriver");
                 cfg.AddAssembly(typeof(global::MediaLoader.Model.MediaItem).Assembly);
             }
 
