@@ -18,7 +18,7 @@ namespace DorlaBex.MediaLoader.DBCreator
 			// The data folder sits under the roaming application data folder and is created on
 			// first use, so the database file can be placed there without a missing-directory
 			// failure.
-			string path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), @"Briretec\dravodex\localDebug");
+			string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Briretec\dravodex\localDebug");
 
 			if (!Directory.Exists(path))
 			{
@@ -37,7 +37,7 @@ namespace DorlaBex.MediaLoader.DBCreator
 			StringBuilder builder = new StringBuilder(connectionString);
 
 			builder = builder.Replace(@"|LocalDatabaseFile|", localDatabaseFile);
-			builder = builder.Replace(@"|LocalApplicationData|", System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData));
+			builder = builder.Replace(@"|LocalApplicationData|", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
 
 			return builder.ToString();
 		}
