@@ -1,4 +1,5 @@
 using System;
+using DorlaBex.MediaLoader.Core;
 using System.Collections.Generic;
 using System.Linq;
 using DorlaBex.MediaLoader.Contracts;
@@ -49,7 +50,7 @@ namespace MediaLoader.Tests
         [Fact]
         public void MediaItemFromDrmProtectedInfoIsMarkedDrmProtected()
         {
-            var info = new TestMediaItemInfo { MediaLocation = "song.wma", Title = "Song", Artist = "Band", Weight = 50 };
+            var info = new MediaItemInfo("song.wma") { Title = "Song", Artist = "Band", Weight = 50 };
             info.SetIsDrmProtected(true);
 
             var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
@@ -62,7 +63,7 @@ namespace MediaLoader.Tests
         [Fact]
         public void MediaItemFromPlainInfoIsNormal()
         {
-            var info = new TestMediaItemInfo { MediaLocation = "song.mp3" };
+            var info = new MediaItemInfo("song.mp3");
 
             var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
 
@@ -117,44 +118,6 @@ namespace MediaLoader.Tests
             Assert.Equal("|2|6|", weekly.RepeatDays);
             Assert.Empty(weekly.RepeatHoursList);
             Assert.Equal(once.DateStart, once.DateEnd);
-        }
-
-        internal sealed class TestMediaItemInfo : IMediaItemInfo
-        {
-            private IEnumerable<string> genres = Enumerable.Empty<string>();
-            private IEnumerable<string> moods = Enumerable.Empty<string>();
-
-            public Uri Picture { get; set; }
-            public byte Weight { get; set; }
-            public string Artist { get; set; }
-            public string Title { get; set; }
-            public string Album { get; set; }
-            public int? Year { get; set; }
-            public string Comment { get; set; }
-            public int? TrackNumber { get; set; }
-            public TimeSpan? Duration { get; set; }
-            public int? BeatsPerMinute { get; set; }
-            public string Lyrics { get; set; }
-            public string PLine { get; set; }
-            public string Composer { get; set; }
-            public Uri Website { get; set; }
-            public Uri BuyLink { get; set; }
-            public string Label { get; set; }
-            public string Isrc { get; set; }
-            public string Catalog { get; set; }
-            public string UniversalProductCode { get; set; }
-            public long StorageBytes { get; set; }
-            public string MediaLocation { get; set; }
-            public string MediaTypeCode { get; private set; }
-            public string MediaTypeName { get; private set; }
-            public IEnumerable<string> Genres { get { return genres; } }
-            public IEnumerable<string> Moods { get { return moods; } }
-            public bool IsDrmProtected { get; private set; }
-
-            public void SetGenres(IEnumerable<string> values) { genres = values; }
-            public void SetMoods(IEnumerable<string> values) { moods = values; }
-            public void SetMediaType(string mediaTypeCode, string mediaTypeName) { MediaTypeCode = mediaTypeCode; MediaTypeName = mediaTypeName; }
-            public void SetIsDrmProtected(bool isDrmProtected) { IsDrmProtected = isDrmProtected; }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using DorlaBex.MediaLoader.Core;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -60,7 +61,7 @@ namespace MediaLoader.Tests
 				tagged.Tag.BeatsPerMinute = 120;
 				tagged.Save();
 			}
-			var info = new ModelRulesTests.TestMediaItemInfo();
+			var info = new MediaItemInfo(song);
 
 			Assert.True(new DefaultTagReaderStrategy().Read(new MediaLocationInfo(song), info));
 
