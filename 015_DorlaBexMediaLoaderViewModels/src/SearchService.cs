@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 
 
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 using DorlaBex.Callezo.DataStructureExtensions;
 using System.Collections.ObjectModel;
         
@@ -14,7 +14,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using DorlaBex.MediaLoader;
-using DorlaBex.MediaLoader.Contracts.WebServiceDataContracts;
 
 using Microsoft.Win32;
 

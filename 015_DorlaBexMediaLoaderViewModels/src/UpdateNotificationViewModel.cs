@@ -1,9 +1,9 @@
 using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Model;
+using MediaLoader.Model;
 
 namespace DorlaBex.MediaLoader.ViewModels
 {
@@ -37,7 +37,7 @@ namespace DorlaBex.MediaLoader.ViewModels
                 UINotificationVisibility = Visibility.Collapsed;
                 // Starts as mandatory until the first availability event replaces it with the
                 // priority that event carries.
-                updatePriority = ApplicationUpdatePriority.Mandatory;
+                updatePriority = ApplicationUpdatePriority.MandatoryUpdate;
 
 
                 //Set Commands Here:
