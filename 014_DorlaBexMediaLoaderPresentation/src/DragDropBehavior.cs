@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using DorlaBex.MediaLoader.ViewModels;
-using Microsoft.Windows.Controls.Primitives;
+using System.Windows.Controls.Primitives;
 
 namespace DorlaBex.MediaLoader.Presentation
 {

@@ -17,7 +17,7 @@ namespace DorlaBex.MediaLoader.Presentation
             {
                 // ContainerFromItem yields null for rows the grid has not generated, such as those
                 // virtualized out of view, so only realized rows flash.
-                Microsoft.Windows.Controls.DataGridRow dataGridRow = grid.ItemContainerGenerator.ContainerFromItem(item) as Microsoft.Windows.Controls.DataGridRow;
+                System.Windows.Controls.DataGridRow dataGridRow = grid.ItemContainerGenerator.ContainerFromItem(item) as System.Windows.Controls.DataGridRow;
 
                 if (dataGridRow != null)
                 {
@@ -42,7 +42,7 @@ namespace DorlaBex.MediaLoader.Presentation
             };
         }
 
-        private static ColorAnimation CreateAnimation(UserControl control, Microsoft.Windows.Controls.DataGridRow row)
+        private static ColorAnimation CreateAnimation(UserControl control, System.Windows.Controls.DataGridRow row)
         {
             // Both resources must exist and be SolidColorBrush instances, or FindResource throws
             // or the cast fails.

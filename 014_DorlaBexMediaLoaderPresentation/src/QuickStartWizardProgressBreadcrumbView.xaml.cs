@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Diagnostics.CodeAnalysis;
 using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.ViewModels;
 
 namespace DorlaBex.MediaLoader.Presentation
 {

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Briretec.SamVibe.CustomToolkitControls.Metro;
 
 namespace DorlaBex.MediaLoader.Presentation
 {

@@ -14,7 +14,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     /// Edits a working copy of one media item's genres and writes the difference back to the item
     /// only when AcceptChanges runs.
     /// </summary>
-    public class GenresEditorViewModel : ViewModelBase
+    public class GenresEditorViewModel : ViewModelBase, IDisposable
     {
         private const string CURRENT_STATE = "CurrentState";
         private IMediaItem _selectedItem;
@@ -128,6 +128,14 @@ namespace DorlaBex.MediaLoader.ViewModels
         public static void DoCancelChanges()
         {
             Messenger.Default.Send(String.Empty, "CLOSE_GENRE_EDITOR_WINDOW");
+        }
+
+        /// <summary>
+        /// Run when the editor window closes; unregisters this view model from the messenger.
+        /// </summary>
+        public void Dispose()
+        {
+            Cleanup();
         }
     }
 }

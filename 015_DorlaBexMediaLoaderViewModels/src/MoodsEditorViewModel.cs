@@ -9,7 +9,7 @@ using DorlaBex.MediaLoader.Contracts;
 
 namespace DorlaBex.MediaLoader.ViewModels
 {
-	public class MoodsEditorViewModel : ViewModelBase
+	public class MoodsEditorViewModel : ViewModelBase, System.IDisposable
 	{
 		private const string CURRENT_STATE = "CurrentState";
 		private readonly IMediaItem _selectedItem;
@@ -117,6 +117,14 @@ namespace DorlaBex.MediaLoader.ViewModels
 		public static void DoCancelChanges()
 		{
 			Messenger.Default.Send("", "CLOSE_MOOD_EDITOR_WINDOW");
+		}
+
+		/// <summary>
+		/// Run when the editor window closes; unregisters this view model from the messenger.
+		/// </summary>
+		public void Dispose()
+		{
+			Cleanup();
 		}
 	}
 }

@@ -8,8 +8,9 @@ namespace DorlaBex.MediaLoader.ViewModels
 	/// Mirrors an INotifiableProgressExtended on the UI thread of the given dispatcher: the
 	/// progress values of <see cref="ProgressViewModel"/> plus the status message.
 	/// </summary>
-	public class ProgressExtendedViewModel : ProgressViewModel
+	public class ProgressExtendedViewModel : ProgressViewModel, IDisposable
 	{
+		private readonly INotifiableProgressExtended progress;
 		private string statusMessage;
 
 		/// <summary>
@@ -18,6 +19,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 		public ProgressExtendedViewModel(Dispatcher dispatcher, INotifiableProgressExtended progress)
 			: base(dispatcher)
 		{
+			this.progress = progress;
 			// Subscribes before reading the current state, as the base class does.
 			progress.ProgressChanged += this.progress_ProgressChanged;
 			UpdateExtendedValues(new ProgressChangedExtendedEventArgs(progress.Value, progress.Maximum, progress.IsIndeterminate, progress.IsDone, progress.StatusMessage));
@@ -53,6 +55,14 @@ namespace DorlaBex.MediaLoader.ViewModels
 			{
 				Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => UpdateExtendedValues(e)));
 			}
+		}
+
+		/// <summary>
+		/// Stops following the progress object, so it no longer holds this view model.
+		/// </summary>
+		public void Dispose()
+		{
+			progress.ProgressChanged -= this.progress_ProgressChanged;
 		}
 
 		private void UpdateExtendedValues(ProgressChangedExtendedEventArgs e)
