@@ -12,7 +12,7 @@ namespace DravoDex.Bootstrapper
     using log4net.Layout;
     using log4net.Repository;
     using log4net.Repository.Hierarchy;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using DorlaBex.Callezo.DataStructureExtensions;
     using DorlaBex.MediaLoader.Contracts;
     using DorlaBex.MediaLoader.Core;

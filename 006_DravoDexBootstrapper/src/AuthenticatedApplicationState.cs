@@ -5,7 +5,7 @@ namespace DravoDex.Bootstrapper
 
     using GalaSoft.MvvmLight.Messaging;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using DorlaBex.MediaLoader.Contracts;
     using DorlaBex.MediaLoader.Core;

@@ -9,7 +9,8 @@ using System.Windows;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using NHibernate;
 using DorlaBex.Callezo.Core;
 using DorlaBex.MediaLoader.Contracts;
@@ -58,7 +59,7 @@ namespace DravoDex.Bootstrapper
 
 		public void RequestTerminateApplication()
 		{
-			HandleTerminateRequestMessage(TerminateRequest.Terminate);
+			HandleTerminateRequestMessage(TerminateRequest.TerminateApplication);
 		}
 
 		/// <summary>
@@ -120,11 +121,11 @@ namespace DravoDex.Bootstrapper
 				return;
 			}
 			// termination request overrides state transition requests
-			if (result == TerminateRequest.Terminate)
+			if (result == TerminateRequest.TerminateApplication)
 			{
 				_terminateRequest = result;
 			}
-			else if (_terminateRequest == TerminateRequest.SelectStation && result == TerminateRequest.SignOut)
+			else if (_terminateRequest == TerminateRequest.SwitchStation && result == TerminateRequest.SignOut)
 			{
 				_terminateRequest = result;
 			}
@@ -148,20 +149,20 @@ namespace DravoDex.Bootstrapper
 				// request registers the handler again.
 				messenger.Unregister<TerminateRunningStationResult>(this, HandleTerminateRunningStationResultMessage);
 				var dispatcher = _container.Resolve<Dispatcher>();
-				if (result == TerminateRunningStationResult.Cancel)
+				if (result == TerminateRunningStationResult.ReturnToStation)
 				{
 					// Cancel only returns to the management view. Loading is not repeated, because
 					// the ManageStationView registration is a singleton.
 					dispatcher.BeginInvoke((Action) TransitionToManagingState);
 				}
-				else if (result == TerminateRunningStationResult.Proceed || result == TerminateRunningStationResult.ForceTerminate)
+				else if (result == TerminateRunningStationResult.RunningOperationsCompleted || result == TerminateRunningStationResult.AbortedRunningOperations)
 				{
 					var orchestrator = _container.Resolve<IApplicationOrchestrator>();
-					if (_terminateRequest == TerminateRequest.Terminate)
+					if (_terminateRequest == TerminateRequest.TerminateApplication)
 					{
 						orchestrator.Terminate();
 					}
-					else if (_terminateRequest == TerminateRequest.SelectStation)
+					else if (_terminateRequest == TerminateRequest.SwitchStation)
 					{
 						orchestrator.SelectStation(_container.Resolve<IAuthenticationCredentials>());
 					}
@@ -419,7 +420,10 @@ namespace DravoDex.Bootstrapper
         {
             var ex = ErrorGenerator.NullException(container, "container");
             if (ex != null) throw ex;
-            container.RegisterType<TFrom, TTo>(new LifeTimeManager());
+            // The concrete type holds the singleton and the interface maps onto it, so resolving
+            // either gives the one instance.
+            container.RegisterType<TTo>(new LifeTimeManager());
+            container.RegisterType<TFrom, TTo>();
         }
 
         internal static void RegisterTypeAsSingleton<TFrom, TTo>(this IUnityContainer container, string name) where TTo : TFrom

@@ -5,7 +5,7 @@ namespace DravoDex.Bootstrapper
     using System.Globalization;
     using System.Windows;
     using System.Windows.Threading;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using DorlaBex.MediaLoader.Contracts;
 
     /// <summary>

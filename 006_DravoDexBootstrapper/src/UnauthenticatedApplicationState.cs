@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaBex.MediaLoader.Contracts;
 
 namespace DravoDex.Bootstrapper.Contracts
