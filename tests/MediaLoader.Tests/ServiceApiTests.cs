@@ -32,8 +32,10 @@ namespace MediaLoader.Tests
 	}
 
 	/// <summary>
-	/// The Local environment's host is the LocalApiUrl appSettings value of the test's App.config.
+	/// The Local environment's host is the LocalApiUrl appSettings value of the tests' copy of the
+	/// program's app.config.
 	/// </summary>
+	[Collection("Server")]
 	public class ProxyClientFactoryTests
 	{
 		private static readonly string localHost = ConfigurationManager.AppSettings["LocalApiUrl"];
