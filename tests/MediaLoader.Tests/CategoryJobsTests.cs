@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Core;
+using DorlaBex.MediaLoader.ViewModels;
+using GalaSoft.MvvmLight.Messaging;
+using Unity;
+using Xunit;
+
+namespace MediaLoader.Tests
+{
+	/// <summary>
+	/// The library and playlist tabs' jobs beneath the tree's view models (their node view models
+	/// name WPF types, so they can't be made under Mono): the category manager's tree, its
+	/// playlists and custom filters, and export and import through the plug-ins.
+	/// </summary>
+	[Collection("Server")]
+	public class CategoryJobsTests : IClassFixture<CategoryJobsTests.StationWithTracks>
+	{
+		private readonly StationWithTracks station;
+
+		public CategoryJobsTests(StationWithTracks station)
+		{
+			this.station = station;
+		}
+
+		private ICategoryManager Manager
+		{
+			get { return this.station.Session.Container.Resolve<ICategoryManager>(); }
+		}
+
+		[Fact]
+		public void BrowsingTheTreeListsEachNodesTracks()
+		{
+			var all = this.station.Tracks.Select(x => x.MediaItemId).OrderBy(x => x).ToList();
+
+			Assert.Equal(new[] { "Shared Playlists", "Filters", "Grouped Filters", "Station Playlists (101)" }, this.Manager.CategoryTree.RootNodes.Select(x => x.Category.Name));
+			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("All Media").MediaItems));
+			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("1 day").MediaItems));
+			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("15 seconds or less").MediaItems));
+			Assert.Empty(this.Node<ICategoryTreeNodeWithMediaItems>("1 hour and longer").MediaItems);
+			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("Music [MUS]").MediaItems));
+			Assert.Empty(this.Node<ICategoryTreeNodeWithMediaItems>("Jingle [JIN]").MediaItems);
+
+			var byArtist = this.Node<IGroupedFilterCategoryTreeNode<string>>("By Artist");
+			Assert.Equal(new[] { string.Empty, "Beta Band", "Echo Crew" }, byArtist.GroupByValues);
+			Assert.Equal(new[] { "7 Seas", "Alpha Song" }, Titles(byArtist.GetItemsForGroupByValue("Beta Band")));
+			Assert.Equal(new[] { "7 Seas", "Alpha Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<string>>("By Artist (A to Z)").GetItemsForGroupByValue("B")));
+			var byTitleAZ = this.Node<IGroupedFilterCategoryTreeNode<string>>("By Title (A to Z)");
+			Assert.Equal(new[] { "7 Seas" }, Titles(byTitleAZ.GetItemsForGroupByValue("0-9")));
+			Assert.Equal(new[] { "Delta Song" }, Titles(byTitleAZ.GetItemsForGroupByValue("D")));
+			Assert.Equal(new[] { "Delta Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<string>>("By Album (A to Z)").GetItemsForGroupByValue("F")));
+			Assert.Equal(new[] { "Alpha Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<string>>("By Title").GetItemsForGroupByValue("Alpha Song")));
+			Assert.Equal(new[] { "7 Seas", "Alpha Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<string>>("By Album").GetItemsForGroupByValue("Gamma")));
+			Assert.Equal(new[] { "7 Seas", "Alpha Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<int>>("By Year").GetItemsForGroupByValue(2001)));
+			Assert.Equal(new[] { "Delta Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<int>>("By BPM").GetItemsForGroupByValue(90)));
+			var byGenre = this.Node<IGroupedFilterCategoryTreeNode<IGenreReadOnly>>("By Genre");
+			Assert.Equal(new[] { "<none>", "Jazz", "Rock" }, byGenre.GroupByValues.Select(x => x.Name));
+			Assert.Equal(new[] { "7 Seas", "Alpha Song" }, Titles(byGenre.GetItemsForGroupByValue(byGenre.GroupByValues.Single(x => x.Name == "Rock"))));
+			var byMediaType = this.Node<IGroupedFilterCategoryTreeNode<IMediaTypeReadOnly>>("By Media Type");
+			Assert.Equal(3, byMediaType.GetItemsForGroupByValue(byMediaType.GroupByValues.Single(x => x.TypeCode == "MUS")).Count());
+			var byMood = this.Node<IGroupedFilterCategoryTreeNode<IMoodReadOnly>>("By Mood");
+			Assert.Equal(3, byMood.GetItemsForGroupByValue(byMood.GroupByValues.First()).Count());
+
+			var example = (IPlaylistCategory)this.Node<ICategoryTreeNode>("Example Playlist").Category;
+			Assert.Equal(0, example.Count);
+		}
+
+		private T Node<T>(string name) where T : class, ICategoryTreeNode
+		{
+			var node = this.Manager.CategoryTree.TreeNodes.Single(x => x.Category.Name == name);
+			Assert.IsAssignableFrom<T>(node);
+			return (T)node;
+		}
+
+		private static List<Guid> Ids(IEnumerable<IMediaItemReadOnly> items)
+		{
+			return items.Select(x => x.MediaItemId).OrderBy(x => x).ToList();
+		}
+
+		private static List<string> Titles(IEnumerable<IMediaItemReadOnly> items)
+		{
+			return items.Select(x => x.Title).OrderBy(x => x, StringComparer.Ordinal).ToList();
+		}
+
+		/// <summary>A loaded station whose library holds three tagged tracks, added as the library's add job adds them.</summary>
+		public sealed class StationWithTracks : IDisposable
+		{
+			public StationWithTracks()
+			{
+				this.Session = StationSession.Load(101);
+				var folder = Directory.CreateDirectory(Path.Combine(this.Session.Folder.FullName, "music"));
+				var files = new[]
+				{
+					Track(folder, "alpha.mp3", "Alpha Song", "Beta Band", "Gamma", "Rock", 2001, 120),
+					Track(folder, "delta.mp3", "Delta Song", "Echo Crew", "Foxtrot", "Jazz", 1999, 90),
+					Track(folder, "seas.mp3", "7 Seas", "Beta Band", "Gamma", "Rock", 2001, 120),
+				};
+				var library = (IMediaItemLibraryAdvanced)this.Session.Container.Resolve<IMediaItemLibrary>();
+				this.Tracks = library.AddMediaLocationsAsync(files.Select(x => new MediaLocationInfo(x))).Items.ToList();
+				Assert.Equal(3, this.Tracks.Count);
+			}
+
+			internal StationSession Session { get; private set; }
+
+			public List<IMediaItemReadOnly> Tracks { get; private set; }
+
+			public IMediaItemReadOnly Track(string title)
+			{
+				return this.Tracks.Single(x => x.Title == title);
+			}
+
+			public void Dispose()
+			{
+				this.Session.Dispose();
+			}
+
+			internal static string Track(DirectoryInfo folder, string name, string title, string artist, string album, string genre, uint year, uint bpm)
+			{
+				var path = Path.Combine(folder.FullName, name);
+				WriteSilentMp3(path);
+				using (var tagged = TagLib.File.Create(path))
+				{
+					tagged.Tag.Title = title;
+					tagged.Tag.Performers = new[] { artist };
+					tagged.Tag.Album = album;
+					tagged.Tag.Genres = new[] { genre };
+					tagged.Tag.Year = year;
+					tagged.Tag.BeatsPerMinute = bpm;
+					tagged.Save();
+				}
+
+				return path;
+			}
+
+			/// <summary>Twenty silent MPEG-1 Layer III frames.</summary>
+			private static void WriteSilentMp3(string path)
+			{
+				var frame = new byte[417];
+				frame[0] = 0xFF;
+				frame[1] = 0xFB;
+				frame[2] = 0x90;
+				frame[3] = 0x64;
+				using (var stream = File.Create(path))
+				{
+					for (int i = 0; i < 20; i++)
+					{
+						stream.Write(frame, 0, frame.Length);
+					}
+				}
+			}
+		}
+	}
+}
