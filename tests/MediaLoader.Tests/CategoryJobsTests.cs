@@ -68,6 +68,30 @@ namespace MediaLoader.Tests
 			Assert.Equal(0, example.Count);
 		}
 
+		/// <summary>
+		/// Moving a track to another artist's group (the grouped category's own edit, as a drop
+		/// on a group does) writes the artist, and the groups follow the library's update.
+		/// </summary>
+		[Fact]
+		public void AGroupedFilterRegroupsWhenATracksArtistChanges()
+		{
+			var byArtist = this.Node<IGroupedFilterCategoryTreeNode<string>>("By Artist");
+			var category = (IGroupedFilterCategoryEdit<string>)byArtist.Category;
+			var changes = 0;
+			category.Changed += (sender, e) => changes++;
+			var delta = this.station.Track("Delta Song");
+
+			category.Add("Zulu", new[] { delta });
+			StationSession.WaitUntil(() => byArtist.GroupByValues.Contains("Zulu"), "the new artist's group");
+			Assert.DoesNotContain("Echo Crew", byArtist.GroupByValues);
+			Assert.Equal(new[] { "Delta Song" }, Titles(byArtist.GetItemsForGroupByValue("Zulu")));
+			Assert.Equal(new[] { "Delta Song" }, Titles(this.Node<IGroupedFilterCategoryTreeNode<string>>("By Artist (A to Z)").GetItemsForGroupByValue("Z")));
+			Assert.True(changes > 0);
+
+			category.Add("Echo Crew", new[] { delta });
+			StationSession.WaitUntil(() => !byArtist.GroupByValues.Contains("Zulu"), "the track back in its group");
+		}
+
 		private T Node<T>(string name) where T : class, ICategoryTreeNode
 		{
 			var node = this.Manager.CategoryTree.TreeNodes.Single(x => x.Category.Name == name);
@@ -90,7 +114,7 @@ namespace MediaLoader.Tests
 		{
 			public StationWithTracks()
 			{
-				this.Session = StationSession.Load(101);
+				this.Session = LoadWhenThePortIsFree();
 				var folder = Directory.CreateDirectory(Path.Combine(this.Session.Folder.FullName, "music"));
 				var files = new[]
 				{
@@ -115,6 +139,23 @@ namespace MediaLoader.Tests
 			public void Dispose()
 			{
 				this.Session.Dispose();
+			}
+
+			/// <summary>Tests of other worktrees may hold the stand-in's port for a while.</summary>
+			private static StationSession LoadWhenThePortIsFree()
+			{
+				var deadline = DateTime.UtcNow.AddMinutes(10);
+				while (true)
+				{
+					try
+					{
+						return StationSession.Load(101);
+					}
+					catch (System.Net.Sockets.SocketException) when (DateTime.UtcNow < deadline)
+					{
+						System.Threading.Thread.Sleep(2000);
+					}
+				}
 			}
 
 			internal static string Track(DirectoryInfo folder, string name, string title, string artist, string album, string genre, uint year, uint bpm)
