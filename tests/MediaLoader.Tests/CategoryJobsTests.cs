@@ -92,6 +92,80 @@ namespace MediaLoader.Tests
 			StationSession.WaitUntil(() => !byArtist.GroupByValues.Contains("Zulu"), "the track back in its group");
 		}
 
+		/// <summary>
+		/// The playlist tab's jobs as its commands call the core: a folder and a playlist made,
+		/// tracks added at the bottom (the add-to-playlist dialog's call, whose own test is
+		/// AddToPlaylistDialogTests), reordered, deduplicated, removed,
+		/// queued and cleared, the playlist renamed and the folder deleted.
+		/// </summary>
+		[Fact]
+		public void PlaylistsAreMadeFilledOrderedQueuedAndDeleted()
+		{
+			var container = this.station.Session.Container;
+			var root = this.Node<IPlaylistCategoryFolderTreeNode>("Shared Playlists");
+			var folder = root.CreateFolder("Mixes");
+			var node = folder.CreatePlaylist("Evening");
+			var playlist = (IPlaylistCategory)node.Category;
+			Assert.Contains(folder, root.Children);
+			Assert.Contains(node, folder.Children);
+
+			playlist.AddToBottom(new[] { "Alpha Song", "Delta Song", "7 Seas" }.Select(this.station.Track).ToList());
+			Assert.Equal(new[] { "Alpha Song", "Delta Song", "7 Seas" }, InOrder(playlist));
+
+			playlist.SortBy(SortField.Title);
+			Assert.Equal(new[] { "7 Seas", "Alpha Song", "Delta Song" }, InOrder(playlist));
+			playlist.Reverse();
+			Assert.Equal(new[] { "Delta Song", "Alpha Song", "7 Seas" }, InOrder(playlist));
+			playlist.MoveToTop(Items(playlist, "7 Seas"));
+			Assert.Equal(new[] { "7 Seas", "Delta Song", "Alpha Song" }, InOrder(playlist));
+			playlist.MoveToBottom(Items(playlist, "7 Seas"));
+			Assert.Equal(new[] { "Delta Song", "Alpha Song", "7 Seas" }, InOrder(playlist));
+			playlist.Move(Items(playlist, "7 Seas"), Items(playlist, "Delta Song").Single());
+			Assert.Equal(new[] { "Delta Song", "7 Seas", "Alpha Song" }, InOrder(playlist));
+			container.Resolve<IAsyncCommandManager>().WaitForQueue();
+			Assert.Equal(InOrder(playlist), InOrder((IPlaylistCategory)this.station.ReloadedCategories().FindById(playlist.CategoryId)));
+
+			playlist.Shuffle();
+			Assert.Equal(new[] { "7 Seas", "Alpha Song", "Delta Song" }, InOrder(playlist).OrderBy(x => x, StringComparer.Ordinal));
+			playlist.AddToBottom(new[] { this.station.Track("Alpha Song") });
+			var first = playlist.RetrieveItems().First();
+			playlist.RemoveDuplicates(Enumerable.Empty<IOrderedMediaItem>());
+			Assert.Equal(3, playlist.Count);
+			Assert.Equal(first.OrderedItemId, playlist.TopItem.OrderedItemId);
+			playlist.Remove(new[] { first });
+			Assert.Equal(2, playlist.Count);
+
+			var queue = container.Resolve<IQueuePlaylist>();
+			queue.AddToTop(playlist.RetrieveItems().Select(x => x.Item));
+			queue.AddToBottom(playlist.RetrieveItems().Select(x => x.Item));
+			Assert.Equal(playlist.TopItem.Item.MediaItemId, queue.TopItem.Item.MediaItemId);
+			Assert.Equal(playlist.BottomItem.Item.MediaItemId, queue.BottomItem.Item.MediaItemId);
+			queue.Clear();
+			playlist.Clear();
+			Assert.Equal(0, playlist.Count);
+
+			node.Rename("Late Evening");
+			StationSession.WaitUntil(() => playlist.Name == "Late Evening", "the new name");
+			Assert.Same(playlist, this.Manager.FindByName("late evening"));
+			container.Resolve<IAsyncCommandManager>().WaitForQueue();
+			Assert.Equal(new[] { node }, folder.Children);
+			folder.Delete();
+			Assert.DoesNotContain(folder, root.Children);
+			Assert.Null(this.Manager.FindById(playlist.CategoryId));
+			container.Resolve<IAsyncCommandManager>().WaitForQueue();
+			Assert.Null(this.station.ReloadedCategories().FindById(playlist.CategoryId));
+		}
+
+		private static List<string> InOrder(IPlaylistCategory playlist)
+		{
+			return playlist.Items.Select(x => x.Item.Title).ToList();
+		}
+
+		private static List<IOrderedMediaItem> Items(IPlaylistCategory playlist, string title)
+		{
+			return playlist.Items.Where(x => x.Item.Title == title).ToList();
+		}
+
 		private T Node<T>(string name) where T : class, ICategoryTreeNode
 		{
 			var node = this.Manager.CategoryTree.TreeNodes.Single(x => x.Category.Name == name);
@@ -130,6 +204,19 @@ namespace MediaLoader.Tests
 			internal StationSession Session { get; private set; }
 
 			public List<IMediaItemReadOnly> Tracks { get; private set; }
+
+			/// <summary>The categories as the next start loads them from the station's database.</summary>
+			public ICategoryManager ReloadedCategories()
+			{
+				var container = this.Session.Container;
+				return new DorlaBex.MediaLoader.Core.Categories.CategoryManager(
+					container.Resolve<IMediaItemLibrary>(),
+					container.Resolve<IAsyncCommandManager>(),
+					container.Resolve<DorlaBex.MediaLoader.Core.Persistence.MessagePublisher>(),
+					container.Resolve<NHibernate.ISessionFactory>(),
+					container.Resolve<ISyncRequest>(),
+					this.Session.Station);
+			}
 
 			public IMediaItemReadOnly Track(string title)
 			{

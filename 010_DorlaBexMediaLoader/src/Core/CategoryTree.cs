@@ -85,6 +85,9 @@ namespace DorlaBex.MediaLoader.Core
             while (rowsRemaining.Count > 0)
             {
                 CategoryRow row = rowsRemaining.Dequeue();
+                // Updates (a rename) come here too; a category already in the tree keeps its node.
+                if (TreeNodes.Any(x => x.Category.CategoryId == row.CategoryId))
+                    continue;
                 ICategoryReadOnly category = _categoryManager.FindById(row.CategoryId);
                 ICategoryTreeNode parent =
                     TreeNodes.Where(x => x.Category.CategoryId == row.ParentCategoryId).FirstOrDefault();
