@@ -156,6 +156,40 @@ namespace MediaLoader.Tests
 			Assert.Null(this.station.ReloadedCategories().FindById(playlist.CategoryId));
 		}
 
+		/// <summary>
+		/// Custom filter folders under a station's "Custom Filters" folder (the sample stations
+		/// have none, so the test puts one in the database and loads the categories as the next
+		/// start does): a folder and a filter made, the folder renamed, and after a restart still
+		/// modifiable and deleted with its filter.
+		/// </summary>
+		[Fact]
+		public void CustomFilterFoldersAreAddedRenamedAndDeleted()
+		{
+			var container = this.station.Session.Container;
+			using (var stateless = container.Resolve<NHibernate.ISessionFactory>().OpenStatelessSession())
+			{
+				stateless.Insert(new global::MediaLoader.Model.CategoryRow(Guid.NewGuid(), "Custom Filters", CategoryType.Folder, null, 0));
+			}
+
+			var categories = this.station.ReloadedCategories();
+			var root = (ICustomFilterCategoryFolderTreeNode)categories.CategoryTree.RootNodes.Single(x => x.Category.Name == "Custom Filters");
+			var folder = root.CreateFolder("Favourites");
+			var filter = folder.CreateCustomFilter("Everything");
+			Assert.Equal(3, ((ICategoryTreeNodeWithMediaItems)filter).MediaItems.Count());
+			folder.Rename("Top Picks");
+			StationSession.WaitUntil(() => folder.Category.Name == "Top Picks", "the new name");
+			container.Resolve<IAsyncCommandManager>().WaitForQueue();
+
+			var restarted = this.station.ReloadedCategories();
+			var reloaded = restarted.CategoryTree.TreeNodes.Single(x => x.Category.Name == "Top Picks");
+			Assert.IsAssignableFrom<ICustomFilterCategoryFolderTreeNodeModifiable>(reloaded);
+			Assert.IsAssignableFrom<ICustomFilterCategory>(reloaded.Children.Single().Category);
+			((ICategoryTreeNodeModifiable)reloaded).Delete();
+			Assert.Null(restarted.FindByName("Everything"));
+			container.Resolve<IAsyncCommandManager>().WaitForQueue();
+			Assert.DoesNotContain(this.station.ReloadedCategories().CategoryTree.TreeNodes, x => x.Category.Name == "Top Picks" || x.Category.Name == "Everything");
+		}
+
 		private static List<string> InOrder(IPlaylistCategory playlist)
 		{
 			return playlist.Items.Select(x => x.Item.Title).ToList();

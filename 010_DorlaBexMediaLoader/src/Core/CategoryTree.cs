@@ -287,6 +287,9 @@ namespace DorlaBex.MediaLoader.Core
 
                 if (rootNodeName == "Custom Filters")
                 {
+                    if (category.IsModifiable)
+                        return new CustomFilterCategoryFolderTreeNodeModifiable(_categoryManager, category, children);
+
                     return new CustomFilterCategoryFolderTreeNode(
                         _categoryManager, category, children);
                 }
