@@ -190,6 +190,39 @@ namespace MediaLoader.Tests
 			Assert.DoesNotContain(this.station.ReloadedCategories().CategoryTree.TreeNodes, x => x.Category.Name == "Top Picks" || x.Category.Name == "Everything");
 		}
 
+		/// <summary>
+		/// Export writes the playlist through the M3U8 writer plug-in; import reads a WSX playlist
+		/// through its reader plug-in, adds the tracks new to the library, and puts them all in the
+		/// playlist in the file's order.
+		/// </summary>
+		[Fact]
+		public void PlaylistsAreExportedToM3u8AndImportedFromWsx()
+		{
+			var container = this.station.Session.Container;
+			var library = container.Resolve<IMediaItemLibrary>();
+			var root = this.Node<IPlaylistCategoryFolderTreeNode>("Shared Playlists");
+			var playlist = (IPlaylistCategory)root.CreatePlaylist("Imported").Category;
+			var folder = Directory.CreateDirectory(Path.Combine(this.station.Session.Folder.FullName, "import"));
+			StationWithTracks.Track(folder, "kilo.mp3", "Kilo", "Lima", "Mike", "Pop", 2010, 100);
+			StationWithTracks.Track(folder, "oscar.mp3", "Oscar", "Papa", "Quebec", "Pop", 2011, 110);
+			var wsx = Path.Combine(folder.FullName, "import.wsx");
+			File.WriteAllText(wsx, "<?wsx version=\"1.0\"?><smil><media src=\"oscar.mp3\"/><media src=\"" + this.station.Track("Delta Song").MediaLocation + "\"/><media src=\"kilo.mp3\"/></smil>");
+
+			playlist.InsertPlaylists(new[] { new MediaLocationInfo(wsx) }, playlist.BottomItem);
+
+			Assert.Equal(new[] { "Oscar", "Delta Song", "Kilo" }, InOrder(playlist));
+			Assert.Equal(5, library.RetrieveAll().Count());
+			var m3u8 = new FileInfo(Path.Combine(folder.FullName, "export.m3u8"));
+			container.Resolve<IPlaylistWriter>().WritePlaylist(m3u8, playlist.RetrieveItems().Select(x => x.Item));
+			Assert.Equal(
+				new[] { "#Papa - Oscar", Path.Combine(folder.FullName, "oscar.mp3"), "#Echo Crew - Delta Song", this.station.Track("Delta Song").MediaLocation, "#Lima - Kilo", Path.Combine(folder.FullName, "kilo.mp3") },
+				File.ReadAllLines(m3u8.FullName));
+
+			root.Children.OfType<ICategoryTreeNodeModifiable>().Single(x => x.Category == playlist).Delete();
+			library.Delete(playlist.RetrieveItems().Select(x => x.Item.MediaItemId).Where(x => !this.station.Tracks.Any(t => t.MediaItemId == x)).ToList());
+			StationSession.WaitUntil(() => library.RetrieveAll().Count() == 3, "the imported tracks out of the library");
+		}
+
 		private static List<string> InOrder(IPlaylistCategory playlist)
 		{
 			return playlist.Items.Select(x => x.Item.Title).ToList();

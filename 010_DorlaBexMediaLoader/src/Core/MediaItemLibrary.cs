@@ -533,7 +533,16 @@ namespace DorlaBex.MediaLoader.Core
                     {
                         // A location repeated within this add is stored and handed out once.
                         if (existing != null)
+                        {
+                            // Items go out in the locations' order (a playlist's order), so the
+                            // new items before this one are stored first.
+                            if (pending.Count > 0)
+                            {
+                                StoreNewItems(pending, known, results);
+                                pending = new List<MediaItemInfo>();
+                            }
                             results.Add(existing);
+                        }
                         continue;
                     }
 
