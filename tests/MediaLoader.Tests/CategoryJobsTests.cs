@@ -223,6 +223,25 @@ namespace MediaLoader.Tests
 			StationSession.WaitUntil(() => library.RetrieveAll().Count() == 3, "the imported tracks out of the library");
 		}
 
+		/// <summary>
+		/// The names the category code refuses (it has no InvalidItemNameException of its own;
+		/// that one is the schedule's): a blank name or another category's name, in any case; a new
+		/// category with a taken name is numbered, and a name over 100 characters is cut.
+		/// </summary>
+		[Fact]
+		public void CategoryNamesInUseOrBlankAreRefused()
+		{
+			var root = this.Node<IPlaylistCategoryFolderTreeNode>("Shared Playlists");
+			var node = root.CreatePlaylist("Drive Time");
+
+			Assert.False(node.CanRename("   "));
+			Assert.False(node.CanRename("example playlist"));
+			Assert.True(node.CanRename(" Drive Time "));
+			Assert.Throws<InvalidOperationException>(() => node.Rename("Example Playlist"));
+			Assert.Equal("drive time (1)", root.CreatePlaylist("drive time").Category.Name);
+			Assert.Equal(new string('x', 100), root.CreatePlaylist(new string('x', 150)).Category.Name);
+		}
+
 		private static List<string> InOrder(IPlaylistCategory playlist)
 		{
 			return playlist.Items.Select(x => x.Item.Title).ToList();
