@@ -393,6 +393,7 @@ namespace DravoDex.Bootstrapper
 			container.RegisterTypeAsSingleton<SharedSettingManager>();
 			container.RegisterTypeAsSingleton<IOperationMonitorManager, DravoDexOperationMonitorManager>();
 			container.RegisterTypeAsSingleton<IApplicationUpdater, ApplicationUpdater>();
+			container.RegisterTypeAsSingleton<IApplicationUpdateBase, ApplicationSignInUpdateMonitor>();
 			container.RegisterTypeAsSingleton<IAsyncCommandManager, AsyncCommandManager>();
 			container.RegisterTypeAsSingleton<UnitOfWorkFactory>();
 			container.RegisterTypeAsSingleton<MessagePublisher>();

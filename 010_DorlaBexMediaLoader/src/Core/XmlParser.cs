@@ -14,8 +14,8 @@ namespace DorlaBex.MediaLoader.Core
         }
 
         /// <summary>
-        /// Returns an empty string when the file does not exist. Other failures still throw, such
-        /// as malformed XML.
+        /// Returns an empty string when the file or its folder does not exist. Other failures still
+        /// throw, such as malformed XML.
         /// </summary>
         public string ReadXmlElement(string xmlPath)
         {
@@ -34,6 +34,9 @@ namespace DorlaBex.MediaLoader.Core
                 }
             }
             catch (FileNotFoundException)
+            {
+            }
+            catch (DirectoryNotFoundException)
             {
             }
 
