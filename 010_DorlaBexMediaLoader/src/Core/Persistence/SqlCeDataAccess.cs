@@ -30,6 +30,7 @@ namespace DorlaBex.MediaLoader.Core.Persistence
             {
                 cfg.SetProperty(Environment.Dialect, "NHibernate.Dialect.SQLiteDialect");
                 cfg.SetProperty(Environment.ConnectionDriver, "NHibernate.Driver.SqlServerCeDriver");
+                cfg.SetProperty(Environment.SqlExceptionConverter, typeof(SqlCeExceptionConverter).AssemblyQualifiedName);
                 cfg.AddAssembly(typeof(global::MediaLoader.Model.MediaItem).Assembly);
             }
 
