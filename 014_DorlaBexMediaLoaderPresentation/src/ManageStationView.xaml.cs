@@ -27,6 +27,11 @@ namespace DorlaBex.MediaLoader.Presentation
             this.JumpToSearchCommand = new RelayCommand(this.JumpToSearchOperation);
             this.JumpToScheduleCommand = new RelayCommand(this.JumpToScheduleOperation);
             this.JumpToHealthCommand = new RelayCommand(this.JumpToHealthOperation);
+
+            // Leaving the station goes through the station state, which asks first while
+            // operations still run.
+            this.SwitchStationCommand = new RelayCommand(() => messenger.Send(TerminateRequest.SwitchStation));
+            this.SignOutCommand = new RelayCommand(() => messenger.Send(TerminateRequest.SignOut));
         }
                
         #region Methods
@@ -113,6 +118,12 @@ namespace DorlaBex.MediaLoader.Presentation
         public ICommand JumpToSearchCommand { get; private set; }
         public ICommand JumpToScheduleCommand { get; private set; }
         public ICommand JumpToHealthCommand { get; private set; }
+
+        /// <summary>
+        /// Ask the station state to return to the station list, or to sign out.
+        /// </summary>
+        public ICommand SwitchStationCommand { get; private set; }
+        public ICommand SignOutCommand { get; private set; }
 
         /// <summary>
         /// Each jump operation only selects its tab, so a jump command always works without
