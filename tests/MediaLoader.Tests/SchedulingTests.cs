@@ -166,10 +166,19 @@ namespace MediaLoader.Tests
 					Assert.Throws<InvalidItemNameException>(() => edit.SeparationRuleManager.Create("Talk"));
 				}
 
-				// Opened again for editing, the rule keeps its own name as unique.
-				messenger.Send(new SeparationRuleEditMessage(saved.SeparationRuleId));
+				// The list is made after the save: under Mono its set-changed handler (WPF's
+				// Application) can't run. Opened again from it, the rule keeps its own name as
+				// unique; "No Rules" is not offered for editing.
+				var list = new SeparationRuleReadOnlyCollectionViewModel();
+				var listed = list.SeparationRules.Single(r => r.SeparationRuleId == saved.SeparationRuleId);
+				Assert.False(list.EditCommand.CanExecute(list.SeparationRules.Single(r => r.Name == "No Rules")));
+				Assert.True(list.EditCommand.CanExecute(listed));
+				list.EditCommand.Execute(listed);
 				Assert.Equal("Talk", editor.Name);
 				Assert.True(editor.IsNameUniqueAndNotEmpty);
+				editor.CancelCommand.Execute(null);
+				list.CreateCommand.Execute(null);
+				Assert.Equal("New Rule 0", editor.Name);
 				editor.CancelCommand.Execute(null);
 				editor.Cleanup();
 			}
@@ -251,6 +260,16 @@ namespace MediaLoader.Tests
 				playlist.PlaylistTaskAction = PlaylistTaskActionType.AddToBottomOfQueue;
 				editor.SaveCommand.Execute(null);
 				Assert.Equal("Add Playlist 'Example Playlist' to bottom of Queue", schedule.Tasks.Single(t => t.TaskId == saved.TaskId).Summary);
+
+				// The list (made after the saves, as its set-changed handler needs WPF) opens the
+				// editor on a new name and offers no system task for editing.
+				var list = new TaskReadOnlyCollectionViewModel();
+				Assert.False(list.EditCommand.CanExecute(list.Tasks.Single(t => t.Description == "Start Station task")));
+				Assert.True(list.EditCommand.CanExecute(list.Tasks.Single(t => t.TaskId == saved.TaskId)));
+				list.CreateCommand.Execute(null);
+				Assert.Equal("New Task 0", editor.Description);
+				editor.CancelCommand.Execute(null);
+				Assert.DoesNotContain(schedule.Tasks, t => t.Description == "New Task 0");
 				editor.Cleanup();
 			}
 		}
