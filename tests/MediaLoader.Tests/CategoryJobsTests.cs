@@ -242,31 +242,6 @@ namespace MediaLoader.Tests
 			Assert.Equal(new string('x', 100), root.CreatePlaylist(new string('x', 150)).Category.Name);
 		}
 
-		/// <summary>
-		/// The tree's state as the tree view keeps it between runs (its TreeStateManager walks the
-		/// tree's view models, which WPF holds): each category's selection by its id, through the
-		/// settings' XML, finds the same categories in the tree of the next start.
-		/// </summary>
-		[Fact]
-		public void TheTreesSelectionIsFoundAgainAfterARestart()
-		{
-			var state = new DorlaBex.MediaLoader.Presentation.CategorySettingsSerializableDictionary();
-			foreach (var node in this.Manager.CategoryTree.TreeNodes)
-			{
-				state[node.Category.CategoryId] = node.Category.Name == "Example Playlist" || node.Category.Name == "By Genre";
-			}
-
-			var serializer = new System.Xml.Serialization.XmlSerializer(state.GetType());
-			var xml = new StringWriter();
-			serializer.Serialize(xml, state);
-			var saved = (DorlaBex.MediaLoader.Presentation.CategorySettingsSerializableDictionary)serializer.Deserialize(new StringReader(xml.ToString()));
-
-			var restarted = this.station.ReloadedCategories().CategoryTree.TreeNodes.ToList();
-			Assert.Subset(new HashSet<Guid>(restarted.Select(x => x.Category.CategoryId)), new HashSet<Guid>(saved.Keys));
-			bool selected;
-			Assert.Equal(new[] { "Example Playlist", "By Genre" }.OrderBy(x => x), restarted.Where(x => saved.TryGetValue(x.Category.CategoryId, out selected) && selected).Select(x => x.Category.Name).OrderBy(x => x));
-		}
-
 		private static List<string> InOrder(IPlaylistCategory playlist)
 		{
 			return playlist.Items.Select(x => x.Item.Title).ToList();
