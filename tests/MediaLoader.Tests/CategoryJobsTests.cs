@@ -274,7 +274,7 @@ namespace MediaLoader.Tests
 		{
 			public StationWithTracks()
 			{
-				this.Session = LoadWhenThePortIsFree();
+				this.Session = StationSession.Load(101);
 				var folder = Directory.CreateDirectory(Path.Combine(this.Session.Folder.FullName, "music"));
 				var files = new[]
 				{
@@ -312,23 +312,6 @@ namespace MediaLoader.Tests
 			public void Dispose()
 			{
 				this.Session.Dispose();
-			}
-
-			/// <summary>Tests of other worktrees may hold the stand-in's port for a while.</summary>
-			private static StationSession LoadWhenThePortIsFree()
-			{
-				var deadline = DateTime.UtcNow.AddMinutes(10);
-				while (true)
-				{
-					try
-					{
-						return StationSession.Load(101);
-					}
-					catch (System.Net.Sockets.SocketException) when (DateTime.UtcNow < deadline)
-					{
-						System.Threading.Thread.Sleep(2000);
-					}
-				}
 			}
 
 			internal static string Track(DirectoryInfo folder, string name, string title, string artist, string album, string genre, uint year, uint bpm)
