@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
-using DorlaBex.MediaLoader.ViewModels;
-using GalaSoft.MvvmLight.Messaging;
 using Unity;
 using Xunit;
 
