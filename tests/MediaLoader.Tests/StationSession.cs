@@ -83,9 +83,17 @@ namespace MediaLoader.Tests
 		public static StationSession Load(int stationId = 101)
 		{
 			var session = Start();
-			session.SignIn();
-			session.LoadStation(stationId);
-			return session;
+			try
+			{
+				session.SignIn();
+				session.LoadStation(stationId);
+				return session;
+			}
+			catch
+			{
+				session.Dispose();
+				throw;
+			}
 		}
 
 		/// <summary>The container of the sign-in screen, as UnauthenticatedApplicationState builds it.</summary>

@@ -15,7 +15,8 @@ namespace MediaLoader.Tests
 		public void TraceMessageReachesLog4Net()
 		{
 			var appender = new MemoryAppender();
-			BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(Log4NetTraceListener).Assembly), appender);
+			var repository = log4net.LogManager.GetRepository(typeof(Log4NetTraceListener).Assembly);
+			BasicConfigurator.Configure(repository, appender);
 			var listener = new Log4NetTraceListener();
 			Trace.Listeners.Add(listener);
 			try
@@ -25,6 +26,7 @@ namespace MediaLoader.Tests
 			finally
 			{
 				Trace.Listeners.Remove(listener);
+				repository.ResetConfiguration();
 			}
 
 			Assert.Contains(appender.GetEvents(), e => e.RenderedMessage == "station loaded" && e.LoggerName == typeof(Log4NetTraceListener).FullName);
