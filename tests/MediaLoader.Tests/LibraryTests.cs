@@ -181,6 +181,7 @@ namespace MediaLoader.Tests
 			Assert.Equal("JIN", saved.MediaType.TypeCode);
 			Assert.Equal(80, this.Library.Edit(new[] { saved.MediaItemId }).MediaItems.Single().Weight);
 			Assert.False(editor.IsVisible);
+			editor.Cleanup();
 		}
 
 		/// <summary>
@@ -205,6 +206,7 @@ namespace MediaLoader.Tests
 
 			Assert.Equal(60, this.Library.Edit(new[] { track.MediaItemId }).MediaItems.Single().Weight);
 			Assert.Equal("Kept Title", this.Library.RetrieveItem(track.MediaItemId).Title);
+			editor.Cleanup();
 		}
 
 		/// <summary>
@@ -240,6 +242,7 @@ namespace MediaLoader.Tests
 			}
 
 			editor.SaveCommand.Execute(null);
+			editor.Cleanup();
 
 			StationSession.WaitUntil(() => this.Library.RetrieveItem(track.MediaItemId).Moods.Any(), "the saved moods");
 			var saved = this.Library.RetrieveItem(track.MediaItemId);
@@ -250,8 +253,8 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
-		/// Removing tracks deletes them from the library and its database, and takes them off
-		/// the upload queue.
+		/// Removing tracks deletes them from the library and its database, from the playlists
+		/// that hold them, and takes them off the upload queue.
 		/// </summary>
 		[Fact]
 		public void RemovingTracksDeletesThemAndTheirUploads()
@@ -261,6 +264,9 @@ namespace MediaLoader.Tests
 			var tracks = this.fixture.AddTracks("Remove One", "Remove Two", "Keep Three");
 			var removed = tracks.Take(2).Select(x => x.MediaItemId).ToList();
 			StationSession.WaitUntil(() => uploads.ReadAll().Count(x => removed.Contains(x.MediaItemId)) == 2, "the new tracks on the upload queue");
+			var playlist = (IPlaylistCategory)this.fixture.Session.Container.Resolve<ICategoryManager>().FindByName("Example Playlist");
+			playlist.Insert(tracks, null);
+			StationSession.WaitUntil(() => playlist.Items.Count(x => tracks.Contains(x.Item)) == 3, "the tracks in the playlist");
 
 			this.Library.Delete(removed);
 
@@ -268,6 +274,7 @@ namespace MediaLoader.Tests
 			Assert.Null(this.Library.RetrieveItem(removed[0]));
 			Assert.Null(this.Library.RetrieveItem(removed[1]));
 			Assert.Equal("Keep Three", this.Library.RetrieveItem(tracks[2].MediaItemId).Title);
+			StationSession.WaitUntil(() => playlist.Items.Count(x => tracks.Contains(x.Item)) == 1, "the playlist without the removed tracks");
 			Assert.DoesNotContain(this.Library.Edit(removed).MediaItems, x => x != null);
 		}
 	}
