@@ -73,7 +73,8 @@ namespace DorlaBex.MediaLoader.ViewModels {
 			// Every single add or remove raises Entries, so a reload raises it once per entry.
 			_entries.CollectionChanged += (s, e) => RaisePropertyChanged(() => Entries);
 
-			// The default limit applies both to the first load and to trimming in AddEntry.
+			// The default limit applies both to the first load and to trimming in AddEntry; outside
+			// design mode the limit is the program's log display count setting.
 			_numberOfEntriesToDisplay = 999;
 			// Design mode gets fixed sample entries, one per level plus a server entry. It
 			// resolves no services and creates no commands, so CopyCommand and SendLogCommand stay
@@ -111,6 +112,7 @@ namespace DorlaBex.MediaLoader.ViewModels {
 			} else {
 				_dispatcher = DependencyInjectionContainer.GetContainer().Resolve<Dispatcher>();
 				_appPaths = DependencyInjectionContainer.GetContainer().Resolve<IApplicationPaths>();
+				_numberOfEntriesToDisplay = DependencyInjectionContainer.GetContainer().Resolve<IMediaLoaderConfiguration>().LogDisplayCount;
 
 				AttachSelectedItemsListCommand = new RelayCommand<IList>(AttachSelectedItemsListOperation);
 				var loggerRepositories = LogManager.GetRepository();

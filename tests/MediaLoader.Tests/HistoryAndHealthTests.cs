@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Core.Persistence;
+using DorlaBex.MediaLoader.ViewModels;
+using MediaLoader.Model;
+using NHibernate;
+using Unity;
+using Xunit;
+
+namespace MediaLoader.Tests
+{
+	/// <summary>
+	/// The history, now playing and health screens. History and server log rows reach the local
+	/// database the way sync delivers them: the rows are written into the station's database and
+	/// the change is published on the core's MessagePublisher under the entity's type, as
+	/// MediaLibrarySynchronizer's table changes are posted after a download (the sync service
+	/// itself is left out here).
+	/// </summary>
+	[Collection("Server")]
+	public class HistoryAndHealthTests
+	{
+		/// <summary>
+		/// HistoryViewModel builds a WPF ListCollectionView, so it can't be made under Mono: the
+		/// test starts at the IHistoryList it reads and does what its queue commands do with the
+		/// selected entries (their played items looked up in the library, queued top or bottom).
+		/// </summary>
+		[Fact]
+		public void HistoryShowsSyncedPlaysAndQueuesThem()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var history = session.Container.Resolve<IHistoryList>();
+				var library = session.Container.Resolve<IMediaItemLibrary>();
+				var queue = session.Container.Resolve<IQueuePlaylist>();
+				var tracks = QueueTests.AddTracks(session, "Played First", "Played Next");
+
+				SyncHistory(session, tracks[0]);
+				SyncHistory(session, tracks[1]);
+				StationSession.WaitUntil(() => history.RetrieveItems().Count() == 2, "the synced plays");
+
+				var newestFirst = history.RetrieveItems().Select(x => new HistoryItemViewModel(x)).OrderByDescending(x => x.DatePlayed).ToList();
+				Assert.Equal(new[] { "Played Next", "Played First" }, newestFirst.Select(x => x.Title));
+				queue.AddToBottom(library.RetrieveItems(newestFirst.Select(x => x.PlayedItemId)).ToList());
+				queue.AddToTop(library.RetrieveItems(newestFirst.Take(1).Select(x => x.PlayedItemId)).ToList());
+				Assert.Equal(new[] { "Played Next", "Played Next", "Played First" }, queue.RetrieveItems().Select(x => x.Item.Title));
+			}
+		}
+
+		[Fact]
+		public void NowPlayingShowsTheLastPlayAndSkipsWhileRunning()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var control = session.Container.Resolve<IStationControl>();
+				var tracks = QueueTests.AddTracks(session, "On Air", "Up Next");
+				session.Container.Resolve<IQueuePlaylist>().AddToTop(new[] { tracks[1] });
+				var viewModel = new CurrentlyPlayingViewModel();
+
+				SyncHistory(session, tracks[0]);
+				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying != null, "the current track");
+				Assert.Equal("On Air", viewModel.CurrentlyPlaying.Title);
+				Assert.Equal("Up Next", viewModel.UpNext.Title);
+				Assert.False(viewModel.SkipCommand.CanExecute(null));
+
+				control.AsyncStart();
+				StationSession.WaitUntil(() => viewModel.IsStationRunning, "the station to run");
+				var onAir = session.Server.Data.Stations.Single(s => s.Id == 101).CurrentTrack;
+				viewModel.SkipCommand.Execute(null);
+				Assert.False(viewModel.SkipCommand.CanExecute(null));
+				StationSession.WaitUntil(() => session.Server.Data.Stations.Single(s => s.Id == 101).CurrentTrack != onAir, "the skip");
+				SyncHistory(session, tracks[1]);
+				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying.Title == "Up Next", "the next track");
+				Assert.True(viewModel.SkipCommand.CanExecute(null));
+				control.AsyncStop();
+			}
+		}
+
+		/// <summary>
+		/// The health view's entries at its start: the program's own log entries (log4net's
+		/// LogEntryAppender, as many as the EventLogEntryDisplayCount setting) and the server's
+		/// entries that sync brought. (Entries arriving later are added through
+		/// Dispatcher.BeginInvoke(delegate, argument), which Mono's WindowsBase lacks.)
+		/// </summary>
+		[Fact]
+		public void HealthShowsTheProgramsAndTheServersLogEntries()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				InitializeLogging();
+				var logger = log4net.LogManager.GetLogger(typeof(HistoryAndHealthTests));
+				var displayCount = session.Container.Resolve<IMediaLoaderConfiguration>().LogDisplayCount;
+				for (int i = 0; i < displayCount; i++)
+				{
+					logger.Info("Older entry " + i);
+				}
+
+				logger.Error("Upload failed for Night Drive");
+				SyncServerLogEntry(session, "Encoder restarted", LogLevel.Warn);
+
+				var viewModel = new HealthViewModel();
+
+				Assert.Equal(displayCount, viewModel.Entries.Count);
+				Assert.Equal(Source.Server, viewModel.Entries.Single(x => x.Message == "Encoder restarted").LogSource);
+				Assert.Equal(Source.Client, viewModel.Entries.Single(x => x.Message == "Upload failed for Night Drive").LogSource);
+				Assert.Equal(viewModel.Entries.OrderByDescending(x => x.LoggedDate), viewModel.Entries);
+			}
+		}
+
+		/// <summary>
+		/// log4net configured from the program's app.config, as the bootstrapper's start does (its
+		/// type initializer reads the entry assembly's paths, which a test host has not got).
+		/// </summary>
+		private static void InitializeLogging()
+		{
+			log4net.Config.XmlConfigurator.Configure();
+		}
+
+		private static ISessionFactory Database(StationSession session)
+		{
+			return session.Container.Resolve<ISessionFactory>();
+		}
+
+		private static void SyncHistory(StationSession session, IMediaItemReadOnly played)
+		{
+			var row = new HistoryItemImmutable(Guid.NewGuid(), played.Artist, played.Title, TimeSpan.FromMinutes(3), played.MediaItemId,
+				session.Station.StationId, 1, null, null, null, null, null, null, null, Guid.Empty, null, null, null, 0);
+			using (var database = Database(session).OpenStatelessSession())
+			{
+				new StatelessRepository<HistoryItemImmutable>(database).Insert(row);
+			}
+
+			session.Container.Resolve<MessagePublisher>().Publish(typeof(IHistoryItemImmutable), new EntityUpdateEvent(DirtyType.Add, new[] { row.HistoryItemId }));
+			Thread.Sleep(20);
+		}
+
+		private static void SyncServerLogEntry(StationSession session, string message, LogLevel level)
+		{
+			var id = Guid.NewGuid();
+			using (var database = Database(session).OpenStatelessSession())
+			using (var transaction = database.BeginTransaction())
+			{
+				database.CreateSQLQuery("INSERT INTO ServerLogEntry (ServerLogEntryId, StationReferenceId, Message, LogEntryLevel, LoggedDate) VALUES (:id, :station, :message, :level, :logged)")
+					.SetParameter("id", id)
+					.SetParameter("station", (long)session.Station.StationId)
+					.SetParameter("message", message)
+					.SetParameter("level", (int)level)
+					.SetParameter("logged", DateTime.UtcNow)
+					.ExecuteUpdate();
+				transaction.Commit();
+			}
+
+			session.Container.Resolve<MessagePublisher>().Publish(typeof(IServerLogEntryReadOnly), new EntityUpdateEvent(DirtyType.Add, new[] { id }));
+		}
+	}
+}

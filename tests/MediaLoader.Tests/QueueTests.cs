@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DorlaBex.MediaLoader.Contracts;
+using DorlaBex.MediaLoader.Core;
+using DorlaBex.MediaLoader.Core.Persistence;
+using Unity;
+using Xunit;
+
+namespace MediaLoader.Tests
+{
+	/// <summary>
+	/// The queue as the queue screen's commands call it. QueueViewModel builds a WPF
+	/// ListCollectionView in its constructor, so it can't be made under Mono: these tests start
+	/// at the IQueuePlaylist it resolves, calling it as its commands do.
+	/// </summary>
+	[Collection("Server")]
+	public class QueueTests
+	{
+		[Fact]
+		public void QueueAddsMovesRemovesAndKeepsItsOrderAcrossAReopen()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var queue = session.Container.Resolve<IQueuePlaylist>();
+				var library = session.Container.Resolve<IMediaItemLibrary>();
+				var tracks = AddTracks(session, "First Song", "Second Song");
+
+				// Add files (AddFilesCommand): these tracks come into the library through its add.
+				queue.Insert(new[] { new MediaLocationInfo(Mp3(session, "Night Drive")), new MediaLocationInfo(Mp3(session, "Day Break")) }, queue.BottomItem);
+				queue.AddToTop(new[] { tracks[0] });
+				queue.AddToBottom(new[] { tracks[1] });
+				Assert.Equal(new[] { "First Song", "Night Drive", "Day Break", "Second Song" }, Titles(queue));
+				Assert.Contains(library.RetrieveAll(), x => x.Title == "Day Break");
+
+				// At a position (a drop after an item), then the moves.
+				queue.Insert(new[] { tracks[1] }, queue.RetrieveItems().First());
+				Assert.Equal(new[] { "First Song", "Second Song", "Night Drive", "Day Break", "Second Song" }, Titles(queue));
+				queue.MoveToBottom(queue.RetrieveItems().Take(1).ToList());
+				queue.MoveToTop(queue.RetrieveItems().Where(x => x.Item.Title == "Day Break").ToList());
+				queue.Move(queue.RetrieveItems().Where(x => x.Item.Title == "Night Drive").ToList(), queue.RetrieveItems().Last());
+				Assert.Equal(new[] { "Day Break", "Second Song", "Second Song", "First Song", "Night Drive" }, Titles(queue));
+
+				queue.Remove(queue.RetrieveItems().Where(x => x.Item.Title == "First Song").ToList());
+				Assert.Equal(new[] { "Day Break", "Second Song", "Second Song", "Night Drive" }, Titles(queue));
+
+				Assert.Equal(Titles(queue), Titles(Reopen(session)));
+			}
+		}
+
+		private static string[] Titles(IOrderedMediaItemList list)
+		{
+			return list.RetrieveItems().Select(x => x.Item.Title).ToArray();
+		}
+
+		/// <summary>
+		/// Waits for the queue's table writes (run on the core's command queue), then reads the
+		/// queue from the station's database through a new session factory.
+		/// </summary>
+		private static IQueuePlaylist Reopen(StationSession session)
+		{
+			var commands = session.Container.Resolve<IAsyncCommandManager>();
+			var written = new ManualResetEvent(false);
+			commands.QuickEnqueue(new ActionCommand(() => written.Set()));
+			Assert.True(written.WaitOne(TimeSpan.FromSeconds(30)), "the queue's writes did not finish");
+
+			var factory = new SessionFactoryLoader(session.Container.Resolve<IDravoDexPaths>(), session.Station.StationId, session.Crypto).SessionFactory;
+			return new QueuePlaylist(session.Container.Resolve<IMediaItemLibrary>(), new AsyncCommandManager(), factory, new MessagePublisher(), session.Container.Resolve<ISyncRequest>());
+		}
+
+		/// <summary>Tracks brought into the station's library through its add.</summary>
+		internal static IMediaItemReadOnly[] AddTracks(StationSession session, params string[] titles)
+		{
+			var library = (IMediaItemLibraryAdvanced)session.Container.Resolve<IMediaItemLibrary>();
+			var added = library.AddMediaLocationsAsync(titles.Select(t => new MediaLocationInfo(Mp3(session, t))).ToList()).Items.ToList();
+			return titles.Select(t => added.Single(x => x.Title == t)).ToArray();
+		}
+
+		internal static string Mp3(StationSession session, string title)
+		{
+			var path = Path.Combine(session.Folder.FullName, title.Replace(' ', '_') + ".mp3");
+			var frame = new byte[417];
+			frame[0] = 0xFF;
+			frame[1] = 0xFB;
+			frame[2] = 0x90;
+			frame[3] = 0x64;
+			using (var stream = File.Create(path))
+			{
+				for (int i = 0; i < 20; i++)
+				{
+					stream.Write(frame, 0, frame.Length);
+				}
+			}
+
+			using (var tagged = TagLib.File.Create(path))
+			{
+				tagged.Tag.Title = title;
+				tagged.Tag.Performers = new[] { "The Examples" };
+				tagged.Save();
+			}
+
+			return path;
+		}
+	}
+}
