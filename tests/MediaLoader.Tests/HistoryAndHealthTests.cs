@@ -111,6 +111,56 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
+		/// Copy puts the selected entries on the clipboard; Send log opens the file browser on the
+		/// program's log file (a stand-in explorer.exe on the PATH records its arguments).
+		/// </summary>
+		[Fact]
+		public void HealthCopiesEntriesAndOpensTheLogFilesFolder()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				InitializeLogging();
+				log4net.LogManager.GetLogger(typeof(HistoryAndHealthTests)).Error("Playlist import failed");
+				var viewModel = new HealthViewModel();
+				viewModel.AttachSelectedItemsListCommand.Execute(viewModel.Entries.Where(x => x.Message == "Playlist import failed").ToList());
+
+				Assert.True(viewModel.CopyCommand.CanExecute(null));
+				viewModel.CopyCommand.Execute(null);
+				StationSession.WaitUntil(() => (ClipboardText() ?? string.Empty).Contains("Playlist import failed"), "the clipboard");
+				Assert.Contains("Error", ClipboardText());
+
+				var bin = Directory.CreateDirectory(Path.Combine(session.Folder.FullName, "bin"));
+				var recorded = Path.Combine(session.Folder.FullName, "explorer-arguments.txt");
+				var explorer = Path.Combine(bin.FullName, "explorer.exe");
+				File.WriteAllText(explorer, "#!/bin/sh\necho \"$@\" > '" + recorded + "'\n");
+				System.Diagnostics.Process.Start("chmod", "+x " + explorer).WaitForExit();
+				var path = Environment.GetEnvironmentVariable("PATH");
+				Environment.SetEnvironmentVariable("PATH", bin.FullName + Path.PathSeparator + path);
+				try
+				{
+					viewModel.SendLogCommand.Execute(null);
+					StationSession.WaitUntil(() => File.Exists(recorded) && File.ReadAllText(recorded).Length > 0, "the file browser");
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("PATH", path);
+				}
+
+				Assert.Equal("/select, " + session.Container.Resolve<IApplicationPaths>().FileLoggerPath.FullName, File.ReadAllText(recorded).Trim());
+			}
+		}
+
+		private static string ClipboardText()
+		{
+			string text = null;
+			var reader = new Thread(() => text = System.Windows.Forms.Clipboard.GetText());
+			reader.SetApartmentState(ApartmentState.STA);
+			reader.Start();
+			reader.Join();
+			return text;
+		}
+
+		/// <summary>
 		/// log4net configured from the program's app.config, as the bootstrapper's start does (its
 		/// type initializer reads the entry assembly's paths, which a test host has not got).
 		/// </summary>
