@@ -6,6 +6,7 @@ using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
 using DorlaBex.MediaLoader.Core.Persistence;
+using DorlaBex.MediaLoader.ViewModels;
 using Unity;
 using Xunit;
 
@@ -47,6 +48,69 @@ namespace MediaLoader.Tests
 				Assert.Equal(new[] { "Day Break", "Second Song", "Second Song", "Night Drive" }, Titles(queue));
 
 				Assert.Equal(Titles(queue), Titles(Reopen(session)));
+			}
+		}
+
+		/// <summary>
+		/// The order rules the move and remove commands rest on: the top moved up or to the top and
+		/// the bottom moved to the bottom stay where they are (the bottom keeps its sort value); removing duplicates keeps the
+		/// selected copy; shuffle keeps the tracks and clear empties the stored queue too.
+		/// </summary>
+		[Fact]
+		public void QueueOrderRules()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var queue = session.Container.Resolve<IQueuePlaylist>();
+				var tracks = AddTracks(session, "A", "B", "C");
+				queue.AddToBottom(new[] { tracks[0], tracks[1], tracks[2] });
+				var bottom = queue.BottomItem.Order;
+
+				queue.Move(new[] { queue.TopItem }, null);
+				queue.MoveToTop(new[] { queue.TopItem });
+				queue.MoveToBottom(new[] { queue.BottomItem });
+				Assert.Equal(new[] { "A", "B", "C" }, Titles(queue));
+				Assert.Equal(bottom, queue.BottomItem.Order);
+
+				queue.AddToBottom(new[] { tracks[0], tracks[1], tracks[0] });
+				var selected = queue.RetrieveItems().ElementAt(3);
+				queue.RemoveDuplicates(new[] { selected });
+				Assert.Equal(new[] { "B", "C", "A" }, Titles(queue));
+				Assert.Equal(selected.OrderedItemId, queue.BottomItem.OrderedItemId);
+
+				queue.Shuffle();
+				Assert.Equal(new[] { "A", "B", "C" }, Titles(queue).OrderBy(x => x));
+				Assert.Equal(Titles(queue), Titles(Reopen(session)));
+				queue.Clear();
+				Assert.Equal(0, queue.Count);
+				Assert.Equal(0, Reopen(session).Count);
+			}
+		}
+
+		/// <summary>
+		/// Export writes the queue's tracks to a playlist file (ExportPlaylistCommand hands them to
+		/// the playlist writer); a queued track's edit (EditSingleItemCommand's message, taken by
+		/// the item editor) shows in the queue.
+		/// </summary>
+		[Fact]
+		public void QueueExportsAPlaylistAndEditsAQueuedTrack()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var queue = session.Container.Resolve<IQueuePlaylist>();
+				var tracks = AddTracks(session, "Export One", "Export Two");
+				queue.AddToBottom(tracks);
+
+				var playlist = new FileInfo(Path.Combine(session.Folder.FullName, "queue.m3u8"));
+				session.Container.Resolve<IPlaylistWriter>().WritePlaylist(playlist, queue.RetrieveItems().Select(i => i.Item));
+				var lines = File.ReadAllLines(playlist.FullName).Where(l => !l.StartsWith("#")).Where(l => l.Length > 0).ToList();
+				Assert.Equal(tracks.Select(t => t.MediaLocation), lines);
+
+				var editor = new ItemInfoEditorViewModel();
+				session.Container.Resolve<GalaSoft.MvvmLight.Messaging.Messenger>().Send(new ItemInfoEditMessage(queue.TopItem.Item));
+				editor.SelectedItem.Title = "Export Renamed";
+				editor.SaveCommand.Execute(null);
+				StationSession.WaitUntil(() => queue.TopItem.Item.Title == "Export Renamed", "the edit in the queue");
 			}
 		}
 
