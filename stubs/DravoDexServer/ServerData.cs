@@ -36,6 +36,16 @@ namespace DravoDexServer
         public MediaStatus Status { get; set; }
 
         /// <summary>
+        /// The uploaded file, with the content type and extension the upload named; null until
+        /// an upload completes.
+        /// </summary>
+        public byte[] File { get; set; }
+
+        public string ContentType { get; set; }
+
+        public string FileExtension { get; set; }
+
+        /// <summary>
         /// Only uploaded items can be played.
         /// </summary>
         public bool IsPlayable

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.ServiceModel;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
+using DravoDex.DravoDexApi.FileUploadService;
 using DravoDex.DravoDexApi.SamVibeClientService;
 
 namespace DravoDexServer
@@ -17,6 +18,8 @@ namespace DravoDexServer
         private ClientDatabaseStore databases;
         private RestEndpoint rest;
         private ServiceHost clientServiceHost;
+        private MediaLocker mediaLocker;
+        private ServiceHost fileUploadServiceHost;
 
         /// <summary>
         /// The users and stations being served, with their state; null while stopped.
@@ -49,6 +52,12 @@ namespace DravoDexServer
                 clientServiceHost = new ServiceHost(new SamVibeClientService(data, databases));
                 clientServiceHost.AddServiceEndpoint(typeof(ISamVibeClientService), Binding(), ServiceAddress("SamVibeClientService", "SamVibeClientService"));
                 clientServiceHost.Open();
+
+                mediaLocker = new MediaLocker(port);
+                mediaLocker.Start();
+                fileUploadServiceHost = new ServiceHost(new FileUploadService(data, mediaLocker));
+                fileUploadServiceHost.AddServiceEndpoint(typeof(IFileUploadService), Binding(), ServiceAddress("FileUploadService", "FileUploadService"));
+                fileUploadServiceHost.Open();
             }
             catch
             {
@@ -73,6 +82,18 @@ namespace DravoDexServer
                 }
 
                 clientServiceHost = null;
+            }
+
+            if (fileUploadServiceHost != null)
+            {
+                fileUploadServiceHost.Abort();
+                fileUploadServiceHost = null;
+            }
+
+            if (mediaLocker != null)
+            {
+                mediaLocker.Dispose();
+                mediaLocker = null;
             }
 
             if (rest != null)

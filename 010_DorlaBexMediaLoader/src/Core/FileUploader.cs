@@ -51,6 +51,7 @@ namespace DorlaBex.MediaLoader.Core
 		private IAsyncWorkerQueueManager<UploadItem> uploadQueue;
 
 		private IUploadQueueRepository uploadQueueRepository;
+		private Guid mediaItemId;
 
 		private bool disposed = false;
 
@@ -246,7 +247,7 @@ namespace DorlaBex.MediaLoader.Core
 
 		public Guid MediaItemId
 		{
-			get { return MediaItemId; }
+			get { return mediaItemId; }
 		}
 
 		public void ClearUploadQueue()
@@ -343,6 +344,7 @@ namespace DorlaBex.MediaLoader.Core
 			IMediaItemReadOnly mediaItem = mediaLibrary.RetrieveItem(item.MediaItemId);
 			if (mediaItem != null)
 			{
+				mediaItemId = item.MediaItemId;
 				
 				
 				try
