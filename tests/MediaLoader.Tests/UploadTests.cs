@@ -44,7 +44,8 @@ namespace MediaLoader.Tests
 
 		/// <summary>
 		/// A full station storage pauses the uploader and keeps the queue, in the client state
-		/// database as a restart reopens it; once there is room, resuming uploads the queue.
+		/// database as a restart reopens it; once there is room, resuming uploads the queue, and a
+		/// track whose file went meanwhile fails for good and leaves the queue.
 		/// </summary>
 		[Fact]
 		public void FullStoragePausesTheUploaderAndKeepsTheQueueUntilResumed()
@@ -71,12 +72,17 @@ namespace MediaLoader.Tests
 						session.Server.Data.Stations.Single(s => s.Id == 101).MaximumStorageSize = 1073741824;
 					}
 
+					var gone = tracks.Keys.First();
+					File.Delete(tracks[gone]);
+
 					var viewModel = new FileUploaderViewModel();
 					viewModel.PauseResumeUploadCommand.Execute(null);
 
 					Assert.False(uploader.Paused);
-					StationSession.WaitUntil(() => tracks.All(t => Uploaded(session, t.Key) != null), "the tracks on the server");
+					StationSession.WaitUntil(() => Uploaded(session, tracks.Keys.Last()) != null, "the track on the server");
 					StationSession.WaitUntil(() => !reopened.ReadAll().Any(), "the queue to empty");
+					Assert.Equal(MediaStatus.Failed, session.Container.Resolve<IMediaItemLibrary>().RetrieveItem(gone).MediaStatus);
+					Assert.Null(Uploaded(session, gone));
 				}
 			}
 			finally
