@@ -81,7 +81,8 @@ namespace MediaLoader.Tests
 					Assert.False(uploader.Paused);
 					StationSession.WaitUntil(() => Uploaded(session, tracks.Keys.Last()) != null, "the track on the server");
 					StationSession.WaitUntil(() => !reopened.ReadAll().Any(), "the queue to empty");
-					Assert.Equal(MediaStatus.Failed, session.Container.Resolve<IMediaItemLibrary>().RetrieveItem(gone).MediaStatus);
+					var library = session.Container.Resolve<IMediaItemLibrary>();
+					StationSession.WaitUntil(() => library.RetrieveItem(gone).MediaStatus == MediaStatus.Failed, "the track to fail");
 					Assert.Null(Uploaded(session, gone));
 				}
 			}
