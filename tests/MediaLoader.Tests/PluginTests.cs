@@ -50,17 +50,7 @@ namespace MediaLoader.Tests
 		[Fact]
 		public void TagReaderReadsTheFileTags()
 		{
-			var song = Path.Combine(folder.FullName, "song.mp3");
-			WriteSilentMp3(song);
-			using (var tagged = TagLib.File.Create(song))
-			{
-				tagged.Tag.Title = "Night Drive";
-				tagged.Tag.Performers = new[] { "The Examples" };
-				tagged.Tag.Album = "Roads";
-				tagged.Tag.Year = 2011;
-				tagged.Tag.BeatsPerMinute = 120;
-				tagged.Save();
-			}
+			var song = MediaFiles.Mp3(Path.Combine(folder.FullName, "song.mp3"), "Night Drive", "The Examples", "Roads", 2011, 120);
 			var info = new MediaItemInfo(song);
 
 			Assert.True(new DefaultTagReaderStrategy().Read(new MediaLocationInfo(song), info));
@@ -76,25 +66,6 @@ namespace MediaLoader.Tests
 		private static IMediaItemReadOnly Item(string title, string artist, string location)
 		{
 			return new TestMediaItem { Title = title, Artist = artist, MediaLocation = location };
-		}
-
-		/// <summary>
-		/// Writes twenty silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, 417 bytes each).
-		/// </summary>
-		private static void WriteSilentMp3(string path)
-		{
-			var frame = new byte[417];
-			frame[0] = 0xFF;
-			frame[1] = 0xFB;
-			frame[2] = 0x90;
-			frame[3] = 0x64;
-			using (var stream = File.Create(path))
-			{
-				for (int i = 0; i < 20; i++)
-				{
-					stream.Write(frame, 0, frame.Length);
-				}
-			}
 		}
 
 		private sealed class TestMediaItem : IMediaItemReadOnly

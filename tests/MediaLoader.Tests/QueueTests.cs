@@ -144,28 +144,7 @@ namespace MediaLoader.Tests
 
 		internal static string Mp3(StationSession session, string title)
 		{
-			var path = Path.Combine(session.Folder.FullName, title.Replace(' ', '_') + ".mp3");
-			var frame = new byte[417];
-			frame[0] = 0xFF;
-			frame[1] = 0xFB;
-			frame[2] = 0x90;
-			frame[3] = 0x64;
-			using (var stream = File.Create(path))
-			{
-				for (int i = 0; i < 20; i++)
-				{
-					stream.Write(frame, 0, frame.Length);
-				}
-			}
-
-			using (var tagged = TagLib.File.Create(path))
-			{
-				tagged.Tag.Title = title;
-				tagged.Tag.Performers = new[] { "The Examples" };
-				tagged.Save();
-			}
-
-			return path;
+			return MediaFiles.Mp3(Path.Combine(session.Folder.FullName, title.Replace(' ', '_') + ".mp3"), title, "The Examples");
 		}
 	}
 }
