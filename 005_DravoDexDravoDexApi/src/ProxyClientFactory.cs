@@ -140,6 +140,7 @@ namespace DravoDex.DravoDexApi
             // must come from the same flag, or the binding would be paired with the other
             // binding's endpoint.
             var client = new SamVibeSyncServiceClient(useWsSyncBinding ? FallbackSyncEndpointConfigurationName : DefaultSyncEndpointConfigurationName);
+            MethodKnownTypesSerializerBehavior.ApplyTo(client.Endpoint.Contract);
             client.Endpoint.Behaviors.Add(new AppVersionHttpEndpointBehavior());
             var wrapper = new DisposableWrapper<ISamVibeSyncService>(client);
 

@@ -53,6 +53,7 @@ namespace DravoDexServer
         {
             Access = new Dictionary<string, ResourcePermissions>(StringComparer.OrdinalIgnoreCase);
             Media = new List<MediaItemRecord>();
+            Library = new StationLibrary();
             CurrentTrack = -1;
         }
 
@@ -87,6 +88,11 @@ namespace DravoDexServer
         public IDictionary<string, ResourcePermissions> Access { get; private set; }
 
         public IList<MediaItemRecord> Media { get; private set; }
+
+        /// <summary>
+        /// The rows of the station's client database that the sync service sends down.
+        /// </summary>
+        public StationLibrary Library { get; private set; }
     }
 
     /// <summary>

@@ -5,7 +5,9 @@ using System.Globalization;
 using System.ServiceModel;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
+using DravoDex.DravoDexApi;
 using DravoDex.DravoDexApi.SamVibeClientService;
+using DravoDex.DravoDexApi.SamVibeSyncService;
 
 namespace DravoDexServer
 {
@@ -17,6 +19,7 @@ namespace DravoDexServer
         private ClientDatabaseStore databases;
         private RestEndpoint rest;
         private ServiceHost clientServiceHost;
+        private ServiceHost syncServiceHost;
 
         /// <summary>
         /// The users and stations being served, with their state; null while stopped.
@@ -49,6 +52,14 @@ namespace DravoDexServer
                 clientServiceHost = new ServiceHost(new SamVibeClientService(data, databases));
                 clientServiceHost.AddServiceEndpoint(typeof(ISamVibeClientService), Binding(), ServiceAddress("SamVibeClientService", "SamVibeClientService"));
                 clientServiceHost.Open();
+
+                // The sync service answers on both endpoints the client switches between.
+                syncServiceHost = new ServiceHost(new SamVibeSyncService(data));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "SamVibeSyncService"));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "wsSamVibeSyncService"));
+                foreach (var endpoint in syncServiceHost.Description.Endpoints)
+                    MethodKnownTypesSerializerBehavior.ApplyTo(endpoint.Contract);
+                syncServiceHost.Open();
             }
             catch
             {
@@ -61,6 +72,20 @@ namespace DravoDexServer
 
         public void Stop()
         {
+            if (syncServiceHost != null)
+            {
+                try
+                {
+                    syncServiceHost.Close();
+                }
+                catch (CommunicationException)
+                {
+                    syncServiceHost.Abort();
+                }
+
+                syncServiceHost = null;
+            }
+
             if (clientServiceHost != null)
             {
                 try

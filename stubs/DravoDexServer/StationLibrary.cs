@@ -1,0 +1,185 @@
+// Stand-in for the service's server (DravoDexServer): this file holds a station's library as the
+// sync service serves it, rows of the client database's tables, each stamped with the change
+// counter of its last change; deleted rows stay as tombstones so their deletion can be sent.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace DravoDexServer
+{
+    /// <summary>
+    /// One row of a library table as the server holds it.
+    /// </summary>
+    public sealed class LibraryRow
+    {
+        public string Table { get; set; }
+
+        /// <summary>
+        /// The row's columns by name, with values of the column types (Guid ids, strings,
+        /// numbers, dates); a missing column is null in the client database.
+        /// </summary>
+        public IDictionary<string, object> Values { get; set; }
+
+        /// <summary>The change counter when the row was added.</summary>
+        public long Created { get; set; }
+
+        /// <summary>The change counter of the row's last change.</summary>
+        public long Changed { get; set; }
+
+        public bool IsDeleted { get; set; }
+    }
+
+    /// <summary>
+    /// A station's library rows with one change counter: every add, change or delete takes the
+    /// next number, and a client that knows up to number N is sent what changed after it.
+    /// </summary>
+    public sealed class StationLibrary
+    {
+        /// <summary>
+        /// The tables of the client database that are synchronized, parents before the tables
+        /// that refer to them, each with its primary key.
+        /// </summary>
+        public static readonly IList<KeyValuePair<string, string[]>> Tables = new[]
+        {
+            Table("MediaType", "MediaTypeId"),
+            Table("Genre", "GenreId"),
+            Table("Mood", "MoodId"),
+            Table("MediaItem", "MediaItemId"),
+            Table("MediaItemGenre", "MediaItemId", "GenreId"),
+            Table("MediaItemMood", "MediaItemId", "MoodId"),
+            Table("Category", "CategoryId"),
+            Table("PlaylistCategoryItem", "ItemId"),
+            Table("QueueItem", "ItemId"),
+            Table("HistoryItem", "HistoryItemId"),
+            Table("SeparationRule", "SeparationRuleId"),
+            Table("Clockwheel", "ClockwheelId"),
+            Table("ClockwheelLineItem", "ClockwheelLineItemId"),
+            Table("Task", "TaskId"),
+            Table("ScheduledEvent", "ScheduledEventId"),
+            Table("ScheduledEventTask", "ScheduledEventTaskId"),
+            Table("SharedSetting", "SharedSettingId"),
+            Table("ServerLogEntry", "ServerLogEntryId")
+        };
+
+        private readonly object locker = new object();
+        private readonly Dictionary<string, LibraryRow> rows = new Dictionary<string, LibraryRow>(StringComparer.OrdinalIgnoreCase);
+        private long changeCounter;
+
+        /// <summary>The number of the last change; 0 while nothing has changed.</summary>
+        public long ChangeCounter
+        {
+            get { lock (locker) { return changeCounter; } }
+        }
+
+        /// <summary>
+        /// The primary key columns of a synchronized table.
+        /// </summary>
+        public static string[] KeyOf(string table)
+        {
+            var found = Tables.FirstOrDefault(x => string.Equals(x.Key, table, StringComparison.OrdinalIgnoreCase));
+            if (found.Value == null)
+                throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "{0} is not a synchronized table.", table), "table");
+
+            return found.Value;
+        }
+
+        /// <summary>
+        /// Adds the row, or replaces the row of the same key (a change); returns its change
+        /// number.
+        /// </summary>
+        public long Put(string table, IDictionary<string, object> values)
+        {
+            var key = RowKey(table, values);
+            lock (locker)
+            {
+                var number = ++changeCounter;
+                LibraryRow row;
+                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
+                {
+                    row = new LibraryRow { Table = TableName(table), Created = number };
+                    rows[key] = row;
+                }
+
+                row.Values = new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase);
+                row.Changed = number;
+                row.IsDeleted = false;
+                return number;
+            }
+        }
+
+        /// <summary>
+        /// Deletes the row with the given key values (in the order of the table's key); returns
+        /// false when there is no such row.
+        /// </summary>
+        public bool Delete(string table, params object[] keyValues)
+        {
+            var keyColumns = KeyOf(table);
+            var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < keyColumns.Length && i < keyValues.Length; i++)
+                values[keyColumns[i]] = keyValues[i];
+
+            var key = RowKey(table, values);
+            lock (locker)
+            {
+                LibraryRow row;
+                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
+                    return false;
+
+                row.Changed = ++changeCounter;
+                row.IsDeleted = true;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The rows changed after the given change number, oldest change first, at most
+        /// batchSize of them (0: all); copies, so the caller may read them outside the lock.
+        /// </summary>
+        public IList<LibraryRow> ChangesSince(long known, uint batchSize)
+        {
+            lock (locker)
+            {
+                var changed = rows.Values
+                    .Where(x => x.Changed > known)
+                    .Where(x => !(x.IsDeleted && x.Created > known)) // never sent, nothing to delete
+                    .OrderBy(x => x.Changed);
+                return (batchSize > 0 ? changed.Take((int)batchSize) : changed)
+                    .Select(x => new LibraryRow
+                    {
+                        Table = x.Table,
+                        Values = new Dictionary<string, object>(x.Values, StringComparer.OrdinalIgnoreCase),
+                        Created = x.Created,
+                        Changed = x.Changed,
+                        IsDeleted = x.IsDeleted
+                    })
+                    .ToList();
+            }
+        }
+
+        private static string RowKey(string table, IDictionary<string, object> values)
+        {
+            var parts = KeyOf(table).Select(column =>
+            {
+                object value;
+                if (!values.TryGetValue(column, out value) || value == null)
+                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A row of {0} needs its key column {1}.", table, column), "values");
+
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
+            });
+
+            return TableName(table) + "|" + string.Join("|", parts);
+        }
+
+        private static string TableName(string table)
+        {
+            KeyOf(table);
+            return Tables.First(x => string.Equals(x.Key, table, StringComparison.OrdinalIgnoreCase)).Key;
+        }
+
+        private static KeyValuePair<string, string[]> Table(string name, params string[] keyColumns)
+        {
+            return new KeyValuePair<string, string[]>(name, keyColumns);
+        }
+    }
+}
