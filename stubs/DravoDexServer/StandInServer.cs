@@ -6,7 +6,9 @@ using System.ServiceModel;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
 using DravoDex.DravoDexApi.FileUploadService;
+using DravoDex.DravoDexApi;
 using DravoDex.DravoDexApi.SamVibeClientService;
+using DravoDex.DravoDexApi.SamVibeSyncService;
 
 namespace DravoDexServer
 {
@@ -20,6 +22,7 @@ namespace DravoDexServer
         private ServiceHost clientServiceHost;
         private MediaLocker mediaLocker;
         private ServiceHost fileUploadServiceHost;
+        private ServiceHost syncServiceHost;
 
         /// <summary>
         /// The users and stations being served, with their state; null while stopped.
@@ -58,6 +61,14 @@ namespace DravoDexServer
                 fileUploadServiceHost = new ServiceHost(new FileUploadService(data, mediaLocker));
                 fileUploadServiceHost.AddServiceEndpoint(typeof(IFileUploadService), Binding(), ServiceAddress("FileUploadService", "FileUploadService"));
                 fileUploadServiceHost.Open();
+
+                // The sync service answers on both endpoints the client switches between.
+                syncServiceHost = new ServiceHost(new SamVibeSyncService(data));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "SamVibeSyncService"));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "wsSamVibeSyncService"));
+                foreach (var endpoint in syncServiceHost.Description.Endpoints)
+                    MethodKnownTypesSerializerBehavior.ApplyTo(endpoint.Contract);
+                syncServiceHost.Open();
             }
             catch
             {
@@ -70,6 +81,20 @@ namespace DravoDexServer
 
         public void Stop()
         {
+            if (syncServiceHost != null)
+            {
+                try
+                {
+                    syncServiceHost.Close();
+                }
+                catch (CommunicationException)
+                {
+                    syncServiceHost.Abort();
+                }
+
+                syncServiceHost = null;
+            }
+
             if (clientServiceHost != null)
             {
                 try
