@@ -36,6 +36,16 @@ namespace DravoDexServer
         public MediaStatus Status { get; set; }
 
         /// <summary>
+        /// The uploaded file, with the content type and extension the upload named; null until
+        /// an upload completes.
+        /// </summary>
+        public byte[] File { get; set; }
+
+        public string ContentType { get; set; }
+
+        public string FileExtension { get; set; }
+
+        /// <summary>
         /// Only uploaded items can be played.
         /// </summary>
         public bool IsPlayable
@@ -53,6 +63,7 @@ namespace DravoDexServer
         {
             Access = new Dictionary<string, ResourcePermissions>(StringComparer.OrdinalIgnoreCase);
             Media = new List<MediaItemRecord>();
+            Library = new StationLibrary();
             CurrentTrack = -1;
         }
 
@@ -87,6 +98,11 @@ namespace DravoDexServer
         public IDictionary<string, ResourcePermissions> Access { get; private set; }
 
         public IList<MediaItemRecord> Media { get; private set; }
+
+        /// <summary>
+        /// The rows of the station's client database that the sync service sends down.
+        /// </summary>
+        public StationLibrary Library { get; private set; }
     }
 
     /// <summary>

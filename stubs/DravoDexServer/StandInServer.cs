@@ -5,7 +5,10 @@ using System.Globalization;
 using System.ServiceModel;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
+using DravoDex.DravoDexApi.FileUploadService;
+using DravoDex.DravoDexApi;
 using DravoDex.DravoDexApi.SamVibeClientService;
+using DravoDex.DravoDexApi.SamVibeSyncService;
 
 namespace DravoDexServer
 {
@@ -17,6 +20,9 @@ namespace DravoDexServer
         private ClientDatabaseStore databases;
         private RestEndpoint rest;
         private ServiceHost clientServiceHost;
+        private MediaLocker mediaLocker;
+        private ServiceHost fileUploadServiceHost;
+        private ServiceHost syncServiceHost;
 
         /// <summary>
         /// The users and stations being served, with their state; null while stopped.
@@ -49,6 +55,20 @@ namespace DravoDexServer
                 clientServiceHost = new ServiceHost(new SamVibeClientService(data, databases));
                 clientServiceHost.AddServiceEndpoint(typeof(ISamVibeClientService), Binding(), ServiceAddress("SamVibeClientService", "SamVibeClientService"));
                 clientServiceHost.Open();
+
+                mediaLocker = new MediaLocker(port);
+                mediaLocker.Start();
+                fileUploadServiceHost = new ServiceHost(new FileUploadService(data, mediaLocker));
+                fileUploadServiceHost.AddServiceEndpoint(typeof(IFileUploadService), Binding(), ServiceAddress("FileUploadService", "FileUploadService"));
+                fileUploadServiceHost.Open();
+
+                // The sync service answers on both endpoints the client switches between.
+                syncServiceHost = new ServiceHost(new SamVibeSyncService(data));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "SamVibeSyncService"));
+                syncServiceHost.AddServiceEndpoint(typeof(ISamVibeSyncService), Binding(), ServiceAddress("SamVibeSyncService", "wsSamVibeSyncService"));
+                foreach (var endpoint in syncServiceHost.Description.Endpoints)
+                    MethodKnownTypesSerializerBehavior.ApplyTo(endpoint.Contract);
+                syncServiceHost.Open();
             }
             catch
             {
@@ -61,6 +81,20 @@ namespace DravoDexServer
 
         public void Stop()
         {
+            if (syncServiceHost != null)
+            {
+                try
+                {
+                    syncServiceHost.Close();
+                }
+                catch (CommunicationException)
+                {
+                    syncServiceHost.Abort();
+                }
+
+                syncServiceHost = null;
+            }
+
             if (clientServiceHost != null)
             {
                 try
@@ -73,6 +107,18 @@ namespace DravoDexServer
                 }
 
                 clientServiceHost = null;
+            }
+
+            if (fileUploadServiceHost != null)
+            {
+                fileUploadServiceHost.Abort();
+                fileUploadServiceHost = null;
+            }
+
+            if (mediaLocker != null)
+            {
+                mediaLocker.Dispose();
+                mediaLocker = null;
             }
 
             if (rest != null)
