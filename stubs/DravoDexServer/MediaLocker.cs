@@ -36,7 +36,7 @@ namespace DravoDexServer
         public void Start()
         {
             listener.Start();
-            thread = new Thread(Listen) { IsBackground = true, Name = "DravoDexServer media locker" };
+            thread = new Thread(() => RestEndpoint.Serve(listener, Handle)) { IsBackground = true, Name = "DravoDexServer media locker" };
             thread.Start();
         }
 
@@ -116,32 +116,6 @@ namespace DravoDexServer
         private static string BlobPath(int stationId, Guid mediaItemId)
         {
             return string.Format(CultureInfo.InvariantCulture, "{0}{1}/{2:N}", BASE_PATH, stationId, mediaItemId);
-        }
-
-        private void Listen()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                catch (InvalidOperationException)
-                {
-                    return;
-                }
-
-                ThreadPool.QueueUserWorkItem(_ => Handle(context));
-            }
         }
 
         private void Handle(HttpListenerContext context)

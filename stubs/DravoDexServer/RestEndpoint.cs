@@ -36,7 +36,7 @@ namespace DravoDexServer
         public void Start()
         {
             listener.Start();
-            thread = new Thread(Listen) { IsBackground = true, Name = "DravoDexServer REST" };
+            thread = new Thread(() => Serve(listener, Handle)) { IsBackground = true, Name = "DravoDexServer REST" };
             thread.Start();
         }
 
@@ -47,7 +47,11 @@ namespace DravoDexServer
                 thread.Join(TimeSpan.FromSeconds(5));
         }
 
-        private void Listen()
+        /// <summary>
+        /// Hands each request of the listener to handle on the thread pool, until the listener
+        /// is closed.
+        /// </summary>
+        internal static void Serve(HttpListener listener, Action<HttpListenerContext> handle)
         {
             while (true)
             {
@@ -69,7 +73,7 @@ namespace DravoDexServer
                     return;
                 }
 
-                ThreadPool.QueueUserWorkItem(_ => Handle(context));
+                ThreadPool.QueueUserWorkItem(_ => handle(context));
             }
         }
 
