@@ -131,21 +131,30 @@ namespace MediaLoader.Tests
 		}
 	
 		/// <summary>
-		/// The search screen's view model can't be loaded under Mono (its results view is WPF's
-		/// and it hands results over with Dispatcher.Invoke), so the search starts at the library
-		/// with a match as the view model makes it: each typed word on the picked fields (title,
-		/// artist, album by default), case ignored.
+		/// The search screen's view model can't be loaded under Mono (its results view is WPF's),
+		/// so the search runs as its Update does: the typed term split into word groups, each group
+		/// matched on the picked fields (title, artist, album by default) through the library.
 		/// </summary>
 		[Fact]
 		public void SearchingFindsTracksByTheTypedWordsOnThePickedFields()
 		{
 			var tracks = this.fixture.AddTracks("Velvet Zeta", "Umbrella Zeta", "Velvet Omega");
-			Func<string, Func<IMediaItemReadOnly, string>, List<Guid>> search = (word, field) => this.Library
-				.Search(items => items.Where(x => field(x) != null && field(x).ToUpperInvariant().Contains(word.ToUpperInvariant())))
-				.Select(x => x.MediaItemId).ToList();
+			Func<string, bool, Guid[]> search = (term, fileName) =>
+			{
+				var words = SearchWordCollection.GetSearchWords(term);
+				return this.Library.Search(items => items.Where(x => words.Matches(x, true, true, true, fileName)))
+					.Select(x => x.MediaItemId).OrderBy(x => tracks.FindIndex(t => t.MediaItemId == x)).ToArray();
+			};
+			Func<int[], Guid[]> ids = indexes => indexes.Select(i => tracks[i].MediaItemId).ToArray();
 
-			Assert.Equal(new[] { tracks[0].MediaItemId, tracks[1].MediaItemId }, search("zeta", x => x.Title).OrderBy(x => tracks.FindIndex(t => t.MediaItemId == x)));
-			Assert.Equal(new[] { tracks[2].MediaItemId }, search("artist of velvet omega", x => x.Artist));
+			Assert.Equal(ids(new[] { 0, 1 }), search("zeta", false));
+			Assert.Equal(ids(new[] { 0 }), search("VELVET zeta", false));
+			Assert.Equal(ids(new[] { 1, 2 }), search("umbrella | omega", false));
+			Assert.Equal(ids(new[] { 2 }), search("\"artist of velvet omega\"", false));
+			Assert.Empty(search("\"zeta velvet\"", false));
+			Assert.Empty(search("zeta.mp3", false));
+			Assert.Equal(ids(new[] { 0, 1 }), search("zeta.mp3", true));
+			Assert.Empty(SearchWordCollection.GetSearchWords("  "));
 		}
 
 		/// <summary>

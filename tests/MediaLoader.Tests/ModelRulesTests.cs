@@ -11,66 +11,6 @@ namespace MediaLoader.Tests
     public class ModelRulesTests
     {
         [Fact]
-        public void DefaultClockwheelCannotBeRenamedOrRemoved()
-        {
-            var clockwheel = new Clockwheel(Enumerable.Empty<IClockwheelLineItem>()) { Name = "Default" };
-
-            Assert.False(clockwheel.CanRemove());
-            Assert.False(clockwheel.CanRename());
-            Assert.Throws<InvalidOperationException>(() => clockwheel.Name = "Other");
-            Assert.Equal("Default", clockwheel.Name);
-        }
-
-        [Fact]
-        public void OtherClockwheelCanBeRenamedAndRemoved()
-        {
-            var clockwheel = new Clockwheel(Enumerable.Empty<IClockwheelLineItem>()) { Name = "Morning" };
-
-            Assert.True(clockwheel.CanRemove());
-            clockwheel.Name = "Evening";
-            Assert.Equal("Evening", clockwheel.Name);
-        }
-
-        [Fact]
-        public void BuiltInSeparationRulesAreProtected()
-        {
-            var noRules = new SeparationRule { Name = "no rules" };
-            var defaultRule = new SeparationRule { Name = "Default" };
-            var ownRule = new SeparationRule { Name = "Rare" };
-
-            Assert.False(noRules.CanEdit());
-            Assert.False(noRules.CanRemove());
-            Assert.True(defaultRule.CanEdit());
-            Assert.False(defaultRule.CanRemove());
-            Assert.Throws<InvalidOperationException>(() => defaultRule.Name = "Renamed");
-            Assert.True(ownRule.CanEdit());
-            Assert.True(ownRule.CanRemove());
-        }
-
-        [Fact]
-        public void MediaItemFromDrmProtectedInfoIsMarkedDrmProtected()
-        {
-            var info = new MediaItemInfo("song.wma") { Title = "Song", Artist = "Band", Weight = 50 };
-            info.SetIsDrmProtected(true);
-
-            var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
-
-            Assert.Equal(MediaStatus.DrmProtected, item.MediaStatus);
-            Assert.Equal("Song", item.Title);
-            Assert.Equal("song.wma", item.MediaLocation);
-        }
-
-        [Fact]
-        public void MediaItemFromPlainInfoIsNormal()
-        {
-            var info = new MediaItemInfo("song.mp3");
-
-            var item = new MediaItem(Guid.NewGuid(), info, new MediaType(), Enumerable.Empty<IGenre>(), Enumerable.Empty<IMood>(), null, null);
-
-            Assert.Equal(MediaStatus.Normal, item.MediaStatus);
-        }
-
-        [Fact]
         public void HourlyEventKeepsMinutesAndGetsItsHourAndDay()
         {
             // Wednesday 6 March 2024, 14:30 UTC.

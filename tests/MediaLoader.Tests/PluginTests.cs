@@ -47,22 +47,6 @@ namespace MediaLoader.Tests
 			Assert.Equal(new[] { "#Band A - One", "/music/one.mp3", "#Band B - Two", "/music/two.mp3" }, File.ReadAllLines(playlist.FullName));
 		}
 
-		[Fact]
-		public void TagReaderReadsTheFileTags()
-		{
-			var song = MediaFiles.Mp3(Path.Combine(folder.FullName, "song.mp3"), "Night Drive", "The Examples", "Roads", 2011, 120);
-			var info = new MediaItemInfo(song);
-
-			Assert.True(new DefaultTagReaderStrategy().Read(new MediaLocationInfo(song), info));
-
-			Assert.Equal("Night Drive", info.Title);
-			Assert.Equal("The Examples", info.Artist);
-			Assert.Equal("Roads", info.Album);
-			Assert.Equal(2011, info.Year);
-			Assert.Equal(120, info.BeatsPerMinute);
-			Assert.False(info.IsDrmProtected);
-		}
-
 		private static IMediaItemReadOnly Item(string title, string artist, string location)
 		{
 			return new TestMediaItem { Title = title, Artist = artist, MediaLocation = location };

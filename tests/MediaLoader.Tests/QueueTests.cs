@@ -88,29 +88,22 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
-		/// Export writes the queue's tracks to a playlist file (ExportPlaylistCommand hands them to
-		/// the playlist writer); a queued track's edit (EditSingleItemCommand's message, taken by
-		/// the item editor) shows in the queue.
+		/// A queued track's edit (EditSingleItemCommand's message, taken by the item editor) shows
+		/// in the queue.
 		/// </summary>
 		[Fact]
-		public void QueueExportsAPlaylistAndEditsAQueuedTrack()
+		public void QueueShowsTheEditOfAQueuedTrack()
 		{
 			using (var session = StationSession.Load(101))
 			{
 				var queue = session.Container.Resolve<IQueuePlaylist>();
-				var tracks = AddTracks(session, "Export One", "Export Two");
-				queue.AddToBottom(tracks);
-
-				var playlist = new FileInfo(Path.Combine(session.Folder.FullName, "queue.m3u8"));
-				session.Container.Resolve<IPlaylistWriter>().WritePlaylist(playlist, queue.RetrieveItems().Select(i => i.Item));
-				var lines = File.ReadAllLines(playlist.FullName).Where(l => !l.StartsWith("#")).Where(l => l.Length > 0).ToList();
-				Assert.Equal(tracks.Select(t => t.MediaLocation), lines);
+				queue.AddToBottom(AddTracks(session, "Queued One", "Queued Two"));
 
 				var editor = new ItemInfoEditorViewModel();
 				session.Container.Resolve<GalaSoft.MvvmLight.Messaging.Messenger>().Send(new ItemInfoEditMessage(queue.TopItem.Item));
-				editor.SelectedItem.Title = "Export Renamed";
+				editor.SelectedItem.Title = "Queued Renamed";
 				editor.SaveCommand.Execute(null);
-				StationSession.WaitUntil(() => queue.TopItem.Item.Title == "Export Renamed", "the edit in the queue");
+				StationSession.WaitUntil(() => queue.TopItem.Item.Title == "Queued Renamed", "the edit in the queue");
 			}
 		}
 

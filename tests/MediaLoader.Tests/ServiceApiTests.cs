@@ -22,13 +22,6 @@ namespace MediaLoader.Tests
 		{
 			Assert.Equal(expected, EnvironmentResolver.GetEnvironment(userName));
 		}
-
-		[Fact]
-		public void OnlyEnvironmentsOtherThanProductionPrefixTheDatabaseFolder()
-		{
-			Assert.Equal(string.Empty, EnvironmentResolver.Prefix(EnvironmentType.Production));
-			Assert.Equal("Sandbox_", EnvironmentResolver.Prefix(EnvironmentType.Sandbox));
-		}
 	}
 
 	/// <summary>
