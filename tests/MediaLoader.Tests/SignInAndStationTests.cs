@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.Windows;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Contracts.Exceptions;
 using DorlaBex.MediaLoader.Core;
@@ -112,6 +113,38 @@ namespace MediaLoader.Tests
 				control.AsyncSkip();
 				control.AsyncStop();
 				StationSession.WaitUntil(() => control.Status.StationState == StationState.Stopped, "the station to stop");
+			}
+		}
+
+		/// <summary>
+		/// Leaving the station, signing out and quitting: the station bar's commands send a
+		/// TerminateRequest, which the state takes on its dispatcher (Mono's lacks the
+		/// BeginInvoke it uses, so the test makes that call) and shows the running-operations
+		/// screen; the answer its view model sends moves the orchestrator. Quitting overrides a
+		/// pending request, leaving the station doesn't override signing out.
+		/// </summary>
+		[Fact]
+		public void LeavingTheStationSigningOutAndQuittingMoveTheOrchestrator()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var messenger = session.Container.Resolve<GalaSoft.MvvmLight.Messaging.IMessenger>();
+				Action<TerminateRequest> request = r => StationSession.Invoke(session.State, "TransitionToTerminateRequestState", r);
+
+				request(TerminateRequest.SwitchStation);
+				Assert.Same(session.Container.Resolve<DependencyObject>("TerminateRunningOperationsView"), session.State.Content);
+				messenger.Send(TerminateRunningStationResult.RunningOperationsCompleted);
+				request(TerminateRequest.SignOut);
+				messenger.Send(TerminateRunningStationResult.AbortedRunningOperations);
+				request(TerminateRequest.SignOut);
+				request(TerminateRequest.SwitchStation);
+				messenger.Send(TerminateRunningStationResult.RunningOperationsCompleted);
+				request(TerminateRequest.SwitchStation);
+				request(TerminateRequest.TerminateApplication);
+				messenger.Send(TerminateRunningStationResult.RunningOperationsCompleted);
+				messenger.Send(TerminateRunningStationResult.RunningOperationsCompleted);
+
+				Assert.Equal(new[] { "SelectStation", "SignOut", "SignOut", "Terminate" }, session.Orchestrator.Moves);
 			}
 		}
 

@@ -5,10 +5,12 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Windows;
 using System.Windows.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
 using DorlaBex.MediaLoader.ViewModels;
+using DorlaBex.MediaLoader.Presentation.QuickStartWizard;
 using DravoDex.Bootstrapper;
 using DravoDexServer;
 using GalaSoft.MvvmLight.Messaging;
@@ -70,6 +72,8 @@ namespace MediaLoader.Tests
 
 		public IStation Station { get; private set; }
 
+		public ManageStationApplicationState State { get; private set; }
+
 		/// <summary>Starts the server stand-in on the sample data (or the data given).</summary>
 		public static StationSession Start(string dataFile = null)
 		{
@@ -118,7 +122,8 @@ namespace MediaLoader.Tests
 
 		/// <summary>
 		/// The station container as ManageStationApplicationState's ConfigureContainer fills it
-		/// (its views left out), then its LoadStation run on this thread.
+		/// (its WPF views stood in for by plain dependency objects), then its LoadStation run on
+		/// this thread.
 		/// </summary>
 		public void LoadStation(int stationId)
 		{
@@ -143,15 +148,22 @@ namespace MediaLoader.Tests
 			container.RegisterInstance(this.Station);
 			container.RegisterInstance(this.Version);
 			container.RegisterInstance(this.Crypto);
+			container.RegisterInstance<DependencyObject>("TerminateRunningOperationsView", new DependencyObject());
 			container.RegisterType<Messenger>(new ContainerControlledLifetimeManager());
 			container.RegisterType<IMessenger, Messenger>();
+			container.RegisterType<QueueSelectionManager>(new ContainerControlledLifetimeManager());
 			Invoke(null, "RegisterCoreTypes", container);
+			container.RegisterType<CancellationTokenSource>();
+			container.RegisterType<IStateMachine, QuickStartWizardStateMachine>();
 			this.Container = container;
 			ViewModelContainer.SetContainer(container);
 
-			var state = (ManageStationApplicationState)FormatterServices.GetUninitializedObject(typeof(ManageStationApplicationState));
-			typeof(ManageStationApplicationState).GetField("_container", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(state, container);
-			Invoke(state, "LoadStation", container, new ProgressExtended());
+			// LoadStationCompleted's view switch goes through Dispatcher.BeginInvoke(Delegate),
+			// which Mono's dispatcher lacks: the load runs here, then the state is made ready.
+			this.State = (ManageStationApplicationState)FormatterServices.GetUninitializedObject(typeof(ManageStationApplicationState));
+			typeof(ManageStationApplicationState).GetField("_container", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.State, container);
+			Invoke(this.State, "LoadStation", container, new ProgressExtended());
+			typeof(ManageStationApplicationState).GetField("_isReady", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.State, true);
 		}
 
 		/// <summary>Runs the dispatcher's queue to its end.</summary>
@@ -191,7 +203,7 @@ namespace MediaLoader.Tests
 			}
 		}
 
-		private static void Invoke(object target, string method, params object[] arguments)
+		internal static void Invoke(object target, string method, params object[] arguments)
 		{
 			try
 			{
