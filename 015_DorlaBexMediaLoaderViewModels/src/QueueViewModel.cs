@@ -40,7 +40,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     private BufferedObservableCollectionManager _collectionManager;
     private IUnityContainer ViewModelContainer { get { return DependencyInjectionContainer.GetContainer(); } }
     private string searchTerm = string.Empty;
-    private INotifiableProgress progressIndicator;
+    private ProgressViewModel progressIndicator;
     private IAbortable abortHandle;
     private Func<string> searchTermFunction;
     private IList _selectedItems = null;
@@ -81,7 +81,7 @@ namespace DorlaBex.MediaLoader.ViewModels
     /// <summary>
     /// For YlSearchProgress indicator
     /// </summary>
-    public INotifiableProgress ProgressIndicator
+    public ProgressViewModel ProgressIndicator
     {
       get
       {
@@ -333,7 +333,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         // Progress and abort come from the queue, so the progress view tracks its asynchronous
         // operations.
-        this.ProgressIndicator = this.queue.Progress;
+        this.ProgressIndicator = new ProgressViewModel(this.mainUIDispatcher, this.queue.Progress);
         this.AbortHandle = this.queue.Abortable;
 
         // Operational Commands
