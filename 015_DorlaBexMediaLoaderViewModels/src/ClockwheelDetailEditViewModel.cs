@@ -121,7 +121,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 			get { return (_clockwheel != null) ? _clockwheel.Name : string.Empty; }
 			set
 			{
-				if (_clockwheel.Name.ToUpperInvariant().Equals(value.ToUpperInvariant())) return;
+				if (string.Equals(_clockwheel.Name, value, StringComparison.OrdinalIgnoreCase)) return;
 
 				_clockwheel.Name = value;
 
@@ -154,11 +154,11 @@ namespace DorlaBex.MediaLoader.ViewModels
 				{
 					// Case is ignored here too. The wheel being edited matches itself, so a count
 					// of 1 means unique.
-					int countOfMatchingNames = _scheduleAndRotationManager.ClockwheelManager.Clockwheels.Where(x => x.Name.ToUpperInvariant().Equals(_clockwheel.Name.ToUpperInvariant())).Count();
+					int countOfMatchingNames = _scheduleAndRotationManager.ClockwheelManager.Clockwheels.Where(x => string.Equals(x.Name, _clockwheel.Name, StringComparison.OrdinalIgnoreCase)).Count();
 					isUnique = (countOfMatchingNames <= 1);
 				}
 
-				return isUnique && (this.Name.Length > 0);
+				return isUnique && !string.IsNullOrEmpty(this.Name);
 			}
 		}
 

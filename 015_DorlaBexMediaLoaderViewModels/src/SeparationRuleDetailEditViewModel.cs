@@ -81,12 +81,12 @@ namespace DorlaBex.MediaLoader.ViewModels
 					// Names are compared without regard to case. The rule being edited is already
 					// in the manager's list and matches itself, so a count of 1 still counts as
 					// unique.
-					int countOfMatchingNames = _scheduleAndRotationManager.SeparationRuleManager.SeparationRules.Where(x => x.Name.ToUpperInvariant().Equals(this.Name.ToUpperInvariant())).Count();
+					int countOfMatchingNames = _scheduleAndRotationManager.SeparationRuleManager.SeparationRules.Where(x => string.Equals(x.Name, this.Name, StringComparison.OrdinalIgnoreCase)).Count();
 					isUnique = (countOfMatchingNames <= 1);
 				}
 
 				// Unique is true when no editor is open. An empty name always fails.
-				return isUnique && (this.Name.Length > 0);
+				return isUnique && !string.IsNullOrEmpty(this.Name);
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace DorlaBex.MediaLoader.ViewModels
 			{
 				// A change in case alone is ignored, so "Jazz" cannot be renamed to "JAZZ". This
 				// setter needs a rule to be loaded first.
-				if (this.SeparationRule.Name.ToUpperInvariant().Equals(value.ToUpperInvariant())) return;
+				if (string.Equals(this.SeparationRule.Name, value, StringComparison.OrdinalIgnoreCase)) return;
 
 				this.SeparationRule.Name = value;
 

@@ -184,6 +184,38 @@ namespace MediaLoader.Tests
 			}
 		}
 
+		/// <summary>
+		/// A blank name, stored as none, is refused by both editors, and a name typed after it is
+		/// taken.
+		/// </summary>
+		[Fact]
+		public void BlankNamesAreRefusedAndANameTypedAfterIsTaken()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var messenger = session.Container.Resolve<Messenger>();
+				var wheel = new ClockwheelDetailEditViewModel();
+				var rule = new SeparationRuleDetailEditViewModel();
+				messenger.Send(new ClockwheelCreateMessage("Blank"));
+				messenger.Send(new SeparationRuleCreateMessage("Blank"));
+				wheel.CreateLineItemCommand.Execute(null);
+
+				wheel.Name = "";
+				rule.Name = "";
+				Assert.False(wheel.SaveCommand.CanExecute(null));
+				Assert.False(rule.SaveCommand.CanExecute(null));
+
+				wheel.Name = "Late Night";
+				rule.Name = "Quiet";
+				Assert.Equal("Late Night", wheel.Name);
+				Assert.Equal("Quiet", rule.Name);
+				Assert.True(wheel.SaveCommand.CanExecute(null));
+				Assert.True(rule.SaveCommand.CanExecute(null));
+				wheel.Cleanup();
+				rule.Cleanup();
+			}
+		}
+
 		[Fact]
 		public void SeparationRuleInUseIsNotRemoved()
 		{
