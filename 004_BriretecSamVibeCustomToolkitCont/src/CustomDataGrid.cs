@@ -85,10 +85,9 @@ namespace Briretec.SamVibe.CustomToolkitControls
                     case Key.Up:
                     case Key.Right:
                     case Key.Down:
-                        // IndexOf returns -1 when the current cell has no column or its item is
-                        // not in Items; Up and Left clamp that to 0, but Home, End and Down can
-                        // leave the column at -1, so the indexer on line 128 would throw.
-                        int newColumnIndex = this.Columns.IndexOf(this.CurrentCell.Column);
+                        // With no current column (IndexOf gives -1) the move starts from the
+                        // first column.
+                        int newColumnIndex = Math.Max(0, this.Columns.IndexOf(this.CurrentCell.Column));
                         int newRowIndex = this.Items.IndexOf(this.CurrentCell.Item);
 
                         if (e.Key == Key.Up)
