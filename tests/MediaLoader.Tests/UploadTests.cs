@@ -43,6 +43,29 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
+		/// While the uploader is paused no queued track starts; resumed, it uploads the queue, and
+		/// each track's status in the library turns Uploaded as its upload completes.
+		/// </summary>
+		[Fact]
+		public void PausedUploaderStartsNoTrackAndResumedUploadsTheQueue()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var uploader = session.Container.Resolve<IFileUploader>();
+				var library = session.Container.Resolve<IMediaItemLibrary>();
+				uploader.PauseUploading();
+				var tracks = AddTracks(session, 2);
+				StationSession.WaitUntil(() => session.Container.Resolve<IUploadQueueRepository>().ReadAll().Count() == 2, "the tracks on the queue");
+				Thread.Sleep(2000);
+				Assert.All(tracks.Keys, id => Assert.Null(Uploaded(session, id)));
+
+				uploader.ResumeUploading();
+				StationSession.WaitUntil(() => tracks.Keys.All(id => library.RetrieveItem(id).MediaStatus == MediaStatus.Uploaded), "the tracks uploaded");
+				Assert.All(tracks.Keys, id => Assert.NotNull(Uploaded(session, id)));
+			}
+		}
+
+		/// <summary>
 		/// A full station storage pauses the uploader and keeps the queue, in the client state
 		/// database as a restart reopens it; once there is room, resuming uploads the queue, and a
 		/// track whose file went meanwhile fails for good and leaves the queue.

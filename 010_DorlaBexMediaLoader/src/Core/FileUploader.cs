@@ -341,6 +341,8 @@ namespace DorlaBex.MediaLoader.Core
 		[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "All exceptions at this stage should be logged and not rethrown.")]
 		private void ProcessUploadItem(UploadItem item)
 		{
+			// While paused no new item starts; resume or abort sets the event.
+			pauseEvent.WaitOne();
 			IMediaItemReadOnly mediaItem = mediaLibrary.RetrieveItem(item.MediaItemId);
 			if (mediaItem != null)
 			{
@@ -359,7 +361,7 @@ namespace DorlaBex.MediaLoader.Core
 					
 
 					
-					if (mediaItem.MediaStatus == MediaStatus.Uploaded)
+					if (mediaItem.MediaStatus != MediaStatus.Uploaded)
 					{
 						MediaItemReadOnly roMediaItem = mediaItem as MediaItemReadOnly;
 						if (roMediaItem != null)
