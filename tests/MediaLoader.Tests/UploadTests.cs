@@ -66,6 +66,36 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
+		/// Removing tracks soon after adding them clears the upload queue; its worker ends without
+		/// an unhandled exception (which ends the program), and the track kept still uploads.
+		/// </summary>
+		[Fact]
+		public void RemovingQueuedTracksKeepsTheUploaderRunning()
+		{
+			var unhandled = new List<object>();
+			UnhandledExceptionEventHandler record = (sender, e) => unhandled.Add(e.ExceptionObject);
+			AppDomain.CurrentDomain.UnhandledException += record;
+			try
+			{
+				using (var session = StationSession.Load(101))
+				{
+					session.Container.Resolve<IFileUploader>().PauseUploading();
+					var tracks = AddTracks(session, 3).Keys.ToList();
+					StationSession.WaitUntil(() => session.Container.Resolve<IUploadQueueRepository>().ReadAll().Count() == 3, "the tracks on the queue");
+
+					session.Container.Resolve<IMediaItemLibrary>().Delete(tracks.Take(2));
+
+					StationSession.WaitUntil(() => Uploaded(session, tracks[2]) != null, "the kept track on the server");
+					Assert.Empty(unhandled);
+				}
+			}
+			finally
+			{
+				AppDomain.CurrentDomain.UnhandledException -= record;
+			}
+		}
+
+		/// <summary>
 		/// A full station storage pauses the uploader and keeps the queue, in the client state
 		/// database as a restart reopens it; once there is room, resuming uploads the queue, and a
 		/// track whose file went meanwhile fails for good and leaves the queue.

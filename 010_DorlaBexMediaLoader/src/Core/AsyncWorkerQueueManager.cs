@@ -344,6 +344,10 @@ namespace DorlaBex.MediaLoader.Core
                         }
                     }
                 }
+                catch (OperationCanceledException)
+                {
+                    // An aborted queue ends its worker quietly.
+                }
                 finally
                 {
                     workerQueue = null;
