@@ -113,7 +113,7 @@ namespace DravoDexServer
             }
         }
 
-        private static string BlobPath(int stationId, Guid mediaItemId)
+        internal static string BlobPath(int stationId, Guid mediaItemId)
         {
             return string.Format(CultureInfo.InvariantCulture, "{0}{1}/{2:N}", BASE_PATH, stationId, mediaItemId);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the service's server (DravoDexServer): this file is the WCF client service
 // (ISamVibeClientService), serving the stations of the data file and keeping their running state.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
@@ -69,9 +70,10 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Starts the station on the first playable item of its library. A station without the
-        /// minimum ad space gives MinimumAdSpaceRequiredFault, and one with nothing playable
-        /// ValidMediaItemNotFoundFault. Starting a running station keeps it on its item.
+        /// Starts the station on the first playable item of its library, recorded as a play. A
+        /// station without the minimum ad space gives MinimumAdSpaceRequiredFault, and one with
+        /// nothing playable ValidMediaItemNotFoundFault. Starting a running station keeps it on
+        /// its item.
         /// </summary>
         public void StartStation(int stationId)
         {
@@ -91,6 +93,7 @@ namespace DravoDexServer
 
                     station.IsStarted = true;
                     station.CurrentTrack = first;
+                    RecordPlay(station);
                 }
 
                 onAir = station.Media[station.CurrentTrack];
@@ -100,8 +103,8 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Moves a running station on to the next playable item of its library; a stopped
-        /// station has nothing on air, so nothing changes.
+        /// Moves a running station on to the next playable item of its library, recorded as a
+        /// play; a stopped station has nothing on air, so nothing changes.
         /// </summary>
         public void SkipToNextTrack(int stationId)
         {
@@ -113,6 +116,7 @@ namespace DravoDexServer
                 if (station.IsStarted)
                 {
                     station.CurrentTrack = ServerData.NextPlayable(station, station.CurrentTrack);
+                    RecordPlay(station);
                     onAir = station.Media[station.CurrentTrack];
                 }
             }
@@ -244,6 +248,25 @@ namespace DravoDexServer
                     new FaultReason(string.Format(CultureInfo.InvariantCulture, "User {0} may not do this on station {1}.", user, stationId)));
 
             return station;
+        }
+
+        /// <summary>
+        /// Records the item going on air as a play in the station's history, which the sync
+        /// service sends down. Call under the data's lock.
+        /// </summary>
+        private static void RecordPlay(StationRecord station)
+        {
+            var item = station.Media[station.CurrentTrack];
+            station.Library.Put("HistoryItem", new Dictionary<string, object>
+            {
+                { "HistoryItemId", Guid.NewGuid() },
+                { "DatePlayed", DateTime.UtcNow },
+                { "MediaItemId", item.Id },
+                { "Artist", item.Artist },
+                { "Title", item.Title },
+                { "StationReferenceId", (long)station.Id },
+                { "Performances", station.Listeners }
+            });
         }
 
         private static SamVibeStation ToContract(StationRecord station, string user)

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using DorlaBex.MediaLoader.Contracts;
+using MediaLoader.Model.Defaults;
 
 namespace DravoDexServer
 {
@@ -183,12 +184,24 @@ namespace DravoDexServer
 
                 foreach (var item in station.Elements("media").Elements("mediaItem"))
                 {
-                    record.Media.Add(new MediaItemRecord
+                    var media = new MediaItemRecord
                     {
                         Id = (Guid?)item.Attribute("id") ?? Guid.NewGuid(),
                         Artist = (string)item.Attribute("artist") ?? string.Empty,
                         Title = (string)item.Attribute("title") ?? string.Empty,
                         Status = (MediaStatus)Enum.Parse(typeof(MediaStatus), (string)item.Attribute("status") ?? "Normal")
+                    };
+                    record.Media.Add(media);
+                    record.Library.Put("MediaItem", new Dictionary<string, object>
+                    {
+                        { "MediaItemId", media.Id },
+                        { "Artist", media.Artist },
+                        { "Title", media.Title },
+                        { "MediaStatus", (long)media.Status },
+                        { "MediaTypeId", EntityDefaults.MediaTypes.First().MediaTypeId },
+                        { "MediaLibraryReferenceId", record.MediaLibraryId },
+                        { "DateAdded", DateTime.UtcNow },
+                        { "MediaLocation", MediaLocker.BlobPath(record.Id, media.Id) }
                     });
                 }
 

@@ -34,7 +34,7 @@ namespace MediaLoader.Tests
 		{
 			var all = this.station.Tracks.Select(x => x.MediaItemId).OrderBy(x => x).ToList();
 
-			Assert.Equal(new[] { "Shared Playlists", "Filters", "Grouped Filters", "Station Playlists (101)" }, this.Manager.CategoryTree.RootNodes.Select(x => x.Category.Name));
+			Assert.Equal(new[] { "Shared Playlists", "Filters", "Grouped Filters", "Station Playlists (102)" }, this.Manager.CategoryTree.RootNodes.Select(x => x.Category.Name));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("All Media").MediaItems));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("1 day").MediaItems));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("15 seconds or less").MediaItems));
@@ -267,12 +267,15 @@ namespace MediaLoader.Tests
 			return items.Select(x => x.Title).OrderBy(x => x, StringComparer.Ordinal).ToList();
 		}
 
-		/// <summary>A loaded station whose library holds three tagged tracks, added as the library's add job adds them.</summary>
+		/// <summary>
+		/// A loaded station whose library holds three tagged tracks, added as the library's add job
+		/// adds them (the station without media on the server, so nothing else comes down).
+		/// </summary>
 		public sealed class StationWithTracks : IDisposable
 		{
 			public StationWithTracks()
 			{
-				this.Session = StationSession.Load(101);
+				this.Session = StationSession.Load(102);
 				var folder = Directory.CreateDirectory(Path.Combine(this.Session.Folder.FullName, "music"));
 				var files = new[]
 				{

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core.Persistence;
+using DorlaBex.MediaLoader.Core.Synchronization;
 using DorlaBex.MediaLoader.ViewModels;
 using MediaLoader.Model;
 using NHibernate;
@@ -14,11 +15,11 @@ using Xunit;
 namespace MediaLoader.Tests
 {
 	/// <summary>
-	/// The history, now playing and health screens. History and server log rows reach the local
-	/// database the way sync delivers them: the rows are written into the station's database and
-	/// the change is published on the core's MessagePublisher under the entity's type, as
-	/// MediaLibrarySynchronizer's table changes are posted after a download (the sync service
-	/// itself is left out here).
+	/// The history, now playing and health screens. Now playing follows the station's plays
+	/// through sync; the history test's plays and the server log rows reach the local database
+	/// the way sync delivers them: the rows are written into the station's database and the
+	/// change is published on the core's MessagePublisher under the entity's type, as
+	/// MediaLibrarySynchronizer's table changes are posted after a download.
 	/// </summary>
 	[Collection("Server")]
 	public class HistoryAndHealthTests
@@ -50,30 +51,34 @@ namespace MediaLoader.Tests
 			}
 		}
 
+		/// <summary>
+		/// Now playing follows the plays the station records as it starts and skips, once a sync
+		/// pass brings them.
+		/// </summary>
 		[Fact]
 		public void NowPlayingShowsTheLastPlayAndSkipsWhileRunning()
 		{
 			using (var session = StationSession.Load(101))
 			{
 				var control = session.Container.Resolve<IStationControl>();
-				var tracks = QueueTests.AddTracks(session, "On Air", "Up Next");
-				session.Container.Resolve<IQueuePlaylist>().AddToTop(new[] { tracks[1] });
+				var synchronizer = session.Container.Resolve<MediaLibrarySynchronizer>();
+				synchronizer.StopSynchronization();
+				session.Container.Resolve<IQueuePlaylist>().AddToTop(QueueTests.AddTracks(session, "Up Next"));
 				var viewModel = new CurrentlyPlayingViewModel();
-
-				SyncHistory(session, tracks[0]);
-				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying != null, "the current track");
-				Assert.Equal("On Air", viewModel.CurrentlyPlaying.Title);
-				Assert.Equal("Up Next", viewModel.UpNext.Title);
 				Assert.False(viewModel.SkipCommand.CanExecute(null));
 
 				control.AsyncStart();
 				StationSession.WaitUntil(() => viewModel.IsStationRunning, "the station to run");
+				synchronizer.ForceSynchronization();
+				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying != null, "the current track");
+				Assert.Equal("First Song", viewModel.CurrentlyPlaying.Title);
+				Assert.Equal("Up Next", viewModel.UpNext.Title);
 				var onAir = session.Server.Data.Stations.Single(s => s.Id == 101).CurrentTrack;
 				viewModel.SkipCommand.Execute(null);
 				Assert.False(viewModel.SkipCommand.CanExecute(null));
 				StationSession.WaitUntil(() => session.Server.Data.Stations.Single(s => s.Id == 101).CurrentTrack != onAir, "the skip");
-				SyncHistory(session, tracks[1]);
-				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying.Title == "Up Next", "the next track");
+				synchronizer.ForceSynchronization();
+				StationSession.WaitUntil(() => viewModel.CurrentlyPlaying.Title == "Second Song", "the next track");
 				Assert.True(viewModel.SkipCommand.CanExecute(null));
 				control.AsyncStop();
 			}

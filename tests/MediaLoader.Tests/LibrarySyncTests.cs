@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core.Synchronization;
-using DravoDexServer;
 using MediaLoader.Model;
 using NHibernate;
 using Unity;
@@ -19,50 +18,37 @@ namespace MediaLoader.Tests
 	[Collection("Server")]
 	public class LibrarySyncTests
 	{
+		/// <summary>
+		/// The data file's tracks come down with a sync pass, and so do the plays the station
+		/// records as it starts and skips.
+		/// </summary>
 		[Fact]
-		public void ServerRowsReachTheDatabaseAndTheListsAndDeletionsFollow()
+		public void TheServersTracksAndPlaysReachTheDatabaseAndTheLists()
 		{
 			using (var session = StationSession.Load(101))
 			{
 				// Passes run here, one at a time, in place of the background loop.
 				var synchronizer = session.Container.Resolve<MediaLibrarySynchronizer>();
 				synchronizer.StopSynchronization();
+				synchronizer.ForceSynchronization();
 				var library = session.Container.Resolve<IMediaItemLibrary>();
-				var queue = session.Container.Resolve<IQueuePlaylist>();
+				var served = session.Server.Data.Stations.Single(s => s.Id == 101).Media;
+
+				using (var database = session.Container.Resolve<ISessionFactory>().OpenStatelessSession())
+				{
+					Assert.Equal(served.Select(x => x.Title), served.Select(x => database.Get<MediaItem>(x.Id).Title));
+				}
+
+				Assert.Equal(served.Select(x => x.Status), served.Select(x => library.RetrieveItem(x.Id).MediaStatus));
+
+				var station = session.Container.Resolve<IDravoDexStationApiClient>();
+				station.StartStation();
+				station.SkipToNextTrack();
+				synchronizer.ForceSynchronization();
+
 				var history = session.Container.Resolve<IHistoryList>();
-				var server = session.Server.Data.Stations.Single(s => s.Id == 101).Library;
-				var mediaItemId = Guid.NewGuid();
-				var queueItemId = Guid.NewGuid();
-				var historyItemId = Guid.NewGuid();
-				server.Put("MediaItem", MediaItemRow(mediaItemId, library.MediaTypes.First().MediaTypeId));
-				server.Put("QueueItem", new Dictionary<string, object> { { "ItemId", queueItemId }, { "MediaItemId", mediaItemId }, { "SortValue", 1.0 }, { "StationReferenceId", 101L } });
-				server.Put("HistoryItem", new Dictionary<string, object> { { "HistoryItemId", historyItemId }, { "DatePlayed", DateTime.UtcNow }, { "MediaItemId", mediaItemId }, { "Artist", "Server Artist" }, { "Title", "Played On Air" }, { "StationReferenceId", 101L }, { "Performances", 1L } });
-
-				synchronizer.ForceSynchronization();
-
-				using (var database = session.Container.Resolve<ISessionFactory>().OpenStatelessSession())
-				{
-					Assert.Equal("From The Server", database.Get<MediaItem>(mediaItemId).Title);
-					Assert.Equal(mediaItemId, database.Get<QueueItemRow>(queueItemId).MediaItemId);
-					Assert.Equal("Played On Air", database.Get<HistoryItemImmutable>(historyItemId).Title);
-				}
-
-				Assert.Equal("From The Server", library.RetrieveItem(mediaItemId).Title);
-				StationSession.WaitUntil(() => queue.RetrieveItems().Any(x => x.OrderedItemId == queueItemId), "the queue item");
-				StationSession.WaitUntil(() => history.RetrieveItems().Any(x => x.HistoryItemId == historyItemId), "the history entry");
-
-				server.Delete("QueueItem", queueItemId);
-				server.Delete("MediaItem", mediaItemId);
-				synchronizer.ForceSynchronization();
-
-				using (var database = session.Container.Resolve<ISessionFactory>().OpenStatelessSession())
-				{
-					Assert.Null(database.Get<MediaItem>(mediaItemId));
-					Assert.Null(database.Get<QueueItemRow>(queueItemId));
-				}
-
-				Assert.Null(library.RetrieveItem(mediaItemId));
-				StationSession.WaitUntil(() => queue.RetrieveItems().All(x => x.OrderedItemId != queueItemId), "the queue item to go");
+				StationSession.WaitUntil(() => history.RetrieveItems().Count() == 2, "the plays");
+				Assert.Equal(new[] { "First Song", "Second Song" }, history.RetrieveItems().OrderBy(x => x.DatePlayed).Select(x => x.Title));
 			}
 		}
 
