@@ -2,7 +2,9 @@
 // (IFileUploadService) of the media locker: it hands out the blob address of an upload, checks the
 // station's storage and puts the finished file into the station's library.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using DorlaBex.MediaLoader.Contracts;
@@ -67,8 +69,9 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Joins the blocks into the item's file; the item is then uploaded. A file that does not
-        /// fit into the station's storage is dropped with a StorageLimitFault.
+        /// Joins the blocks into the item's file; the item is then uploaded, in its library row
+        /// too, and an item the upload added takes the artist and title of the file's tags. A
+        /// file that does not fit into the station's storage is dropped with a StorageLimitFault.
         /// </summary>
         public void UploadCompletedv3(int stationId, Guid mediaItemId, string contentType, int totalBlocks, string fileExtension)
         {
@@ -78,6 +81,7 @@ namespace DravoDexServer
             }
 
             var file = mediaLocker.Commit(stationId, mediaItemId, totalBlocks);
+            var tags = ReadTags(file, fileExtension);
             MediaItemRecord item;
             lock (data.SyncRoot)
             {
@@ -91,6 +95,13 @@ namespace DravoDexServer
                 item.ContentType = contentType;
                 item.FileExtension = fileExtension;
                 item.Status = MediaStatus.Uploaded;
+                if (item.Artist.Length == 0 && item.Title.Length == 0 && tags != null)
+                {
+                    item.Artist = tags.FirstPerformer ?? string.Empty;
+                    item.Title = tags.Title ?? string.Empty;
+                }
+
+                station.Library.Put("MediaItem", new Dictionary<string, object> { { "MediaItemId", mediaItemId }, { "MediaStatus", (long)item.Status } });
             }
 
             Console.WriteLine("Station {0} received {1}{2} ({3} bytes).", stationId, mediaItemId, fileExtension, file.Length);
@@ -108,6 +119,35 @@ namespace DravoDexServer
                     new FaultReason(string.Format(CultureInfo.InvariantCulture, "Station {0} is not one the user may upload to.", stationId)));
 
             return station;
+        }
+
+        /// <summary>
+        /// The tags of the uploaded file, read as the client's tag reader reads them; null when
+        /// its format has none that TagLib reads.
+        /// </summary>
+        private static TagLib.Tag ReadTags(byte[] file, string fileExtension)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + fileExtension);
+            try
+            {
+                File.WriteAllBytes(path, file);
+                using (var tagged = TagLib.File.Create(path))
+                {
+                    return tagged.Tag;
+                }
+            }
+            catch (TagLib.UnsupportedFormatException)
+            {
+                return null;
+            }
+            catch (TagLib.CorruptFileException)
+            {
+                return null;
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         /// <summary>

@@ -48,8 +48,8 @@ namespace DravoDexServer
             var known = destinationKnowledge == null ? 0 : destinationKnowledge.ChangeCounter;
             var counter = library.ChangeCounter;
             var rows = library.ChangesSince(known, batchSize);
-            var isLast = batchSize == 0 || rows.Count < batchSize;
             var reached = rows.Count == 0 ? known : rows.Max(x => x.Changed);
+            var isLast = library.ChangesSince(reached, 1).Count == 0;
 
             changeData = new DbSyncContext { DataSet = ToDataSet(rows, known) };
             Console.WriteLine("Sync of station {0}: {1} changes after {2}.", stationId, rows.Count, known);

@@ -85,8 +85,8 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Adds the row, or replaces the row of the same key (a change); returns its change
-        /// number.
+        /// Adds the row, or sets the given columns of the row of the same key (a change); returns
+        /// its change number.
         /// </summary>
         public long Put(string table, IDictionary<string, object> values)
         {
@@ -97,11 +97,13 @@ namespace DravoDexServer
                 LibraryRow row;
                 if (!rows.TryGetValue(key, out row) || row.IsDeleted)
                 {
-                    row = new LibraryRow { Table = TableName(table), Created = number };
+                    row = new LibraryRow { Table = TableName(table), Created = number, Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) };
                     rows[key] = row;
                 }
 
-                row.Values = new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase);
+                foreach (var value in values)
+                    row.Values[value.Key] = value.Value;
+
                 row.Changed = number;
                 row.IsDeleted = false;
                 return number;
@@ -134,7 +136,9 @@ namespace DravoDexServer
 
         /// <summary>
         /// The rows changed after the given change number, oldest change first, at most
-        /// batchSize of them (0: all); copies, so the caller may read them outside the lock.
+        /// batchSize of them (0: all), up to the first row whose columns are not those of its
+        /// table's first row (a batch's table has one set of columns, and the columns a row
+        /// lacks would be sent as nulls); copies, so the caller may read them outside the lock.
         /// </summary>
         public IList<LibraryRow> ChangesSince(long known, uint batchSize)
         {
@@ -143,8 +147,11 @@ namespace DravoDexServer
                 var changed = rows.Values
                     .Where(x => x.Changed > known)
                     .Where(x => !(x.IsDeleted && x.Created > known)) // never sent, nothing to delete
-                    .OrderBy(x => x.Changed);
-                return (batchSize > 0 ? changed.Take((int)batchSize) : changed)
+                    .OrderBy(x => x.Changed)
+                    .ToList();
+                return changed
+                    .TakeWhile(x => new HashSet<string>(x.Values.Keys, StringComparer.OrdinalIgnoreCase).SetEquals(changed.First(y => y.Table == x.Table).Values.Keys))
+                    .Take(batchSize > 0 ? (int)batchSize : int.MaxValue)
                     .Select(x => new LibraryRow
                     {
                         Table = x.Table,

@@ -7,6 +7,7 @@ using System.Net;
 using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
+using DorlaBex.MediaLoader.Core.Synchronization;
 using DorlaBex.MediaLoader.ViewModels;
 using DravoDex.DravoDexApi;
 using DravoDex.DravoDexApi.FileUploadService;
@@ -21,7 +22,8 @@ namespace MediaLoader.Tests
 	{
 		/// <summary>
 		/// Tracks added to the library are queued, uploaded block by block and put together on
-		/// the server; each leaves the stored queue when its upload completes.
+		/// the server, which keeps their tags' artist and title; each leaves the stored queue when
+		/// its upload completes, and shows as uploaded after the next sync pass.
 		/// </summary>
 		[Fact]
 		public void AddedTracksArriveWholeOnTheServerAndLeaveTheQueue()
@@ -33,9 +35,16 @@ namespace MediaLoader.Tests
 				StationSession.WaitUntil(() => tracks.All(t => Uploaded(session, t.Key) != null), "the tracks on the server");
 				StationSession.WaitUntil(() => !session.Container.Resolve<IUploadQueueRepository>().ReadAll().Any(), "the queue to empty");
 
+				session.Container.Resolve<MediaLibrarySynchronizer>().StopSynchronization();
+				session.Container.Resolve<IMediaLibrarySynchronizer>().ForceSynchronization();
+				var library = session.Container.Resolve<IMediaItemLibrary>();
 				foreach (var track in tracks)
 				{
+					var item = library.RetrieveItem(track.Key);
 					Assert.Equal(File.ReadAllBytes(track.Value), Uploaded(session, track.Key).File);
+					Assert.Equal(item.Title, Uploaded(session, track.Key).Title);
+					Assert.Equal(MediaStatus.Uploaded, item.MediaStatus);
+					Assert.Equal("The Uploaders", item.Artist);
 				}
 
 				Assert.False(session.Container.Resolve<IFileUploader>().Paused);
