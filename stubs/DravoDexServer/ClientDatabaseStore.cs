@@ -90,9 +90,9 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Creates the station's database on the client's own configuration, with the schema and
-        /// the default system, library and station entities, writes the schema version beside it
-        /// and zips the two files.
+        /// Creates the station's database on the client's own configuration, with the schema, the
+        /// default system, library and station entities and the library's root Custom Filters
+        /// folder, writes the schema version beside it and zips the two files.
         /// </summary>
         private void BuildPackage(string id, int stationId, long mediaLibraryId)
         {
@@ -110,6 +110,11 @@ namespace DravoDexServer
                 SchemaAndEntityGenerator.GenerateDefaultSystemEntities(configuration);
                 SchemaAndEntityGenerator.GenerateDefaultLibraryEntities(configuration, mediaLibraryId);
                 SchemaAndEntityGenerator.GenerateDefaultStationEntities(configuration, stationId, mediaLibraryId);
+                using (var factory = configuration.BuildSessionFactory())
+                using (var session = factory.OpenStatelessSession())
+                {
+                    session.Insert(new MediaLoader.Model.CategoryRow(Guid.NewGuid(), CategoryNames.CustomFilters, CategoryType.Folder, null, mediaLibraryId));
+                }
 
                 // The client compares the text of the Version element with its schema version.
                 new XDocument(new XElement("Version", MediaLoader.Model.Version.SchemaVersion)).Save(versionFile);

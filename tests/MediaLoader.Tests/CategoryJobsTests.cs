@@ -34,7 +34,7 @@ namespace MediaLoader.Tests
 		{
 			var all = this.station.Tracks.Select(x => x.MediaItemId).OrderBy(x => x).ToList();
 
-			Assert.Equal(new[] { "Shared Playlists", "Filters", "Grouped Filters", "Station Playlists (102)" }, this.Manager.CategoryTree.RootNodes.Select(x => x.Category.Name));
+			Assert.Equal(new[] { "Shared Playlists", "Filters", "Grouped Filters", "Station Playlists (102)", "Custom Filters" }, this.Manager.CategoryTree.RootNodes.Select(x => x.Category.Name));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("All Media").MediaItems));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("1 day").MediaItems));
 			Assert.Equal(all, Ids(this.Node<ICategoryTreeNodeWithMediaItems>("15 seconds or less").MediaItems));
@@ -155,22 +155,15 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
-		/// Custom filter folders under a station's "Custom Filters" folder (the sample stations
-		/// have none, so the test puts one in the database and loads the categories as the next
-		/// start does): a folder and a filter made, the folder renamed, and after a restart still
-		/// modifiable and deleted with its filter.
+		/// Custom filter folders under the station's "Custom Filters" folder: a folder and a filter
+		/// made, the folder renamed, and after a restart still modifiable and deleted with its
+		/// filter.
 		/// </summary>
 		[Fact]
 		public void CustomFilterFoldersAreAddedRenamedAndDeleted()
 		{
 			var container = this.station.Session.Container;
-			using (var stateless = container.Resolve<NHibernate.ISessionFactory>().OpenStatelessSession())
-			{
-				stateless.Insert(new global::MediaLoader.Model.CategoryRow(Guid.NewGuid(), "Custom Filters", CategoryType.Folder, null, 0));
-			}
-
-			var categories = this.station.ReloadedCategories();
-			var root = (ICustomFilterCategoryFolderTreeNode)categories.CategoryTree.RootNodes.Single(x => x.Category.Name == "Custom Filters");
+			var root = (ICustomFilterCategoryFolderTreeNode)this.Manager.CategoryTree.RootNodes.Single(x => x.Category.Name == "Custom Filters");
 			var folder = root.CreateFolder("Favourites");
 			var filter = folder.CreateCustomFilter("Everything");
 			Assert.Equal(3, ((ICategoryTreeNodeWithMediaItems)filter).MediaItems.Count());
