@@ -3,10 +3,8 @@
 // schema generator, and keeps the packages in memory for the client to download.
 using System;
 using System.Collections.Concurrent;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
-using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using DorlaBex.MediaLoader.Contracts;
@@ -35,22 +33,6 @@ namespace DravoDexServer
             Building,
             Ready,
             Failed
-        }
-
-        /// <summary>
-        /// Builds a package for the station and returns its id once it is ready; a failed build
-        /// is a fault to the caller.
-        /// </summary>
-        public string Build(int stationId, long mediaLibraryId)
-        {
-            var id = NewPackage();
-            BuildPackage(id, stationId, mediaLibraryId);
-
-            var package = packages[id];
-            if (package.State == PackageState.Failed)
-                throw new FaultException(string.Format(CultureInfo.InvariantCulture, "Building the client database of station {0} failed: {1}", stationId, package.Error));
-
-            return id;
         }
 
         /// <summary>

@@ -60,12 +60,7 @@ namespace DravoDexServer
 
         public void UploadBlockv3(int stationId, Guid mediaItemId, byte[] data, int blockId)
         {
-            lock (this.data.SyncRoot)
-            {
-                StationOf(stationId);
-            }
-
-            mediaLocker.PutBlock(stationId, mediaItemId, blockId, data);
+            throw new NotSupportedException();
         }
 
         /// <summary>

@@ -70,21 +70,6 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Stores one block of an opened upload; a block put again replaces the earlier one.
-        /// </summary>
-        public void PutBlock(int stationId, Guid mediaItemId, int blockId, byte[] content)
-        {
-            lock (locker)
-            {
-                PendingUpload upload;
-                if (!uploads.TryGetValue(BlobPath(stationId, mediaItemId), out upload))
-                    throw new InvalidOperationException("The upload was not initialized.");
-
-                upload.Blocks[blockId] = content;
-            }
-        }
-
-        /// <summary>
         /// Ends an upload: its blocks 0 to totalBlocks - 1 joined in the order of their ids.
         /// Throws when the upload was not opened or a block is missing.
         /// </summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using DorlaBex.MediaLoader.Contracts;
@@ -23,9 +22,6 @@ namespace DravoDexServer
     public sealed class SamVibeClientService : ISamVibeClientService
     {
         private const string APP_VERSION_HTTP_HEADER = "x-app-version";
-
-        /// <summary>How long a token of GenerateToken is valid.</summary>
-        private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
 
         private readonly ServerData data;
         private readonly ClientDatabaseStore databases;
@@ -48,12 +44,7 @@ namespace DravoDexServer
 
         public SamVibeStation RetrieveStation(int stationId)
         {
-            CheckVersion();
-            var user = SignedInUser();
-            lock (data.SyncRoot)
-            {
-                return ToContract(StationOf(user, stationId, ResourcePermissions.None), user);
-            }
+            throw new NotSupportedException();
         }
 
         public void StopStation(int stationId)
@@ -127,7 +118,7 @@ namespace DravoDexServer
 
         public StationStatus RetrieveStationStatus(long stationServiceId)
         {
-            return RetrieveStationStatusv2(checked((int)stationServiceId));
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -146,15 +137,9 @@ namespace DravoDexServer
             }
         }
 
-        /// <summary>
-        /// Builds the station's client database, then returns the address it is downloaded from.
-        /// </summary>
         public string RetrieveClientDatabaseUrl(int stationId)
         {
-            CheckVersion();
-            var station = StationForDatabase(stationId);
-            var id = databases.Build(station.Id, station.MediaLibraryId);
-            return DownloadUrl(id);
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -178,30 +163,9 @@ namespace DravoDexServer
             }
         }
 
-        /// <summary>
-        /// A fresh token for the station: its id, a random token and the token's expiry (UTC,
-        /// round-trip format).
-        /// </summary>
         public string[] GenerateToken(int stationId)
         {
-            CheckVersion();
-            lock (data.SyncRoot)
-            {
-                StationOf(SignedInUser(), stationId, ResourcePermissions.None);
-            }
-
-            var bytes = new byte[32];
-            using (var random = new RNGCryptoServiceProvider())
-            {
-                random.GetBytes(bytes);
-            }
-
-            return new[]
-            {
-                stationId.ToString(CultureInfo.InvariantCulture),
-                Convert.ToBase64String(bytes),
-                DateTime.UtcNow.Add(TokenLifetime).ToString("o", CultureInfo.InvariantCulture)
-            };
+            throw new NotSupportedException();
         }
 
         private StationRecord StationForDatabase(int stationId)

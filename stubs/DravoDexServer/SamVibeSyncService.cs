@@ -17,7 +17,7 @@ namespace DravoDexServer
     /// <summary>
     /// The sync service. Knowledge is the station library's change counter: GetChanges sends the
     /// rows changed after the counter the client knows, as a DataSet with one table per changed
-    /// table (parents first) whose row states say insert, update or delete. As with the client
+    /// table (parents first) whose row states say insert or update. As with the client
     /// service, calls act for the user who last signed in.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
@@ -56,46 +56,14 @@ namespace DravoDexServer
             return new ChangeBatch { ChangeCounter = isLast ? Math.Max(counter, reached) : reached, IsLastBatch = isLast };
         }
 
-        /// <summary>
-        /// Takes a batch uploaded by the client into the station's library: deleted rows are
-        /// deleted, the others added or replaced.
-        /// </summary>
         public void ApplyChanges(int stationId, ConflictResolutionPolicy resolutionPolicy, ChangeBatch sourceChanges, object changeData, ref SyncSessionStatistics sessionStatistics)
         {
-            var library = LibraryOf(stationId);
-            var context = changeData as DbSyncContext;
-            if (sessionStatistics == null)
-                sessionStatistics = new SyncSessionStatistics();
-            if (context == null || context.DataSet == null)
-                return;
-
-            foreach (DataTable table in context.DataSet.Tables)
-            {
-                var keyColumns = StationLibrary.KeyOf(table.TableName);
-                foreach (DataRow row in table.Rows)
-                {
-                    bool applied;
-                    if (row.RowState == DataRowState.Deleted)
-                    {
-                        applied = library.Delete(table.TableName, keyColumns.Select(x => row[x, DataRowVersion.Original]).ToArray());
-                    }
-                    else
-                    {
-                        library.Put(table.TableName, table.Columns.Cast<DataColumn>().ToDictionary(x => x.ColumnName, x => row.IsNull(x) ? null : row[x]));
-                        applied = true;
-                    }
-
-                    if (applied)
-                        sessionStatistics.ChangesApplied++;
-                    else
-                        sessionStatistics.ChangesFailed++;
-                }
-            }
+            throw new NotSupportedException();
         }
 
         /// <summary>
         /// The rows as DataSet tables in the library's table order, keyed by primary key: a row
-        /// the client has not had is Added, one it has had Modified, a deleted one Deleted.
+        /// the client has not had is Added, one it has had Modified.
         /// </summary>
         private static DataSet ToDataSet(IList<LibraryRow> rows, long known)
         {
@@ -122,10 +90,7 @@ namespace DravoDexServer
                     if (source.Created <= known)
                     {
                         row.AcceptChanges();
-                        if (source.IsDeleted)
-                            row.Delete();
-                        else
-                            row.SetModified();
+                        row.SetModified();
                     }
                 }
             }

@@ -1,6 +1,6 @@
 // Stand-in for the service's server (DravoDexServer): this file holds a station's library as the
 // sync service serves it, rows of the client database's tables, each stamped with the change
-// counter of its last change; deleted rows stay as tombstones so their deletion can be sent.
+// counter of its last change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,13 +26,11 @@ namespace DravoDexServer
 
         /// <summary>The change counter of the row's last change.</summary>
         public long Changed { get; set; }
-
-        public bool IsDeleted { get; set; }
     }
 
     /// <summary>
-    /// A station's library rows with one change counter: every add, change or delete takes the
-    /// next number, and a client that knows up to number N is sent what changed after it.
+    /// A station's library rows with one change counter: every add or change takes the next
+    /// number, and a client that knows up to number N is sent what changed after it.
     /// </summary>
     public sealed class StationLibrary
     {
@@ -95,7 +93,7 @@ namespace DravoDexServer
             {
                 var number = ++changeCounter;
                 LibraryRow row;
-                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
+                if (!rows.TryGetValue(key, out row))
                 {
                     row = new LibraryRow { Table = TableName(table), Created = number, Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) };
                     rows[key] = row;
@@ -105,32 +103,7 @@ namespace DravoDexServer
                     row.Values[value.Key] = value.Value;
 
                 row.Changed = number;
-                row.IsDeleted = false;
                 return number;
-            }
-        }
-
-        /// <summary>
-        /// Deletes the row with the given key values (in the order of the table's key); returns
-        /// false when there is no such row.
-        /// </summary>
-        public bool Delete(string table, params object[] keyValues)
-        {
-            var keyColumns = KeyOf(table);
-            var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            for (int i = 0; i < keyColumns.Length && i < keyValues.Length; i++)
-                values[keyColumns[i]] = keyValues[i];
-
-            var key = RowKey(table, values);
-            lock (locker)
-            {
-                LibraryRow row;
-                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
-                    return false;
-
-                row.Changed = ++changeCounter;
-                row.IsDeleted = true;
-                return true;
             }
         }
 
@@ -146,7 +119,6 @@ namespace DravoDexServer
             {
                 var changed = rows.Values
                     .Where(x => x.Changed > known)
-                    .Where(x => !(x.IsDeleted && x.Created > known)) // never sent, nothing to delete
                     .OrderBy(x => x.Changed)
                     .ToList();
                 return changed
@@ -157,8 +129,7 @@ namespace DravoDexServer
                         Table = x.Table,
                         Values = new Dictionary<string, object>(x.Values, StringComparer.OrdinalIgnoreCase),
                         Created = x.Created,
-                        Changed = x.Changed,
-                        IsDeleted = x.IsDeleted
+                        Changed = x.Changed
                     })
                     .ToList();
             }

@@ -8,9 +8,6 @@ namespace Microsoft.Synchronization
     public enum SyncDirectionOrder
     {
         /// <summary>From the remote provider to the local one.</summary>
-        Download,
-
-        /// <summary>From the local provider to the remote one.</summary>
-        Upload
+        Download
     }
 }

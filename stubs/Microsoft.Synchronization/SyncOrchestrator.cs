@@ -5,9 +5,10 @@ using System;
 namespace Microsoft.Synchronization
 {
     /// <summary>
-    /// Runs a synchronization between the local and the remote provider in the given direction:
-    /// the destination tells what it knows, the source hands out what it lacks batch by batch,
-    /// and the destination applies each batch, until the source sends its last batch.
+    /// Runs a synchronization from the remote provider down to the local one (the direction this
+    /// project uses): the local provider tells what it knows, the remote one hands out what it
+    /// lacks batch by batch, and the local provider applies each batch, until the remote one
+    /// sends its last batch.
     /// </summary>
     public class SyncOrchestrator
     {
@@ -22,18 +23,7 @@ namespace Microsoft.Synchronization
             if (LocalProvider == null || RemoteProvider == null)
                 throw new InvalidOperationException("Both the local and the remote provider must be set.");
 
-            var statistics = new SyncOperationStatistics();
-
-            if (Direction == SyncDirectionOrder.Download)
-            {
-                statistics.DownloadChangesApplied = Transfer(RemoteProvider, LocalProvider);
-            }
-            else
-            {
-                statistics.UploadChangesApplied = Transfer(LocalProvider, RemoteProvider);
-            }
-
-            return statistics;
+            return new SyncOperationStatistics { DownloadChangesApplied = Transfer(RemoteProvider, LocalProvider) };
         }
 
         private static int Transfer(KnowledgeSyncProvider source, KnowledgeSyncProvider destination)

@@ -16,7 +16,7 @@ namespace Microsoft.Synchronization.Data.SqlServerCe
     /// the tables of the same name, matching rows by primary key: added rows are inserted,
     /// modified rows updated and deleted rows deleted, in one transaction per batch. A row that
     /// clashes is handed to ApplyChangeFailed; ChangesApplied follows each applied batch. Local
-    /// changes are not tracked, so as a source it has nothing to send.
+    /// changes are not tracked: it is never a source.
     /// </summary>
     public class SqlCeSyncProvider : KnowledgeSyncProvider, IDisposable
     {
@@ -55,8 +55,7 @@ namespace Microsoft.Synchronization.Data.SqlServerCe
 
         public override ChangeBatch GetChangeBatch(uint batchSize, SyncKnowledge destinationKnowledge, out object changeDataRetriever)
         {
-            changeDataRetriever = new DbSyncContext();
-            return new ChangeBatch { ChangeCounter = WithConnection(() => ReadCounter(null)), IsLastBatch = true };
+            throw new NotSupportedException();
         }
 
         public override void ProcessChangeBatch(ConflictResolutionPolicy resolutionPolicy, ChangeBatch sourceChanges, object changeDataRetriever, SyncSessionStatistics sessionStatistics)
