@@ -3,10 +3,8 @@
 // schema generator, and keeps the packages in memory for the client to download.
 using System;
 using System.Collections.Concurrent;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
-using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using DorlaBex.MediaLoader.Contracts;
@@ -35,22 +33,6 @@ namespace DravoDexServer
             Building,
             Ready,
             Failed
-        }
-
-        /// <summary>
-        /// Builds a package for the station and returns its id once it is ready; a failed build
-        /// is a fault to the caller.
-        /// </summary>
-        public string Build(int stationId, long mediaLibraryId)
-        {
-            var id = NewPackage();
-            BuildPackage(id, stationId, mediaLibraryId);
-
-            var package = packages[id];
-            if (package.State == PackageState.Failed)
-                throw new FaultException(string.Format(CultureInfo.InvariantCulture, "Building the client database of station {0} failed: {1}", stationId, package.Error));
-
-            return id;
         }
 
         /// <summary>
@@ -90,9 +72,9 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Creates the station's database on the client's own configuration, with the schema and
-        /// the default system, library and station entities, writes the schema version beside it
-        /// and zips the two files.
+        /// Creates the station's database on the client's own configuration, with the schema, the
+        /// default system, library and station entities and the library's root Custom Filters
+        /// folder, writes the schema version beside it and zips the two files.
         /// </summary>
         private void BuildPackage(string id, int stationId, long mediaLibraryId)
         {
@@ -110,6 +92,11 @@ namespace DravoDexServer
                 SchemaAndEntityGenerator.GenerateDefaultSystemEntities(configuration);
                 SchemaAndEntityGenerator.GenerateDefaultLibraryEntities(configuration, mediaLibraryId);
                 SchemaAndEntityGenerator.GenerateDefaultStationEntities(configuration, stationId, mediaLibraryId);
+                using (var factory = configuration.BuildSessionFactory())
+                using (var session = factory.OpenStatelessSession())
+                {
+                    session.Insert(new MediaLoader.Model.CategoryRow(Guid.NewGuid(), CategoryNames.CustomFilters, CategoryType.Folder, null, mediaLibraryId));
+                }
 
                 // The client compares the text of the Version element with its schema version.
                 new XDocument(new XElement("Version", MediaLoader.Model.Version.SchemaVersion)).Save(versionFile);

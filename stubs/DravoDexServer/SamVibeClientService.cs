@@ -1,9 +1,9 @@
 // Stand-in for the service's server (DravoDexServer): this file is the WCF client service
 // (ISamVibeClientService), serving the stations of the data file and keeping their running state.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using DorlaBex.MediaLoader.Contracts;
@@ -22,9 +22,6 @@ namespace DravoDexServer
     public sealed class SamVibeClientService : ISamVibeClientService
     {
         private const string APP_VERSION_HTTP_HEADER = "x-app-version";
-
-        /// <summary>How long a token of GenerateToken is valid.</summary>
-        private static readonly TimeSpan TokenLifetime = TimeSpan.FromHours(1);
 
         private readonly ServerData data;
         private readonly ClientDatabaseStore databases;
@@ -47,12 +44,7 @@ namespace DravoDexServer
 
         public SamVibeStation RetrieveStation(int stationId)
         {
-            CheckVersion();
-            var user = SignedInUser();
-            lock (data.SyncRoot)
-            {
-                return ToContract(StationOf(user, stationId, ResourcePermissions.None), user);
-            }
+            throw new NotSupportedException();
         }
 
         public void StopStation(int stationId)
@@ -69,9 +61,10 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Starts the station on the first playable item of its library. A station without the
-        /// minimum ad space gives MinimumAdSpaceRequiredFault, and one with nothing playable
-        /// ValidMediaItemNotFoundFault. Starting a running station keeps it on its item.
+        /// Starts the station on the first playable item of its library, recorded as a play. A
+        /// station without the minimum ad space gives MinimumAdSpaceRequiredFault, and one with
+        /// nothing playable ValidMediaItemNotFoundFault. Starting a running station keeps it on
+        /// its item.
         /// </summary>
         public void StartStation(int stationId)
         {
@@ -91,6 +84,7 @@ namespace DravoDexServer
 
                     station.IsStarted = true;
                     station.CurrentTrack = first;
+                    RecordPlay(station);
                 }
 
                 onAir = station.Media[station.CurrentTrack];
@@ -100,8 +94,8 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Moves a running station on to the next playable item of its library; a stopped
-        /// station has nothing on air, so nothing changes.
+        /// Moves a running station on to the next playable item of its library, recorded as a
+        /// play; a stopped station has nothing on air, so nothing changes.
         /// </summary>
         public void SkipToNextTrack(int stationId)
         {
@@ -113,6 +107,7 @@ namespace DravoDexServer
                 if (station.IsStarted)
                 {
                     station.CurrentTrack = ServerData.NextPlayable(station, station.CurrentTrack);
+                    RecordPlay(station);
                     onAir = station.Media[station.CurrentTrack];
                 }
             }
@@ -123,7 +118,7 @@ namespace DravoDexServer
 
         public StationStatus RetrieveStationStatus(long stationServiceId)
         {
-            return RetrieveStationStatusv2(checked((int)stationServiceId));
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -142,15 +137,9 @@ namespace DravoDexServer
             }
         }
 
-        /// <summary>
-        /// Builds the station's client database, then returns the address it is downloaded from.
-        /// </summary>
         public string RetrieveClientDatabaseUrl(int stationId)
         {
-            CheckVersion();
-            var station = StationForDatabase(stationId);
-            var id = databases.Build(station.Id, station.MediaLibraryId);
-            return DownloadUrl(id);
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -174,30 +163,9 @@ namespace DravoDexServer
             }
         }
 
-        /// <summary>
-        /// A fresh token for the station: its id, a random token and the token's expiry (UTC,
-        /// round-trip format).
-        /// </summary>
         public string[] GenerateToken(int stationId)
         {
-            CheckVersion();
-            lock (data.SyncRoot)
-            {
-                StationOf(SignedInUser(), stationId, ResourcePermissions.None);
-            }
-
-            var bytes = new byte[32];
-            using (var random = new RNGCryptoServiceProvider())
-            {
-                random.GetBytes(bytes);
-            }
-
-            return new[]
-            {
-                stationId.ToString(CultureInfo.InvariantCulture),
-                Convert.ToBase64String(bytes),
-                DateTime.UtcNow.Add(TokenLifetime).ToString("o", CultureInfo.InvariantCulture)
-            };
+            throw new NotSupportedException();
         }
 
         private StationRecord StationForDatabase(int stationId)
@@ -244,6 +212,25 @@ namespace DravoDexServer
                     new FaultReason(string.Format(CultureInfo.InvariantCulture, "User {0} may not do this on station {1}.", user, stationId)));
 
             return station;
+        }
+
+        /// <summary>
+        /// Records the item going on air as a play in the station's history, which the sync
+        /// service sends down. Call under the data's lock.
+        /// </summary>
+        private static void RecordPlay(StationRecord station)
+        {
+            var item = station.Media[station.CurrentTrack];
+            station.Library.Put("HistoryItem", new Dictionary<string, object>
+            {
+                { "HistoryItemId", Guid.NewGuid() },
+                { "DatePlayed", DateTime.UtcNow },
+                { "MediaItemId", item.Id },
+                { "Artist", item.Artist },
+                { "Title", item.Title },
+                { "StationReferenceId", (long)station.Id },
+                { "Performances", station.Listeners }
+            });
         }
 
         private static SamVibeStation ToContract(StationRecord station, string user)

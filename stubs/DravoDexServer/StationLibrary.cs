@@ -1,6 +1,6 @@
 // Stand-in for the service's server (DravoDexServer): this file holds a station's library as the
 // sync service serves it, rows of the client database's tables, each stamped with the change
-// counter of its last change; deleted rows stay as tombstones so their deletion can be sent.
+// counter of its last change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,13 +26,11 @@ namespace DravoDexServer
 
         /// <summary>The change counter of the row's last change.</summary>
         public long Changed { get; set; }
-
-        public bool IsDeleted { get; set; }
     }
 
     /// <summary>
-    /// A station's library rows with one change counter: every add, change or delete takes the
-    /// next number, and a client that knows up to number N is sent what changed after it.
+    /// A station's library rows with one change counter: every add or change takes the next
+    /// number, and a client that knows up to number N is sent what changed after it.
     /// </summary>
     public sealed class StationLibrary
     {
@@ -85,8 +83,8 @@ namespace DravoDexServer
         }
 
         /// <summary>
-        /// Adds the row, or replaces the row of the same key (a change); returns its change
-        /// number.
+        /// Adds the row, or sets the given columns of the row of the same key (a change); returns
+        /// its change number.
         /// </summary>
         public long Put(string table, IDictionary<string, object> values)
         {
@@ -95,46 +93,25 @@ namespace DravoDexServer
             {
                 var number = ++changeCounter;
                 LibraryRow row;
-                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
+                if (!rows.TryGetValue(key, out row))
                 {
-                    row = new LibraryRow { Table = TableName(table), Created = number };
+                    row = new LibraryRow { Table = TableName(table), Created = number, Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) };
                     rows[key] = row;
                 }
 
-                row.Values = new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase);
+                foreach (var value in values)
+                    row.Values[value.Key] = value.Value;
+
                 row.Changed = number;
-                row.IsDeleted = false;
                 return number;
             }
         }
 
         /// <summary>
-        /// Deletes the row with the given key values (in the order of the table's key); returns
-        /// false when there is no such row.
-        /// </summary>
-        public bool Delete(string table, params object[] keyValues)
-        {
-            var keyColumns = KeyOf(table);
-            var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            for (int i = 0; i < keyColumns.Length && i < keyValues.Length; i++)
-                values[keyColumns[i]] = keyValues[i];
-
-            var key = RowKey(table, values);
-            lock (locker)
-            {
-                LibraryRow row;
-                if (!rows.TryGetValue(key, out row) || row.IsDeleted)
-                    return false;
-
-                row.Changed = ++changeCounter;
-                row.IsDeleted = true;
-                return true;
-            }
-        }
-
-        /// <summary>
         /// The rows changed after the given change number, oldest change first, at most
-        /// batchSize of them (0: all); copies, so the caller may read them outside the lock.
+        /// batchSize of them (0: all), up to the first row whose columns are not those of its
+        /// table's first row (a batch's table has one set of columns, and the columns a row
+        /// lacks would be sent as nulls); copies, so the caller may read them outside the lock.
         /// </summary>
         public IList<LibraryRow> ChangesSince(long known, uint batchSize)
         {
@@ -142,16 +119,17 @@ namespace DravoDexServer
             {
                 var changed = rows.Values
                     .Where(x => x.Changed > known)
-                    .Where(x => !(x.IsDeleted && x.Created > known)) // never sent, nothing to delete
-                    .OrderBy(x => x.Changed);
-                return (batchSize > 0 ? changed.Take((int)batchSize) : changed)
+                    .OrderBy(x => x.Changed)
+                    .ToList();
+                return changed
+                    .TakeWhile(x => new HashSet<string>(x.Values.Keys, StringComparer.OrdinalIgnoreCase).SetEquals(changed.First(y => y.Table == x.Table).Values.Keys))
+                    .Take(batchSize > 0 ? (int)batchSize : int.MaxValue)
                     .Select(x => new LibraryRow
                     {
                         Table = x.Table,
                         Values = new Dictionary<string, object>(x.Values, StringComparer.OrdinalIgnoreCase),
                         Created = x.Created,
-                        Changed = x.Changed,
-                        IsDeleted = x.IsDeleted
+                        Changed = x.Changed
                     })
                     .ToList();
             }
