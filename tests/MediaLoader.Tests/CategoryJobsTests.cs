@@ -194,8 +194,8 @@ namespace MediaLoader.Tests
 			var root = this.Node<IPlaylistCategoryFolderTreeNode>("Shared Playlists");
 			var playlist = (IPlaylistCategory)root.CreatePlaylist("Imported").Category;
 			var folder = Directory.CreateDirectory(Path.Combine(this.station.Session.Folder.FullName, "import"));
-			StationWithTracks.Track(folder, "kilo.mp3", "Kilo", "Lima", "Mike", "Pop", 2010, 100);
-			StationWithTracks.Track(folder, "oscar.mp3", "Oscar", "Papa", "Quebec", "Pop", 2011, 110);
+			MediaFiles.Mp3(Path.Combine(folder.FullName, "kilo.mp3"), "Kilo", "Lima", "Mike", 2010, 100, genres: new[] { "Pop" });
+			MediaFiles.Mp3(Path.Combine(folder.FullName, "oscar.mp3"), "Oscar", "Papa", "Quebec", 2011, 110, genres: new[] { "Pop" });
 			var wsx = Path.Combine(folder.FullName, "import.wsx");
 			File.WriteAllText(wsx, "<?wsx version=\"1.0\"?><smil><media src=\"oscar.mp3\"/><media src=\"" + this.station.Track("Delta Song").MediaLocation + "\"/><media src=\"kilo.mp3\"/></smil>");
 
@@ -272,9 +272,9 @@ namespace MediaLoader.Tests
 				var folder = Directory.CreateDirectory(Path.Combine(this.Session.Folder.FullName, "music"));
 				var files = new[]
 				{
-					Track(folder, "alpha.mp3", "Alpha Song", "Beta Band", "Gamma", "Rock", 2001, 120),
-					Track(folder, "delta.mp3", "Delta Song", "Echo Crew", "Foxtrot", "Jazz", 1999, 90),
-					Track(folder, "seas.mp3", "7 Seas", "Beta Band", "Gamma", "Rock", 2001, 120),
+					MediaFiles.Mp3(Path.Combine(folder.FullName, "alpha.mp3"), "Alpha Song", "Beta Band", "Gamma", 2001, 120, genres: new[] { "Rock" }),
+					MediaFiles.Mp3(Path.Combine(folder.FullName, "delta.mp3"), "Delta Song", "Echo Crew", "Foxtrot", 1999, 90, genres: new[] { "Jazz" }),
+					MediaFiles.Mp3(Path.Combine(folder.FullName, "seas.mp3"), "7 Seas", "Beta Band", "Gamma", 2001, 120, genres: new[] { "Rock" }),
 				};
 				var library = (IMediaItemLibraryAdvanced)this.Session.Container.Resolve<IMediaItemLibrary>();
 				this.Tracks = library.AddMediaLocationsAsync(files.Select(x => new MediaLocationInfo(x))).Items.ToList();
@@ -306,41 +306,6 @@ namespace MediaLoader.Tests
 			public void Dispose()
 			{
 				this.Session.Dispose();
-			}
-
-			internal static string Track(DirectoryInfo folder, string name, string title, string artist, string album, string genre, uint year, uint bpm)
-			{
-				var path = Path.Combine(folder.FullName, name);
-				WriteSilentMp3(path);
-				using (var tagged = TagLib.File.Create(path))
-				{
-					tagged.Tag.Title = title;
-					tagged.Tag.Performers = new[] { artist };
-					tagged.Tag.Album = album;
-					tagged.Tag.Genres = new[] { genre };
-					tagged.Tag.Year = year;
-					tagged.Tag.BeatsPerMinute = bpm;
-					tagged.Save();
-				}
-
-				return path;
-			}
-
-			/// <summary>Twenty silent MPEG-1 Layer III frames.</summary>
-			private static void WriteSilentMp3(string path)
-			{
-				var frame = new byte[417];
-				frame[0] = 0xFF;
-				frame[1] = 0xFB;
-				frame[2] = 0x90;
-				frame[3] = 0x64;
-				using (var stream = File.Create(path))
-				{
-					for (int i = 0; i < 20; i++)
-					{
-						stream.Write(frame, 0, frame.Length);
-					}
-				}
 			}
 		}
 	}

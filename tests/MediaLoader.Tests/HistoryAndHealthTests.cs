@@ -15,11 +15,11 @@ using Xunit;
 namespace MediaLoader.Tests
 {
 	/// <summary>
-	/// The history, now playing and health screens. Now playing follows the station's plays
-	/// through sync; the history test's plays and the server log rows reach the local database
-	/// the way sync delivers them: the rows are written into the station's database and the
-	/// change is published on the core's MessagePublisher under the entity's type, as
-	/// MediaLibrarySynchronizer's table changes are posted after a download.
+	/// The history, now playing and health screens. History and now playing follow the station's
+	/// plays through sync; the server log rows reach the local database the way sync delivers
+	/// them: the rows are written into the station's database and the change is published on the
+	/// core's MessagePublisher under the entity's type, as MediaLibrarySynchronizer's table
+	/// changes are posted after a download.
 	/// </summary>
 	[Collection("Server")]
 	public class HistoryAndHealthTests
@@ -37,17 +37,19 @@ namespace MediaLoader.Tests
 				var history = session.Container.Resolve<IHistoryList>();
 				var library = session.Container.Resolve<IMediaItemLibrary>();
 				var queue = session.Container.Resolve<IQueuePlaylist>();
-				var tracks = QueueTests.AddTracks(session, "Played First", "Played Next");
-
-				SyncHistory(session, tracks[0]);
-				SyncHistory(session, tracks[1]);
-				StationSession.WaitUntil(() => history.RetrieveItems().Count() == 2, "the synced plays");
+				var synchronizer = session.Container.Resolve<MediaLibrarySynchronizer>();
+				synchronizer.StopSynchronization();
+				var station = session.Container.Resolve<IDravoDexStationApiClient>();
+				station.StartStation();
+				station.SkipToNextTrack();
+				synchronizer.ForceSynchronization();
+				StationSession.WaitUntil(() => history.RetrieveItems().Count() == 2, "the station's plays");
 
 				var newestFirst = history.RetrieveItems().Select(x => new HistoryItemViewModel(x)).OrderByDescending(x => x.DatePlayed).ToList();
-				Assert.Equal(new[] { "Played Next", "Played First" }, newestFirst.Select(x => x.Title));
+				Assert.Equal(new[] { "Second Song", "First Song" }, newestFirst.Select(x => x.Title));
 				queue.AddToBottom(library.RetrieveItems(newestFirst.Select(x => x.PlayedItemId)).ToList());
 				queue.AddToTop(library.RetrieveItems(newestFirst.Take(1).Select(x => x.PlayedItemId)).ToList());
-				Assert.Equal(new[] { "Played Next", "Played Next", "Played First" }, queue.RetrieveItems().Select(x => x.Item.Title));
+				Assert.Equal(new[] { "Second Song", "Second Song", "First Song" }, queue.RetrieveItems().Select(x => x.Item.Title));
 			}
 		}
 
@@ -177,19 +179,6 @@ namespace MediaLoader.Tests
 		private static ISessionFactory Database(StationSession session)
 		{
 			return session.Container.Resolve<ISessionFactory>();
-		}
-
-		private static void SyncHistory(StationSession session, IMediaItemReadOnly played)
-		{
-			var row = new HistoryItemImmutable(Guid.NewGuid(), played.Artist, played.Title, TimeSpan.FromMinutes(3), played.MediaItemId,
-				session.Station.StationId, 1, null, null, null, null, null, null, null, Guid.Empty, null, null, null, 0);
-			using (var database = Database(session).OpenStatelessSession())
-			{
-				new StatelessRepository<HistoryItemImmutable>(database).Insert(row);
-			}
-
-			session.Container.Resolve<MessagePublisher>().Publish(typeof(IHistoryItemImmutable), new EntityUpdateEvent(DirtyType.Add, new[] { row.HistoryItemId }));
-			Thread.Sleep(20);
 		}
 
 		private static void SyncServerLogEntry(StationSession session, string message, LogLevel level)

@@ -19,11 +19,11 @@ namespace MediaLoader.Tests
 	public class LibrarySyncTests
 	{
 		/// <summary>
-		/// The data file's tracks come down with a sync pass, and so do the plays the station
-		/// records as it starts and skips.
+		/// The data file's tracks come down with a sync pass (the station's plays come down the same
+		/// way: HistoryAndHealthTests).
 		/// </summary>
 		[Fact]
-		public void TheServersTracksAndPlaysReachTheDatabaseAndTheLists()
+		public void TheServersTracksReachTheDatabaseAndTheLibrary()
 		{
 			using (var session = StationSession.Load(101))
 			{
@@ -40,15 +40,6 @@ namespace MediaLoader.Tests
 				}
 
 				Assert.Equal(served.Select(x => x.Status), served.Select(x => library.RetrieveItem(x.Id).MediaStatus));
-
-				var station = session.Container.Resolve<IDravoDexStationApiClient>();
-				station.StartStation();
-				station.SkipToNextTrack();
-				synchronizer.ForceSynchronization();
-
-				var history = session.Container.Resolve<IHistoryList>();
-				StationSession.WaitUntil(() => history.RetrieveItems().Count() == 2, "the plays");
-				Assert.Equal(new[] { "First Song", "Second Song" }, history.RetrieveItems().OrderBy(x => x.DatePlayed).Select(x => x.Title));
 			}
 		}
 

@@ -77,7 +77,7 @@ namespace MediaLoader.Tests
 		public void AddingAFolderAPlaylistAndFilesStoresTheirTags()
 		{
 			var folder = this.fixture.NewFolder();
-			var top = MediaFiles.Mp3(Path.Combine(folder, "top.mp3"), "Night Drive", "The Examples", "Roads", 2011, 120, "Synthwave");
+			var top = MediaFiles.Mp3(Path.Combine(folder, "top.mp3"), "Night Drive", "The Examples", "Roads", 2011, 120, genres: new[] { "Synthwave" });
 			var nested = MediaFiles.Mp3(Path.Combine(folder, "sub", "nested.mp3"), "Deep Water");
 			var listed = MediaFiles.Mp3(Path.Combine(folder, "listed", "listed.mp3"), "From A List");
 			var playlist = Path.Combine(folder, "list.wsx");
@@ -226,7 +226,7 @@ namespace MediaLoader.Tests
 		public void EditingGenresAndMoodsSavesThemWithTheTrack()
 		{
 			var folder = this.fixture.NewFolder();
-			var file = MediaFiles.Mp3(Path.Combine(folder, "genres.mp3"), "Genre Track", null, null, 0, 0, "Old Genre", "Dropped Genre");
+			var file = MediaFiles.Mp3(Path.Combine(folder, "genres.mp3"), "Genre Track", genres: new[] { "Old Genre", "Dropped Genre" });
 			this.fixture.AllMedia.AsyncAdd(new[] { new MediaLocationInfo(file) });
 			var track = this.fixture.WaitForItem(file);
 			var editor = new ItemInfoEditorViewModel();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace MediaLoader.Tests
@@ -8,21 +9,21 @@ namespace MediaLoader.Tests
 	internal static class MediaFiles
 	{
 		/// <summary>
-		/// Writes twenty silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, 417 bytes each)
-		/// and tags them.
+		/// Writes MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, 417 bytes each; each frame's
+		/// body filled with its own bytes, so that upload blocks out of order show) and tags them.
 		/// </summary>
-		public static string Mp3(string path, string title, string artist = null, string album = null, uint year = 0, uint bpm = 0, params string[] genres)
+		public static string Mp3(string path, string title, string artist = null, string album = null, uint year = 0, uint bpm = 0, int frames = 20, params string[] genres)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			var frame = new byte[417];
-			frame[0] = 0xFF;
-			frame[1] = 0xFB;
-			frame[2] = 0x90;
-			frame[3] = 0x64;
 			using (var stream = File.Create(path))
 			{
-				for (int i = 0; i < 20; i++)
+				for (int i = 0; i < frames; i++)
 				{
+					var frame = Enumerable.Repeat((byte)(i * 7), 417).ToArray();
+					frame[0] = 0xFF;
+					frame[1] = 0xFB;
+					frame[2] = 0x90;
+					frame[3] = 0x64;
 					stream.Write(frame, 0, frame.Length);
 				}
 			}

@@ -110,7 +110,10 @@ namespace MediaLoader.Tests
 				control.AsyncStart();
 				StationSession.WaitUntil(() => control.Status.StationState == StationState.Running, "the station to run");
 				Assert.Equal(12, control.Status.CurrentListeners);
+				var served = session.Server.Data.Stations.Single(s => s.Id == 101);
+				var onAir = served.CurrentTrack;
 				control.AsyncSkip();
+				StationSession.WaitUntil(() => served.CurrentTrack != onAir, "the next track on air");
 				control.AsyncStop();
 				StationSession.WaitUntil(() => control.Status.StationState == StationState.Stopped, "the station to stop");
 			}
@@ -132,7 +135,7 @@ namespace MediaLoader.Tests
 				Action<TerminateRequest> request = r => StationSession.Invoke(session.State, "TransitionToTerminateRequestState", r);
 
 				request(TerminateRequest.SwitchStation);
-				Assert.Same(session.Container.Resolve<DependencyObject>("TerminateRunningOperationsView"), session.State.Content);
+				Assert.Same(session.Container.Resolve<DependencyObject>("TerminateRunningOperationsView"), ((DravoDex.Bootstrapper.ManageStationApplicationState)session.State).Content);
 				messenger.Send(TerminateRunningStationResult.RunningOperationsCompleted);
 				request(TerminateRequest.SignOut);
 				messenger.Send(TerminateRunningStationResult.AbortedRunningOperations);

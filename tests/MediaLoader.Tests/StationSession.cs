@@ -72,7 +72,11 @@ namespace MediaLoader.Tests
 
 		public IStation Station { get; private set; }
 
-		public ManageStationApplicationState State { get; private set; }
+		/// <summary>
+		/// The station's ManageStationApplicationState (typed object: a member of the WPF
+		/// program's type would load it ahead of the service API, see ServiceContractsFirst).
+		/// </summary>
+		public object State { get; private set; }
 
 		/// <summary>Starts the server stand-in on the sample data (or the data given).</summary>
 		public static StationSession Start(string dataFile = null)
@@ -160,7 +164,7 @@ namespace MediaLoader.Tests
 
 			// LoadStationCompleted's view switch goes through Dispatcher.BeginInvoke(Delegate),
 			// which Mono's dispatcher lacks: the load runs here, then the state is made ready.
-			this.State = (ManageStationApplicationState)FormatterServices.GetUninitializedObject(typeof(ManageStationApplicationState));
+			this.State = FormatterServices.GetUninitializedObject(typeof(ManageStationApplicationState));
 			typeof(ManageStationApplicationState).GetField("_container", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.State, container);
 			Invoke(this.State, "LoadStation", container, new ProgressExtended());
 			typeof(ManageStationApplicationState).GetField("_isReady", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.State, true);

@@ -164,7 +164,7 @@ namespace MediaLoader.Tests
 			using (var session = StationSession.Start())
 			{
 				session.SignIn();
-				var file = WriteTrack(session.Folder, "retried", 0);
+				var file = MediaFiles.Mp3(Path.Combine(session.Folder.FullName, "retried.mp3"), "retried", "The Uploaders", frames: 800);
 
 				using (var client = ProxyClientFactory.GenerateUploadClient(session.Credentials.UserName, session.Credentials.Password))
 				using (var relay = new FlakyBlockRelay(StationSession.Port + 1))
@@ -191,12 +191,12 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
-		/// Writes the tracks and adds them to the library as the add screens do; returns their
-		/// media item ids with their files.
+		/// Writes the tracks (800 frames, about three upload blocks) and adds them to the library
+		/// as the add screens do; returns their media item ids with their files.
 		/// </summary>
 		private static Dictionary<Guid, string> AddTracks(StationSession session, int count)
 		{
-			var files = Enumerable.Range(1, count).Select(i => WriteTrack(session.Folder, "track" + i, i)).ToList();
+			var files = Enumerable.Range(1, count).Select(i => MediaFiles.Mp3(Path.Combine(session.Folder.FullName, "track" + i + ".mp3"), "track" + i, "The Uploaders", frames: 800)).ToList();
 			var library = (IMediaItemLibraryAdvanced)session.Container.Resolve<IMediaItemLibrary>();
 			var added = library.AddMediaLocationsAsync(files.Select(f => new MediaLocationInfo(f))).Items.ToList();
 			Assert.Equal(count, added.Count);
@@ -213,36 +213,6 @@ namespace MediaLoader.Tests
 				return session.Server.Data.Stations.Single(s => s.Id == 101).Media
 					.SingleOrDefault(x => x.Id == mediaItemId && x.Status == MediaStatus.Uploaded);
 			}
-		}
-
-		/// <summary>
-		/// A tagged MP3 of 800 frames (128 kbit/s, 44.1 kHz, 417 bytes each), about three upload
-		/// blocks, each frame's body filled with its own bytes so that blocks out of order show.
-		/// </summary>
-		private static string WriteTrack(DirectoryInfo folder, string title, int seed)
-		{
-			var path = Path.Combine(folder.FullName, title + ".mp3");
-			using (var stream = File.Create(path))
-			{
-				for (int i = 0; i < 800; i++)
-				{
-					var frame = Enumerable.Repeat((byte)(i * 7 + seed), 417).ToArray();
-					frame[0] = 0xFF;
-					frame[1] = 0xFB;
-					frame[2] = 0x90;
-					frame[3] = 0x64;
-					stream.Write(frame, 0, frame.Length);
-				}
-			}
-
-			using (var tagged = TagLib.File.Create(path))
-			{
-				tagged.Tag.Title = title;
-				tagged.Tag.Performers = new[] { "The Uploaders" };
-				tagged.Save();
-			}
-
-			return path;
 		}
 
 		/// <summary>

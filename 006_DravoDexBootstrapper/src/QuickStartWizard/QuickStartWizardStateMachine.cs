@@ -115,7 +115,7 @@ namespace DorlaBex.MediaLoader.Presentation.QuickStartWizard
         /// </summary>
         private void MoveOn(IStateMachineState from, IStateMachineState to)
         {
-            _dispatcher.BeginInvoke((Action)(() =>
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
             {
                 if (_currentState == from)
                 {
