@@ -3,7 +3,8 @@ namespace DorlaBex.MediaLoader.Contracts
     /// <summary>
     /// How an application update is handled: the user's choice (NotifyOnly, DownloadAndNotify,
     /// DownloadAndInstall), what an available update needs (Download, InstallOnly, Both), and the
-    /// modes the update manager is started in.
+    /// modes the update manager is started in. The client and the update manager name some
+    /// options differently; those names share one value, so each reads what the other sends.
     /// </summary>
     public enum ApplicationUpdateOption
     {
@@ -13,9 +14,9 @@ namespace DorlaBex.MediaLoader.Contracts
         DownloadAndInstall,
         Download,
         InstallOnly,
-        Both,
-        DownloadOnly,
-        ForceInstall,
-        UpdateWithoutExceptions
+        UpdateWithoutExceptions,
+        Both = DownloadAndInstall,
+        DownloadOnly = Download,
+        ForceInstall = DownloadAndInstall
     }
 }

@@ -47,7 +47,9 @@ namespace ApplicationUpdateManager.Core
         private string localExecutablePath;
         private string updatePackageFileName;
         private XmlParser xmlParser;
-        private Window mainWindowInstance;
+        // A Window, held by its WindowsBase base type so that the class loads where WPF is
+        // missing (Mono).
+        private DependencyObject mainWindowInstance;
         private WindowsMessageDispatcherUpdaterManager windowsMessageManager;
 
         private List<int> processIds;
@@ -201,7 +203,7 @@ namespace ApplicationUpdateManager.Core
             xmlParser = new XmlParser(Path.Combine(localExecutablePath, VERSIONING_FILENAME));
             downloadUri = new Uri(xmlParser.ReadXmlElement(@"info/current/url"));
             updatePackageFileName = downloadUri.Segments[downloadUri.Segments.Count() - 1];
-            windowsMessageManager = new WindowsMessageDispatcherUpdaterManager(this.mainWindowInstance,
+            windowsMessageManager = new WindowsMessageDispatcherUpdaterManager((Window)this.mainWindowInstance,
                 mainExecutablePathAndFileName);
             // Use Windows Messaging to determine if closing the application is necessary . If so,
             // determine PIDs of running processes .
@@ -291,7 +293,7 @@ namespace ApplicationUpdateManager.Core
                     installerProcess.Kill();
                 }
                 catch { }
-                MessageBox.Show(ex.Message);
+                ShowMessage(ex.Message);
                 RaiseProcessCancelledEvent(ex);
             }
         }
@@ -535,11 +537,6 @@ namespace ApplicationUpdateManager.Core
             extractor.ExtractInstallationFiles();
             msiFileName = extractor.GetMsiFile();
             argument = string.Format(MSI_EXECUTION_TEMPLATE, msiFileName, MainExecutablePath);
-            using (StreamWriter sw = new StreamWriter(@"c:\temp\log4.log"))
-            {
-                string wtire = string.Format("Installer Process arguments {0}", argument);
-                sw.Write(wtire);
-            }
             installerProcess.StartInfo.FileName = MSI_EXE;
             installerProcess.StartInfo.Arguments = argument;
             installerProcess.StartInfo.Verb = "runas";
@@ -562,11 +559,6 @@ namespace ApplicationUpdateManager.Core
         /// </summary>
         private void StartMainApplication()
         {
-            using (StreamWriter sw = new StreamWriter(@"c:\temp\log3.log"))
-            {
-                string log = string.Format("Starting {0}", mainExecutablePathAndFileName);
-                sw.Write(log);
-            }
             RaiseProcessChangedEvent(CurrentProcess.StartMainApplication);
             using (Process mainProcess = new Process())
             {
@@ -577,6 +569,15 @@ namespace ApplicationUpdateManager.Core
         #endregion
 
         #region Helper methods
+        /// <summary>
+        /// Shows a message box; kept out of the upgrade process, so that it compiles where WPF is
+        /// missing (Mono).
+        /// </summary>
+        private static void ShowMessage(string message)
+        {
+            MessageBox.Show(message);
+        }
+
         /// <summary>
         /// Invokes the EventHandler and informs consuming classes of progress in the update process.
         /// </summary>
