@@ -104,6 +104,22 @@ namespace DravoDex.Bootstrapper
 		{
 			ViewModelContainer.SetContainer(_container);
 			Content = _container.Resolve<DependencyObject>("ManageStationView");
+			_container.Resolve<ApplicationSignInUpdateMonitor>().MainWindowReference = Application.Current.MainWindow;
+		}
+
+		/// <summary>
+		/// Runs once a station is loaded and its screen, with the update notice, is up: the check
+		/// whose event the notice shows, then the sign-in check, which starts the update manager
+		/// for a mandatory update.
+		/// </summary>
+		private static void CheckApplicationUpdate(IUnityContainer container)
+		{
+			var updateMonitor = container.Resolve<ApplicationSignInUpdateMonitor>();
+			updateMonitor.CheckApplicationUpdateWithViewModelContext();
+			if (updateMonitor.AbortProcess())
+			{
+				updateMonitor.StartUpdateManager();
+			}
 		}
 
 		private TerminateRequest? _terminateRequest;
@@ -292,6 +308,11 @@ namespace DravoDex.Bootstrapper
 				container.Resolve<IMediaLibrarySynchronizer>().StartSynchronization();
 			}
 
+			progress.StepProgress("Checking for a new version");
+			// The update check reads the manifest when it is made, so the manifest comes first.
+			new UpdateManifestManager(dravoDexPaths).DownloadUpdateManifest();
+			container.Resolve<ApplicationSignInUpdateMonitor>();
+
 			var messenger = _container.Resolve<IMessenger>();
 			// Termination messages are subscribed to only once loading has succeeded. Until then
 			// no handler is listening.
@@ -320,6 +341,7 @@ namespace DravoDex.Bootstrapper
 				// This callback runs on the worker thread, so the view switch is marshalled onto
 				// the UI dispatcher.
 				dispatcher.BeginInvoke((Action)TransitionToManagingState);
+				dispatcher.BeginInvoke((Action)(() => CheckApplicationUpdate(_container)));
 			}
 			catch (Exception ex)
 			{

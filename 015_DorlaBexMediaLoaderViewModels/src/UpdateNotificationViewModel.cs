@@ -80,6 +80,11 @@ namespace DorlaBex.MediaLoader.ViewModels
                             break;
                     }
                     break;
+                case ApplicationUpdatePriority.MandatoryUpdate: // this version is below the minimum
+                    UIElementIgnoreButtonVisibility = Visibility.Collapsed;
+                    UIElementInstallButtonVisibility = Visibility.Visible;
+                    MessageDescription = "A mandatory update is available. Install it to go on using the program. ";
+                    break;
                 // Critical updates hide both buttons, leaving the notice with no install or ignore
                 // action.
                 case ApplicationUpdatePriority.Critical: // the user has to do something in order to continue:

@@ -17,9 +17,10 @@ namespace DorlaBex.MediaLoader.Contracts
 
         /// <summary>
         /// Lets the update manager reach the application through window messages sent to this
-        /// window.
+        /// window (a WPF Window; named by its WindowsBase base type, so that the updater loads
+        /// where WPF is missing, as under Mono).
         /// </summary>
-        void AddWindowsMessageHook(Window window);
+        void AddWindowsMessageHook(DependencyObject window);
 
         void StartUpdateManager(ApplicationUpdatePriority updatePriority, ApplicationUpdateOption updateOption, bool useWindowsMessaging);
     }

@@ -14,7 +14,11 @@ namespace DorlaBex.MediaLoader.Core
 
         public ApplicationUpdatePriority UpdatePriority { get; set; }
         public Version LastIgnoredVersion { get { return UserSelectedApplicationUpdateOption.LastIgnoredVersion; } set { UserSelectedApplicationUpdateOption.LastIgnoredVersion = value; } }
-        public Window MainWindowReference { get; set; }
+        /// <summary>
+        /// The main Window, named by its WindowsBase base type so that the class loads where WPF
+        /// is missing (Mono).
+        /// </summary>
+        public DependencyObject MainWindowReference { get; set; }
         /// <summary>
         /// Tracks only the latest add or remove, not a subscriber count; removing one of two
         /// handlers sets it false.
@@ -110,12 +114,25 @@ namespace DorlaBex.MediaLoader.Core
         {
             ApplicationUpdatePriority updatePriority = ApplicationUpdatePriority.None;
 
-            // Always resolves to None here, so the checks below never raise the event or start the
-            // update manager.
+            // Below the manifest's minimum the update is mandatory; below its current version,
+            // unless the user ignored that version, optional; never when the user opted out.
+            if (UpdateOption != ApplicationUpdateOption.DoNotCheckForUpdate)
+            {
+                if (versionInfo.ApplicationCurrentVersion < versionInfo.ApplicationUpdateMinimumVersion)
+                {
+                    updatePriority = ApplicationUpdatePriority.MandatoryUpdate;
+                }
+                else if (versionInfo.ApplicationCurrentVersion < versionInfo.ApplicationUpdateCurrentVersion
+                    && versionInfo.ApplicationUpdateCurrentVersion != LastIgnoredVersion)
+                {
+                    updatePriority = ApplicationUpdatePriority.Optional;
+                }
+            }
+
             UpdatePriority = updatePriority;
         }
 
-        protected ApplicationUpdatePriority CheckApplicationUpdateWithViewModelContext()
+        public ApplicationUpdatePriority CheckApplicationUpdateWithViewModelContext()
         {
             lock (locker)
             {

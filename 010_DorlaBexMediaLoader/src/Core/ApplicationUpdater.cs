@@ -25,14 +25,14 @@ namespace DorlaBex.MediaLoader.Core
 
         public event EventHandler<ApplicationUpdateEventArgs> ApplicationUpdateAvailable;
 
-        public void AddWindowsMessageHook(Window window)
+        public void AddWindowsMessageHook(DependencyObject window)
         {
             if (window == null)
                 throw new ArgumentNullException("window");
 
             if (messageDispatcher == null)
             {
-                messageDispatcher = new WindowsMessageDispatcherNativeMethods(window, ApplicationExecutablePath);
+                messageDispatcher = new WindowsMessageDispatcherNativeMethods((Window)window, ApplicationExecutablePath);
                 messageDispatcher.HookUpWindowProc();
                 messageDispatcher.MessageReceived += MessageDispatcherMessageReceived;
             }
@@ -42,14 +42,22 @@ namespace DorlaBex.MediaLoader.Core
         {
             lastUpdatePriority = updatePriority;
 
+            var startInfo = UpdateManagerStartInfo(updateOption, useWindowsMessaging);
+            logger.InfoFormat(CultureInfo.InvariantCulture, "Starting update manager ({0} update): {1} {2}", updatePriority, startInfo.FileName, startInfo.Arguments);
+            using (Process.Start(startInfo))
+            {
+            }
+        }
+
+        /// <summary>
+        /// The update manager beside the application, with the switches it reads.
+        /// </summary>
+        internal static ProcessStartInfo UpdateManagerStartInfo(ApplicationUpdateOption updateOption, bool useWindowsMessaging)
+        {
             var updateManagerPath = Path.Combine(Path.GetDirectoryName(ApplicationExecutablePath), ApplicationUpdateDefaults.UpdateManagerFileName);
             var arguments = string.Format(CultureInfo.InvariantCulture, ApplicationUpdateDefaults.UpdateManagerSwitches,
                 ApplicationExecutablePath, updateOption, useWindowsMessaging);
-
-            logger.InfoFormat(CultureInfo.InvariantCulture, "Starting update manager ({0} update): {1} {2}", updatePriority, updateManagerPath, arguments);
-            using (Process.Start(new ProcessStartInfo(updateManagerPath, arguments) { UseShellExecute = false }))
-            {
-            }
+            return new ProcessStartInfo(updateManagerPath, arguments) { UseShellExecute = false };
         }
 
         private static string ApplicationExecutablePath

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using DorlaBex.MediaLoader.Contracts;
 using System.IO;
@@ -42,8 +43,9 @@ namespace DorlaBex.MediaLoader.Core
                     // download the new upgrade.xml
                     try
                     {
+                        Directory.CreateDirectory(dravoDexPaths.ApplicationUpdateFolder);
                         webClient.DownloadFile(
-                            new Uri("C:\\_briretec_svn\\software\\Resource For Unit Tests\\MediaLoader\\Versioning\\upgrade.xml"),
+                            new Uri(ConfigurationManager.AppSettings["ApplicationUpdateManifestUri"] ?? ApplicationUpdateDefaults.ApplicationUpdateManifestUri),
                             dravoDexPaths
                                 .ApplicationUpdateManifestFolderAndFileName);
                     }
