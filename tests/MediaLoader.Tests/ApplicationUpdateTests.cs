@@ -1,12 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using ApplicationUpdateManager.Core;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core;
@@ -15,19 +21,38 @@ using Xunit;
 
 namespace MediaLoader.Tests
 {
-	/// <summary>A station loaded once for the update tests; they use only its update folder and settings.</summary>
+	/// <summary>
+	/// A station loaded once for the update tests, its load downloading the manifest served at the
+	/// tests' ApplicationUpdateManifestUri: a version newer than the program's.
+	/// </summary>
 	public sealed class UpdateSessionFixture : IDisposable
 	{
+		private readonly HttpListener manifestServer = new HttpListener();
+
 		public UpdateSessionFixture()
 		{
+			var version = new ApplicationCurrentVersion().ApplicationVersion;
+			this.NewVersion = new Version(version.Major, version.Minor + 1, 0, 0);
+			var manifest = Encoding.UTF8.GetBytes(ApplicationUpdateTests.Manifest(this.NewVersion.ToString(), version.ToString(), "1", "http://127.0.0.1/MediaLoaderSetup.exe"));
+			this.manifestServer.Prefixes.Add(new Uri(new Uri(ConfigurationManager.AppSettings["ApplicationUpdateManifestUri"]), ".").AbsoluteUri);
+			this.manifestServer.Start();
+			Task.Run(() =>
+			{
+				var context = this.manifestServer.GetContext();
+				context.Response.OutputStream.Write(manifest, 0, manifest.Length);
+				context.Response.Close();
+			});
 			this.Session = StationSession.Load(101);
 		}
 
 		internal StationSession Session { get; private set; }
 
+		internal Version NewVersion { get; private set; }
+
 		public void Dispose()
 		{
 			this.Session.Dispose();
+			this.manifestServer.Close();
 		}
 	}
 
@@ -39,19 +64,83 @@ namespace MediaLoader.Tests
 	public class ApplicationUpdateTests : IClassFixture<UpdateSessionFixture>
 	{
 		private readonly StationSession session;
+		private readonly UpdateSessionFixture fixture;
 
 		public ApplicationUpdateTests(UpdateSessionFixture fixture)
 		{
 			this.session = fixture.Session;
+			this.fixture = fixture;
+		}
+
+		internal static string Manifest(string current, string minimum, string webApi, string url)
+		{
+			return string.Format(
+				"<?xml version=\"1.0\" encoding=\"utf-8\"?><info><current><version>{0}</version><url>{3}</url></current>" +
+				"<minimum><version>{1}</version><compatibility><web_api>{2}</web_api></compatibility></minimum></info>",
+				current, minimum, webApi, url);
 		}
 
 		internal static void WriteManifest(string path, string current, string minimum, string webApi, string url)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, string.Format(
-				"<?xml version=\"1.0\" encoding=\"utf-8\"?><info><current><version>{0}</version><url>{3}</url></current>" +
-				"<minimum><version>{1}</version><compatibility><web_api>{2}</web_api></compatibility></minimum></info>",
-				current, minimum, webApi, url));
+			File.WriteAllText(path, Manifest(current, minimum, webApi, url));
+		}
+
+		/// <summary>
+		/// The newer version of the manifest that the station load downloaded is announced to the
+		/// update notice's handler by the check the station state runs once its screen is up (the
+		/// notice's view model names WPF's Visibility, so the test subscribes as it does); the
+		/// notice's Ignore records that version, and the next check announces nothing.
+		/// </summary>
+		[Fact]
+		public void NewVersionIsAnnouncedUntilIgnored()
+		{
+			var update = this.session.Container.Resolve<IApplicationUpdateBase>();
+			update.UpdateOption = ApplicationUpdateOption.NotifyOnly;
+			update.LastIgnoredVersion = null;
+			var announced = new List<ApplicationUpdatePriority>();
+			update.ApplicationUpdateAvailableEvent += (sender, e) => announced.Add(e.UpdatePriority);
+
+			this.session.CheckApplicationUpdate();
+			Assert.NotEmpty(announced);
+			Assert.All(announced, priority => Assert.Equal(ApplicationUpdatePriority.Optional, priority));
+
+			update.IgnoreCurrentAvailableVersion();
+			Assert.Equal(this.fixture.NewVersion, update.LastIgnoredVersion);
+			announced.Clear();
+			this.session.CheckApplicationUpdate();
+			Assert.Empty(announced);
+		}
+
+		/// <summary>
+		/// The running version below the manifest's minimum makes the update mandatory (the
+		/// sign-in check aborts), at the manifest's version there is none, and none either when
+		/// the user chose not to check.
+		/// </summary>
+		[Fact]
+		public void UpdatePriorityFollowsTheManifestAndTheUsersOption()
+		{
+			var paths = this.session.Container.Resolve<IDravoDexPaths>();
+			var version = this.session.Version.ApplicationVersion;
+			var newer = this.fixture.NewVersion.ToString();
+			ApplicationSignInUpdateMonitor Monitor(string current, string minimum)
+			{
+				WriteManifest(paths.ApplicationUpdateManifestFolderAndFileName, current, minimum, "1", "http://127.0.0.1/MediaLoaderSetup.exe");
+				var monitor = new ApplicationSignInUpdateMonitor(this.session.Container.Resolve<IApplicationUpdater>(), paths, this.session.Version);
+				monitor.ApplicationUpdateAvailableEvent += delegate { };
+				return monitor;
+			}
+
+			UserSelectedApplicationUpdateOption.SelectedUpdateOption = ApplicationUpdateOption.NotifyOnly;
+			UserSelectedApplicationUpdateOption.LastIgnoredVersion = null;
+			var mandatory = Monitor(newer, newer);
+			Assert.Equal(ApplicationUpdatePriority.MandatoryUpdate, mandatory.CheckApplicationUpdateWithViewModelContext());
+			Assert.True(mandatory.AbortProcess());
+			Assert.Equal(ApplicationUpdatePriority.None, Monitor(version.ToString(), version.ToString()).CheckApplicationUpdateWithViewModelContext());
+
+			UserSelectedApplicationUpdateOption.SelectedUpdateOption = ApplicationUpdateOption.DoNotCheckForUpdate;
+			Assert.Equal(ApplicationUpdatePriority.None, mandatory.CheckApplicationUpdateWithViewModelContext());
+			Assert.False(mandatory.AbortProcess());
 		}
 
 		/// <summary>
@@ -164,9 +253,20 @@ namespace MediaLoader.Tests
 			return port;
 		}
 
+		/// <summary>
+		/// The updater as the update notice's Install starts it: on the switches the client builds,
+		/// its upgrade process downloads the package named by the manifest from a loopback server,
+		/// takes the MSI out of it and starts msiexec on it, which is Windows only and not found
+		/// here. The manager is made without its constructor, whose window messaging needs
+		/// Windows; with the program not running there is nothing to message.
+		/// </summary>
 		[Fact]
-		public void UpdaterDownloadsThePackageAndExtractsTheMsi()
+		public void UpdaterStartedByInstallDownloadsThePackageAndInstallsIt()
 		{
+			var switches = ApplicationUpdater.UpdateManagerStartInfo(ApplicationUpdateOption.Both, true).Arguments;
+			var option = (ApplicationUpdateOption)Enum.Parse(typeof(ApplicationUpdateOption), Regex.Match(switches, "/updateoption:(\\w+)").Groups[1].Value);
+			var messaging = bool.Parse(Regex.Match(switches, "/usewindowsmessaging:(\\w+)").Groups[1].Value);
+
 			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "medialoader-updater-" + Guid.NewGuid().ToString("N")));
 			var msi = Encoding.ASCII.GetBytes("the installer database");
 			var package = MakePackage(
@@ -186,33 +286,42 @@ namespace MediaLoader.Tests
 					context.Response.Close();
 				}, null);
 
-				// The upgrade manager's own reading of the manifest beside it.
+				// What the constructor sets: the manifest's url (read as it reads the manifest
+				// beside it), the updater's folder, the program's path, its downloader and installer.
 				var manifest = Path.Combine(folder.FullName, "upgrade.xml");
 				ApplicationUpdateTests.WriteManifest(manifest, "2.0.0.0", "1.0.0.0", "1", string.Format("http://127.0.0.1:{0}/updates/MediaLoaderSetup.exe", port));
 				var downloadUri = new Uri(new XmlParser(manifest).ReadXmlElement(@"info/current/url"));
-				var target = Path.Combine(folder.FullName, downloadUri.Segments.Last());
-
-				AsyncCompletedEventArgs completed = null;
-				var done = new ManualResetEvent(false);
-				using (var downloader = new FileDownloader())
+				var manager = (ApplicationUpgradeManager)FormatterServices.GetUninitializedObject(typeof(ApplicationUpgradeManager));
+				var downloader = new FileDownloader();
+				downloader.downloadComplete += (AsyncCompletedEventHandler)Delegate.CreateDelegate(typeof(AsyncCompletedEventHandler), manager, "fileDownloader_downloadComplete");
+				var fields = new Dictionary<string, object>
 				{
-					downloader.downloadComplete += (sender, e) => { completed = e; done.Set(); };
-					downloader.DownloadFileAsync(downloadUri, target);
-					Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)), "the download did not complete");
+					{ "locker", new object() }, { "updateOptions", option }, { "useWindowsMessaging", messaging },
+					{ "downloadUri", downloadUri }, { "updatePackageFileName", downloadUri.Segments.Last() },
+					{ "localExecutablePath", folder.FullName }, { "mainExecutablePathAndFileName", Path.Combine(folder.FullName, "DravoDex.Bootstrapper.exe") },
+					{ "fileDownloader", downloader }, { "installerProcess", new Process() }, { "processIds", new List<int>() },
+				};
+				foreach (var field in fields)
+				{
+					typeof(ApplicationUpgradeManager).GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, field.Value);
 				}
 
-				Assert.Null(completed.Error);
-				Assert.Equal(package, File.ReadAllBytes(target));
+				var steps = new List<ApplicationUpgradeManager.CurrentProcess>();
+				manager.currentProcessChanged += (sender, step) => steps.Add(step);
+				var upgrade = typeof(ApplicationUpgradeManager).GetMethod("UpgradeProcess", BindingFlags.NonPublic | BindingFlags.Instance);
+				var thrown = Assert.Throws<TargetInvocationException>(() => upgrade.Invoke(manager, new object[] { new ThreadCancellationToken() }));
+				Assert.IsType<Win32Exception>(thrown.InnerException);
+
+				Assert.Equal(new[] { ApplicationUpgradeManager.CurrentProcess.DownloadInstallationFile, ApplicationUpgradeManager.CurrentProcess.CloseMainApplication, ApplicationUpgradeManager.CurrentProcess.InstallSoftware }, steps.ToArray());
+				Assert.Equal(package, File.ReadAllBytes(Path.Combine(folder.FullName, "MediaLoaderSetup.exe")));
+				Assert.Equal(msi, File.ReadAllBytes(Path.Combine(folder.FullName, "MediaLoader.msi")));
+				Assert.False(File.Exists(Path.Combine(folder.FullName, "setup.exe")));
+				var installer = (Process)fields["installerProcess"];
+				Assert.Equal("msiexec.exe", installer.StartInfo.FileName);
+				Assert.StartsWith("/i \"" + Path.Combine(folder.FullName, "MediaLoader.msi") + "\"", installer.StartInfo.Arguments);
+				downloader.Dispose();
 			}
 
-			var extractor = new ExeMsiExtractor(Path.Combine(folder.FullName, "MediaLoaderSetup.exe"), folder.FullName);
-			extractor.ExtractInstallationFiles();
-			Assert.Equal(Path.Combine(folder.FullName, "MediaLoader.msi"), extractor.GetMsiFile());
-			Assert.Equal(msi, File.ReadAllBytes(extractor.GetMsiFile()));
-			Assert.False(File.Exists(Path.Combine(folder.FullName, "setup.exe")));
-
-			extractor.DeleteExtractedFiles();
-			Assert.False(File.Exists(Path.Combine(folder.FullName, "MediaLoader.msi")));
 			folder.Delete(true);
 		}
 

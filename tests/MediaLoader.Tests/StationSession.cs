@@ -154,6 +154,12 @@ namespace MediaLoader.Tests
 			Invoke(state, "LoadStation", container, new ProgressExtended());
 		}
 
+		/// <summary>The update check that the station state runs once the station screen is up.</summary>
+		public void CheckApplicationUpdate()
+		{
+			Invoke(null, "CheckApplicationUpdate", this.Container);
+		}
+
 		/// <summary>Runs the dispatcher's queue to its end.</summary>
 		public void Flush()
 		{
