@@ -170,6 +170,12 @@ namespace MediaLoader.Tests
 			typeof(ManageStationApplicationState).GetField("_isReady", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.State, true);
 		}
 
+		/// <summary>The update check that the station state runs once the station screen is up.</summary>
+		public void CheckApplicationUpdate()
+		{
+			Invoke(null, "CheckApplicationUpdate", this.Container);
+		}
+
 		/// <summary>Runs the dispatcher's queue to its end.</summary>
 		public void Flush()
 		{
