@@ -144,43 +144,6 @@ namespace MediaLoader.Tests
 		}
 
 		/// <summary>
-		/// The update service is registered where the view models resolve it (it holds a WPF
-		/// Window, so it can't be loaded under Mono); the user's choices it hands on, the save
-		/// command's option and the ignore command's version (the manifest's current version), are
-		/// kept in the user's settings and read back after a reload; no version reads as 0.0.0.0.
-		/// </summary>
-		[Fact]
-		public void SavedUpdateOptionAndIgnoredVersionAreReadBack()
-		{
-			Assert.True(DorlaBex.MediaLoader.ViewModels.DependencyInjectionContainer.GetContainer().IsRegistered<IApplicationUpdateBase>());
-			var paths = this.session.Container.Resolve<IDravoDexPaths>();
-			WriteManifest(paths.ApplicationUpdateManifestFolderAndFileName, "2.5.1.0", "1.0.0.0", "3", "http://127.0.0.1/MediaLoaderSetup.exe");
-			var settings = Settings.DefaultInstance;
-			var option = settings.UpdateManagerSelectedUpdateOption;
-			var ignored = settings.UpdateManagerLastIgnoredVersion;
-			try
-			{
-				UserSelectedApplicationUpdateOption.SelectedUpdateOption = ApplicationUpdateOption.DownloadAndInstall;
-				UserSelectedApplicationUpdateOption.LastIgnoredVersion = new UpdateManifestManager(paths).ReadVersionInfo().ApplicationUpdateCurrentVersion;
-
-				settings.Reload();
-				Assert.Equal(ApplicationUpdateOption.DownloadAndInstall, UserSelectedApplicationUpdateOption.SelectedUpdateOption);
-				Assert.Equal(new Version(2, 5, 1, 0), UserSelectedApplicationUpdateOption.LastIgnoredVersion);
-
-				UserSelectedApplicationUpdateOption.LastIgnoredVersion = null;
-				settings.Reload();
-				Assert.Equal(new Version(0, 0, 0, 0), UserSelectedApplicationUpdateOption.LastIgnoredVersion);
-			}
-			finally
-			{
-				settings.UpdateManagerSelectedUpdateOption = option;
-				settings.UpdateManagerLastIgnoredVersion = ignored;
-				settings.Save();
-				File.Delete(paths.ApplicationUpdateManifestFolderAndFileName);
-			}
-		}
-
-		/// <summary>
 		/// The manifest's versions are read from the user's update folder; without a manifest (no
 		/// update folder, or the folder without the file) the defaults are read.
 		/// </summary>

@@ -34,6 +34,12 @@ namespace MediaLoader.Tests
 
 		private readonly Thread dispatcherThread;
 
+		/// <summary>
+		/// The dispatcher's loop runs in a frame of its own: Mono's Dispatcher.Run uses one frame
+		/// for all threads, which the first InvokeShutdown ends for every later dispatcher.
+		/// </summary>
+		private readonly DispatcherFrame frame = new DispatcherFrame();
+
 		private StationSession(StandInServer server, DirectoryInfo folder)
 		{
 			this.Server = server;
@@ -48,7 +54,7 @@ namespace MediaLoader.Tests
 			{
 				this.Dispatcher = Dispatcher.CurrentDispatcher;
 				ready.Set();
-				Dispatcher.Run();
+				Dispatcher.PushFrame(this.frame);
 			}) { IsBackground = true };
 			this.dispatcherThread.Start();
 			ready.WaitOne();
@@ -202,7 +208,7 @@ namespace MediaLoader.Tests
 				this.Container.Dispose();
 			}
 
-			this.Dispatcher.InvokeShutdown();
+			this.Dispatcher.BeginInvoke(DispatcherPriority.Send, (Action)(() => this.frame.Continue = false));
 			this.Server.Dispose();
 			try
 			{
