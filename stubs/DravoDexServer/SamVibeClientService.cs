@@ -34,7 +34,7 @@ namespace DravoDexServer
 
         public SamVibeStation[] RetrieveStations()
         {
-            CheckVersion();
+            CheckVersion(data);
             var user = SignedInUser();
             lock (data.SyncRoot)
             {
@@ -49,7 +49,7 @@ namespace DravoDexServer
 
         public void StopStation(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             lock (data.SyncRoot)
             {
                 var station = StationOf(SignedInUser(), stationId, ResourcePermissions.StartStopStation);
@@ -68,7 +68,7 @@ namespace DravoDexServer
         /// </summary>
         public void StartStation(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             MediaItemRecord onAir;
             lock (data.SyncRoot)
             {
@@ -99,7 +99,7 @@ namespace DravoDexServer
         /// </summary>
         public void SkipToNextTrack(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             MediaItemRecord onAir = null;
             lock (data.SyncRoot)
             {
@@ -127,7 +127,7 @@ namespace DravoDexServer
         /// </summary>
         public StationStatus RetrieveStationStatusv2(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             lock (data.SyncRoot)
             {
                 var station = StationOf(SignedInUser(), stationId, ResourcePermissions.None);
@@ -148,7 +148,7 @@ namespace DravoDexServer
         /// </summary>
         public string RetrieveClientDatabaseUrlAsync(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             var station = StationForDatabase(stationId);
             var id = databases.BeginBuild(station.Id, station.MediaLibraryId);
             return DownloadUrl(id);
@@ -156,7 +156,7 @@ namespace DravoDexServer
 
         public long RetrieveMaximumStorageSize(int stationId)
         {
-            CheckVersion();
+            CheckVersion(data);
             lock (data.SyncRoot)
             {
                 return StationOf(SignedInUser(), stationId, ResourcePermissions.None).MaximumStorageSize;
@@ -178,9 +178,9 @@ namespace DravoDexServer
 
         /// <summary>
         /// Refuses a client older than the data file's minimum version, read from the
-        /// x-app-version header of the HTTP request.
+        /// x-app-version header of the HTTP request (the sync service's calls too).
         /// </summary>
-        private void CheckVersion()
+        internal static void CheckVersion(ServerData data)
         {
             string appVersion = null;
             object property;

@@ -6,7 +6,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
 using DravoDex.DravoDexApi.SamVibeClientService;
 using DravoDex.DravoDexApi.SamVibeSyncService;
 using Microsoft.Synchronization;
@@ -23,8 +22,6 @@ namespace DravoDexServer
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
     public sealed class SamVibeSyncService : ISamVibeSyncService
     {
-        private const string APP_VERSION_HTTP_HEADER = "x-app-version";
-
         /// <summary>The most rows one batch carries.</summary>
         private const uint BatchSize = 1000;
 
@@ -109,7 +106,7 @@ namespace DravoDexServer
         /// </summary>
         private StationLibrary LibraryOf(int stationId)
         {
-            CheckVersion();
+            SamVibeClientService.CheckVersion(data);
             var user = data.SignedInUser;
             if (user == null)
                 throw new FaultException<AuthenticationFault>(new AuthenticationFault(), new FaultReason("No user has signed in."));
@@ -123,17 +120,6 @@ namespace DravoDexServer
 
                 return station.Library;
             }
-        }
-
-        private void CheckVersion()
-        {
-            string appVersion = null;
-            object property;
-            if (OperationContext.Current.IncomingMessageProperties.TryGetValue(HttpRequestMessageProperty.Name, out property))
-                appVersion = ((HttpRequestMessageProperty)property).Headers[APP_VERSION_HTTP_HEADER];
-
-            if (!data.IsSupported(appVersion))
-                throw new FaultException<VersionFault>(new VersionFault(), new FaultReason("Application update required."));
         }
     }
 }
