@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
 using DorlaBex.MediaLoader.Contracts;
 using DorlaBex.MediaLoader.Core.Synchronization;
 using DorlaBex.MediaLoader.ViewModels;
@@ -69,6 +72,47 @@ namespace MediaLoader.Tests
 				messenger.Send(new ListenStateCompleteMessage());
 				StationSession.WaitUntil(() => reached(StateDescription.None), "the wizard's end");
 				session.Container.Resolve<IStationControl>().AsyncStop();
+			}
+		}
+
+		/// <summary>
+		/// The wizard's shell as ManageStationView's XAML makes it, on a station with tracks: it is
+		/// made, stays hidden in None without content, and hides again when its machine reaches
+		/// None from a step. (On an empty library the shell moves its machine through
+		/// Dispatcher.Invoke(Delegate), which Mono's dispatcher lacks, and shows the first step's
+		/// WPF view, so that branch isn't run here; the step below stands for one whose view WPF
+		/// makes.)
+		/// </summary>
+		[Fact]
+		public void TheShellStaysHiddenOnALibraryWithTracksAndHidesAtTheWizardsEnd()
+		{
+			using (var session = StationSession.Load(101))
+			{
+				var shell = new QuickStartWizardShellViewModel();
+				var wizard = (IStateMachine)typeof(QuickStartWizardShellViewModel).GetField("_stateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shell);
+				Thread.Sleep(TimeSpan.FromSeconds(2));
+				Assert.False(shell.IsVisible);
+				Assert.Null(shell.Content);
+				Assert.Equal(StateDescription.None, wizard.CurrentState.StateDescriptor);
+
+				wizard.SetState(new StepWithoutView());
+				Assert.Equal(StateDescription.State5, shell.CurrentBreadcrumbState);
+				shell.IsVisible = true;
+				wizard.SetState(wizard.NoneState);
+				StationSession.WaitUntil(() => !shell.IsVisible, "the shell to hide");
+			}
+		}
+
+		private sealed class StepWithoutView : IStateMachineState
+		{
+			public StateDescription StateDescriptor
+			{
+				get { return StateDescription.State5; }
+			}
+
+			public DependencyObject Content
+			{
+				get { return null; }
 			}
 		}
 	}

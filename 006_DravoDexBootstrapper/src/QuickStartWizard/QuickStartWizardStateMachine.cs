@@ -10,6 +10,7 @@ namespace DorlaBex.MediaLoader.Presentation.QuickStartWizard
     /// Moves the quick start wizard through its steps: file upload, wait for an uploaded file,
     /// start station, wait for the station, listen, and back to None. Each step's view model sends
     /// its complete message; a message moves the wizard on only from the step it completes.
+    /// StateChanged is raised only when the step changes.
     /// </summary>
     public sealed class QuickStartWizardStateMachine : IStateMachine
     {
@@ -72,6 +73,11 @@ namespace DorlaBex.MediaLoader.Presentation.QuickStartWizard
             if (state == null)
             {
                 throw new ArgumentNullException("state");
+            }
+
+            if (state == _currentState)
+            {
+                return;
             }
 
             var oldState = _currentState;
