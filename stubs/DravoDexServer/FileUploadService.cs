@@ -97,9 +97,8 @@ namespace DravoDexServer
                 }
 
                 station.Library.Put("MediaItem", new Dictionary<string, object> { { "MediaItemId", mediaItemId }, { "MediaStatus", (long)item.Status } });
+                station.Log(LogLevel.Info, "Station {0} received {1}{2} ({3} bytes).", stationId, mediaItemId, fileExtension, file.Length);
             }
-
-            Console.WriteLine("Station {0} received {1}{2} ({3} bytes).", stationId, mediaItemId, fileExtension, file.Length);
         }
 
         /// <summary>

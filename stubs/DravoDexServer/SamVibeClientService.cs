@@ -55,9 +55,8 @@ namespace DravoDexServer
                 var station = StationOf(SignedInUser(), stationId, ResourcePermissions.StartStopStation);
                 station.IsStarted = false;
                 station.CurrentTrack = -1;
+                station.Log(LogLevel.Info, "Station {0} stopped.", stationId);
             }
-
-            Console.WriteLine("Station {0} stopped.", stationId);
         }
 
         /// <summary>
@@ -69,28 +68,32 @@ namespace DravoDexServer
         public void StartStation(int stationId)
         {
             CheckVersion(data);
-            MediaItemRecord onAir;
             lock (data.SyncRoot)
             {
                 var station = StationOf(SignedInUser(), stationId, ResourcePermissions.StartStopStation);
                 if (!station.HasMinimumAdSpace)
+                {
+                    station.Log(LogLevel.Warn, "Station {0} was not started: it does not have the minimum ad space required.", stationId);
                     throw new FaultException<MinimumAdSpaceRequiredFault>(new MinimumAdSpaceRequiredFault(), new FaultReason("The station does not have the minimum ad space required to start."));
+                }
 
                 if (!station.IsStarted)
                 {
                     var first = ServerData.NextPlayable(station, -1);
                     if (first < 0)
+                    {
+                        station.Log(LogLevel.Warn, "Station {0} was not started: its library holds no playable media item.", stationId);
                         throw new FaultException<ValidMediaItemNotFoundFault>(new ValidMediaItemNotFoundFault(), new FaultReason("The station's library holds no playable media item."));
+                    }
 
                     station.IsStarted = true;
                     station.CurrentTrack = first;
                     RecordPlay(station);
                 }
 
-                onAir = station.Media[station.CurrentTrack];
+                var onAir = station.Media[station.CurrentTrack];
+                station.Log(LogLevel.Info, "Station {0} started: {1} - {2}", stationId, onAir.Artist, onAir.Title);
             }
-
-            Console.WriteLine("Station {0} started: {1} - {2}", stationId, onAir.Artist, onAir.Title);
         }
 
         /// <summary>
@@ -100,7 +103,6 @@ namespace DravoDexServer
         public void SkipToNextTrack(int stationId)
         {
             CheckVersion(data);
-            MediaItemRecord onAir = null;
             lock (data.SyncRoot)
             {
                 var station = StationOf(SignedInUser(), stationId, ResourcePermissions.Skip);
@@ -108,12 +110,10 @@ namespace DravoDexServer
                 {
                     station.CurrentTrack = ServerData.NextPlayable(station, station.CurrentTrack);
                     RecordPlay(station);
-                    onAir = station.Media[station.CurrentTrack];
+                    var onAir = station.Media[station.CurrentTrack];
+                    station.Log(LogLevel.Info, "Station {0} skipped to: {1} - {2}", stationId, onAir.Artist, onAir.Title);
                 }
             }
-
-            if (onAir != null)
-                Console.WriteLine("Station {0} skipped to: {1} - {2}", stationId, onAir.Artist, onAir.Title);
         }
 
         public StationStatus RetrieveStationStatus(long stationServiceId)

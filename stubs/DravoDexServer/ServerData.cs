@@ -104,6 +104,24 @@ namespace DravoDexServer
         /// The rows of the station's client database that the sync service sends down.
         /// </summary>
         public StationLibrary Library { get; private set; }
+
+        /// <summary>
+        /// Prints what the station did and keeps it as a row of the station's server log, which
+        /// the sync service sends down to the health screen. Call under the data's lock.
+        /// </summary>
+        public void Log(LogLevel level, string format, params object[] args)
+        {
+            var message = string.Format(CultureInfo.InvariantCulture, format, args);
+            Library.Put("ServerLogEntry", new Dictionary<string, object>
+            {
+                { "ServerLogEntryId", Guid.NewGuid() },
+                { "StationReferenceId", (long)Id },
+                { "Message", message },
+                { "LogEntryLevel", (long)level },
+                { "LoggedDate", DateTime.UtcNow }
+            });
+            Console.WriteLine(message);
+        }
     }
 
     /// <summary>

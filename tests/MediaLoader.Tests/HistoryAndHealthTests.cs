@@ -4,22 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using DorlaBex.MediaLoader.Contracts;
-using DorlaBex.MediaLoader.Core.Persistence;
 using DorlaBex.MediaLoader.Core.Synchronization;
 using DorlaBex.MediaLoader.ViewModels;
-using MediaLoader.Model;
-using NHibernate;
 using Unity;
 using Xunit;
 
 namespace MediaLoader.Tests
 {
 	/// <summary>
-	/// The history, now playing and health screens. History and now playing follow the station's
-	/// plays through sync; the server log rows reach the local database the way sync delivers
-	/// them: the rows are written into the station's database and the change is published on the
-	/// core's MessagePublisher under the entity's type, as MediaLibrarySynchronizer's table
-	/// changes are posted after a download.
+	/// The history, now playing and health screens, which follow the station's plays and its
+	/// server log through sync.
 	/// </summary>
 	[Collection("Server")]
 	public class HistoryAndHealthTests
@@ -88,9 +82,10 @@ namespace MediaLoader.Tests
 
 		/// <summary>
 		/// The health view's entries at its start: the program's own log entries (log4net's
-		/// LogEntryAppender, as many as the EventLogEntryDisplayCount setting) and the server's
-		/// entries that sync brought. (Entries arriving later are added through
-		/// Dispatcher.BeginInvoke(delegate, argument), which Mono's WindowsBase lacks.)
+		/// LogEntryAppender, as many as the EventLogEntryDisplayCount setting) and the server's log
+		/// of the station's events that sync brought, newest first; a refused start is a warning.
+		/// (Entries arriving later are added through Dispatcher.BeginInvoke(delegate, argument),
+		/// which Mono's WindowsBase lacks.)
 		/// </summary>
 		[Fact]
 		public void HealthShowsTheProgramsAndTheServersLogEntries()
@@ -105,15 +100,32 @@ namespace MediaLoader.Tests
 					logger.Info("Older entry " + i);
 				}
 
+				var station = session.Container.Resolve<IDravoDexStationApiClient>();
+				station.StartStation();
+				station.SkipToNextTrack();
+				station.StopStation();
 				logger.Error("Upload failed for Night Drive");
-				SyncServerLogEntry(session, "Encoder restarted", LogLevel.Warn);
+				SyncServerLog(session, 3);
 
 				var viewModel = new HealthViewModel();
 
 				Assert.Equal(displayCount, viewModel.Entries.Count);
-				Assert.Equal(Source.Server, viewModel.Entries.Single(x => x.Message == "Encoder restarted").LogSource);
+				var server = viewModel.Entries.Where(x => x.LogSource == Source.Server).ToList();
+				Assert.Equal(new[] { "Station 101 stopped.", "Station 101 skipped to: Other Artist - Second Song", "Station 101 started: Sample Artist - First Song" }, server.Select(x => x.Message));
+				Assert.All(server, x => Assert.Equal(LogLevel.Info, x.LogEntryLevel));
 				Assert.Equal(Source.Client, viewModel.Entries.Single(x => x.Message == "Upload failed for Night Drive").LogSource);
 				Assert.Equal(viewModel.Entries.OrderByDescending(x => x.LoggedDate), viewModel.Entries);
+			}
+
+			using (var session = StationSession.Load(103))
+			{
+				InitializeLogging();
+				Assert.ThrowsAny<Exception>(() => session.Container.Resolve<IDravoDexStationApiClient>().StartStation());
+				SyncServerLog(session, 1);
+
+				var refused = new HealthViewModel().Entries.Single(x => x.LogSource == Source.Server);
+				Assert.Equal(LogLevel.Warn, refused.LogEntryLevel);
+				Assert.Contains("minimum ad space", refused.Message);
 			}
 		}
 
@@ -176,28 +188,16 @@ namespace MediaLoader.Tests
 			log4net.Config.XmlConfigurator.Configure();
 		}
 
-		private static ISessionFactory Database(StationSession session)
+		/// <summary>A sync pass, until the station's server log holds the given number of entries.</summary>
+		private static void SyncServerLog(StationSession session, int entries)
 		{
-			return session.Container.Resolve<ISessionFactory>();
-		}
-
-		private static void SyncServerLogEntry(StationSession session, string message, LogLevel level)
-		{
-			var id = Guid.NewGuid();
-			using (var database = Database(session).OpenStatelessSession())
-			using (var transaction = database.BeginTransaction())
+			var synchronizer = session.Container.Resolve<MediaLibrarySynchronizer>();
+			var serverLog = session.Container.Resolve<IServerLogEntryList>();
+			StationSession.WaitUntil(() =>
 			{
-				database.CreateSQLQuery("INSERT INTO ServerLogEntry (ServerLogEntryId, StationReferenceId, Message, LogEntryLevel, LoggedDate) VALUES (:id, :station, :message, :level, :logged)")
-					.SetParameter("id", id)
-					.SetParameter("station", (long)session.Station.StationId)
-					.SetParameter("message", message)
-					.SetParameter("level", (int)level)
-					.SetParameter("logged", DateTime.UtcNow)
-					.ExecuteUpdate();
-				transaction.Commit();
-			}
-
-			session.Container.Resolve<MessagePublisher>().Publish(typeof(IServerLogEntryReadOnly), new EntityUpdateEvent(DirtyType.Add, new[] { id }));
+				synchronizer.ForceSynchronization();
+				return serverLog.RetrieveItems(100).Count() == entries;
+			}, "the server's log entries");
 		}
 	}
 }
