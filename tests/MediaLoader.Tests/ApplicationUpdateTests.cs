@@ -207,15 +207,6 @@ namespace MediaLoader.Tests
 			}
 		}
 
-		private static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
 		/// <summary>
 		/// The updater as the update notice's Install starts it: on the switches the client builds,
 		/// its upgrade process downloads the package named by the manifest from a loopback server,
@@ -235,25 +226,25 @@ namespace MediaLoader.Tests
 			var package = MakePackage(
 				new KeyValuePair<string, byte[]>("setup.exe", Encoding.ASCII.GetBytes("launcher copy")),
 				new KeyValuePair<string, byte[]>("MediaLoader.msi", msi));
-			var port = FreePort();
+
+			// What the constructor sets first: the package's address, read from the manifest that
+			// ships beside the updater as the updater reads it.
+			var manifest = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ApplicationUpgradeManager).Assembly.GetName().CodeBase).LocalPath), "upgrade.xml");
+			var downloadUri = new Uri(new XmlParser(manifest).ReadXmlElement(@"info/current/url"));
 			using (var server = new HttpListener())
 			{
-				server.Prefixes.Add(string.Format("http://127.0.0.1:{0}/updates/", port));
+				server.Prefixes.Add(new Uri(downloadUri, "/").AbsoluteUri);
 				server.Start();
 				server.BeginGetContext(result =>
 				{
 					var context = server.EndGetContext(result);
-					context.Response.StatusCode = context.Request.Url.AbsolutePath == "/updates/MediaLoaderSetup.exe" ? 200 : 404;
+					context.Response.StatusCode = context.Request.Url.AbsolutePath == downloadUri.AbsolutePath ? 200 : 404;
 					context.Response.ContentLength64 = package.Length;
 					context.Response.OutputStream.Write(package, 0, package.Length);
 					context.Response.Close();
 				}, null);
 
-				// What the constructor sets: the manifest's url (read as it reads the manifest
-				// beside it), the updater's folder, the program's path, its downloader and installer.
-				var manifest = Path.Combine(folder.FullName, "upgrade.xml");
-				ApplicationUpdateTests.WriteManifest(manifest, "2.0.0.0", "1.0.0.0", "1", string.Format("http://127.0.0.1:{0}/updates/MediaLoaderSetup.exe", port));
-				var downloadUri = new Uri(new XmlParser(manifest).ReadXmlElement(@"info/current/url"));
+				// Then the updater's folder, the program's path, its downloader and installer.
 				var manager = (ApplicationUpgradeManager)FormatterServices.GetUninitializedObject(typeof(ApplicationUpgradeManager));
 				var downloader = new FileDownloader();
 				downloader.downloadComplete += (AsyncCompletedEventHandler)Delegate.CreateDelegate(typeof(AsyncCompletedEventHandler), manager, "fileDownloader_downloadComplete");
