@@ -50,7 +50,7 @@ namespace DorlaBex.MediaLoader.ViewModels
             // Maps each placeholder key to the text inside one pair of quotes.
             var bracketMatches = new Dictionary<string, string>();
             // Matches a double-quoted phrase with at least one character. Empty quotes are not
-            // matched here, and line 395 strips them.
+            // matched here; the Replace below strips them.
             string pattern = @"""(?<exact>[^""]+)""";
             Regex regex = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             var matches = regex.Matches(searchTerm);

@@ -77,11 +77,10 @@ namespace DravoDexServer
 
             var file = mediaLocker.Commit(stationId, mediaItemId, totalBlocks);
             var tags = ReadTags(file, fileExtension);
-            MediaItemRecord item;
             lock (data.SyncRoot)
             {
                 var station = StationOf(stationId);
-                item = station.Media.First(x => x.Id == mediaItemId);
+                var item = station.Media.First(x => x.Id == mediaItemId);
                 var replaced = item.File == null ? 0 : item.File.LongLength;
                 if (StorageUsed(station) - replaced + file.LongLength > station.MaximumStorageSize)
                     throw StorageLimit(station);
