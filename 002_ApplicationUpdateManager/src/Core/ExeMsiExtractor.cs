@@ -60,7 +60,7 @@ namespace ApplicationUpdateManager.Core
             numberOfFiles = 0;
             launcherFileSize = 0;
 
-            using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open))
+            using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {                
                 //The end of the file is indicated by so many bytes
 
@@ -98,7 +98,7 @@ namespace ApplicationUpdateManager.Core
 
         void ReadCommandLineArguments()
         {
-            using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open))
+            using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 byte[] buffer = new byte[4];
 
@@ -129,7 +129,7 @@ namespace ApplicationUpdateManager.Core
                 //Read all the files out
                 extractedFiles.Clear();
 
-                using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open))
+                using (FileStream fs = new FileStream(this.installerFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     fs.Seek(currentFilePosition, SeekOrigin.Begin);
 
