@@ -324,7 +324,7 @@ namespace DravoDex.Shared.Utilities
                 case "NHibernate.Driver.SqlClientDriver":
                 case "NHibernate.SqlAzure.SqlAzureClientDriver, NHibernate.SqlAzure":
                     // Logins are created only if missing, so this part can run again. The CREATE
-                    // USER statements below have no such check.
+                    // USER statements below are likewise skipped for users that already exist.
                     if (!LoginExists(configuration, "readonlylogin"))
 	                {
 		                CreateLogin(configuration, "readonlylogin");
@@ -346,8 +346,8 @@ namespace DravoDex.Shared.Utilities
                     // memberships belong to a database.
                     using (SqlConnection databaseCon = new SqlConnection(connectionSring))
                     {
-                        SqlCommand createUserReadonly = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "CREATE USER readonlyuser FROM LOGIN readonlylogin;"), databaseCon);
-                        SqlCommand createUserReadWrite = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "CREATE USER readwriteuser FROM LOGIN readwritelogin;"), databaseCon);
+                        SqlCommand createUserReadonly = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "IF DATABASE_PRINCIPAL_ID('readonlyuser') IS NULL CREATE USER readonlyuser FROM LOGIN readonlylogin;"), databaseCon);
+                        SqlCommand createUserReadWrite = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "IF DATABASE_PRINCIPAL_ID('readwriteuser') IS NULL CREATE USER readwriteuser FROM LOGIN readwritelogin;"), databaseCon);
                         SqlCommand roleReadOnly = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "EXEC sp_addrolemember 'db_datareader', 'readonlyuser';"), databaseCon);
                         SqlCommand roleReadWrite = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "EXEC sp_addrolemember 'db_datawriter', 'readwriteuser';"), databaseCon);
                         SqlCommand executeSpReadOnly = new SqlCommand(String.Format(CultureInfo.InvariantCulture, "EXEC sp_addrolemember 'db_executor', 'readonlyuser';"), databaseCon);
@@ -1135,9 +1135,10 @@ namespace DravoDex.Shared.Utilities
 
             var databaseName = DatabaseName(connectionstring);
 
-            // Every occurrence of the database name in the string is replaced with MASTER, not
-            // only the catalog value.
-            connectionstring = connectionstring.Replace(databaseName, "MASTER");
+            // Only the catalog value is replaced with MASTER; the rest of the string is kept.
+            var builder = new SqlConnectionStringBuilder(connectionstring);
+            builder.InitialCatalog = "MASTER";
+            connectionstring = builder.ConnectionString;
 
             returnConnection = new SqlConnection(connectionstring);
 
