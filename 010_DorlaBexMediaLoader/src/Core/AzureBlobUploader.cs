@@ -171,9 +171,12 @@ namespace DorlaBex.MediaLoader.Core
             {
                 // The event is closed only when no block is in flight, since callbacks still call
                 // Set on it.
-                if (_activeThreads == 0)
+                lock (_resetEvent)
                 {
-                    _resetEvent.Close();
+                    if (_activeThreads == 0)
+                    {
+                        _resetEvent.Close();
+                    }
                 }
             }
         }
@@ -250,10 +253,13 @@ namespace DorlaBex.MediaLoader.Core
             }
             finally
             {
-                Interlocked.Decrement(ref _activeThreads);
-                // Wakes the reader or the final wait after every attempt, whether it succeeded,
-                // retried or failed.
-                _resetEvent.Set();
+                lock (_resetEvent)
+                {
+                    Interlocked.Decrement(ref _activeThreads);
+                    // Wakes the reader or the final wait after every attempt, whether it succeeded,
+                    // retried or failed.
+                    _resetEvent.Set();
+                }
             }
         }
     }
