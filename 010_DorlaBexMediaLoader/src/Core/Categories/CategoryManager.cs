@@ -370,10 +370,22 @@ namespace DorlaBex.MediaLoader.Core.Categories
             if (_station != null)
             {
                 Guid stationFolderId = DravoDex.Shared.Utilities.SchemaAndEntityGenerator.GenerateStationFolderId(_station.StationId);
+                IEnumerable<CategoryRow> parentRows = catRows;
+                var missingParentIds = folders.Where(x => x.ParentCategoryId != null).Select(x => x.ParentCategoryId.Value).Except(catRows.Select(x => x.CategoryId)).ToList();
+                if (missingParentIds.Count != 0)
+                {
+                    using (var session = _sessionFactory.OpenStatelessSession())
+                    {
+                        var repository = new StatelessRepository<CategoryRow>(session);
+                        var fetchedParents = repository.Retrieve(missingParentIds);
+                        if (fetchedParents != null)
+                            parentRows = catRows.Concat(fetchedParents.ToList()).ToList();
+                    }
+                }
                 // Finds other stations' root "Station Playlists" folders, using the same rule as
                 // the folder filter, but only at root level (null parent). Playlists directly
                 // under them are skipped. Deeper playlists are not filtered.
-                List<Guid?> ignoredRootNodes = catRows.Where(x => x.ParentCategoryId == null && x.CategoryType == CategoryType.Folder && x.MediaLibraryReferenceId > 0 && x.CategoryId != stationFolderId && x.Name.StartsWith("Station Playlists")).Select(x => x.CategoryId).Cast<Guid?>().ToList();
+                List<Guid?> ignoredRootNodes = parentRows.Where(x => x.ParentCategoryId == null && x.CategoryType == CategoryType.Folder && x.MediaLibraryReferenceId > 0 && x.CategoryId != stationFolderId && x.Name.StartsWith("Station Playlists")).Select(x => x.CategoryId).Cast<Guid?>().ToList();
                 folders = folders.Where(x => !ignoredRootNodes.Contains(x.ParentCategoryId));
             }
             // The list is materialised so that each PlaylistCategory is built once, rather than
