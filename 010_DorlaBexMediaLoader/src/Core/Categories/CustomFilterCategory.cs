@@ -75,6 +75,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
             object sender,
             MediaItemsUpdatedEventArgs e)
         {
+            Reset();
             RaiseChangedEvent();
         }
 
@@ -82,6 +83,7 @@ namespace DorlaBex.MediaLoader.Core.Categories
             object sender,
             SetChangedEventArgs<IMediaItemReadOnly> e)
         {
+            Reset();
             RaiseChangedEvent();
         }
 
