@@ -81,8 +81,9 @@ namespace DorlaBex.MediaLoader.Core
             // Rows whose parent is not in the tree yet are queued again. This lets rows arrive in
             // any order, for example a child before its parent in the same batch.
             var rowsRemaining = new Queue<CategoryRow>(allRows);
+            int deferredSinceLastAdd = 0;
 
-            while (rowsRemaining.Count > 0)
+            while (rowsRemaining.Count > 0 && deferredSinceLastAdd < rowsRemaining.Count)
             {
                 CategoryRow row = rowsRemaining.Dequeue();
                 // Updates (a rename) come here too; a category already in the tree keeps its node.
@@ -94,15 +95,18 @@ namespace DorlaBex.MediaLoader.Core
 
                 // A row whose parent is neither in the tree nor in this batch is dropped. One
                 // whose parent is in the batch waits for the parent to be added. If that parent
-                // never gets added, for example because its own parent is missing, the loop keeps
-                // re-queueing and never ends.
+                // never gets added, for example because its own parent is missing, the loop stops
+                // once every remaining row has been re-queued without any row being added.
                 if (parent == null)
                 {
                     CategoryRow parentRow =
                         allRows.Where(x => x.CategoryId == row.ParentCategoryId).FirstOrDefault();
 
                     if (parentRow != null)
+                    {
                         rowsRemaining.Enqueue(row);
+                        deferredSinceLastAdd++;
+                    }
                     continue;
                 }
 
@@ -113,6 +117,7 @@ namespace DorlaBex.MediaLoader.Core
                     Enumerable.Empty<CategoryTreeNode>());
 
                 (parent as CategoryTreeNode).AddChild(node);
+                deferredSinceLastAdd = 0;
             }
         }
 
