@@ -28,7 +28,7 @@ namespace DorlaBex.MediaLoader.Core
         public IEnumerable<IClockwheelLineItem> ClockwheelLineItems
         {
             // Returns a copy so callers can enumerate while others add or remove.
-            get { return _clockwheelLineItems.ToList(); }
+            get { lock (_locker) { return _clockwheelLineItems.ToList(); } }
         }
 
         public IClockwheelLineItem Create(ICategoryReadOnly category, SelectionLogicType selectionLogicType, ISeparationRule separationRule)
