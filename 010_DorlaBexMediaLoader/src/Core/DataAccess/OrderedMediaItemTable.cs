@@ -94,9 +94,9 @@ namespace DorlaBex.MediaLoader.Core.DataAccess
         public virtual IEnumerable<T> RetrieveBig(IEnumerable<Guid> ids)
         {
             var results = this.RetrieveAll();
-            // ToDictionary throws on duplicate IDs, so this path needs distinct IDs while the
-            // direct query path does not.
-            var idLookup = ids.ToDictionary(x => x, x => x);
+            // Duplicate IDs are collapsed before building the lookup, matching the direct query
+            // path.
+            var idLookup = ids.Distinct().ToDictionary(x => x, x => x);
 
             // Filtering is deferred, so it runs when the caller enumerates the result.
             return results.Where(x => idLookup.ContainsKey(x.ItemId));
