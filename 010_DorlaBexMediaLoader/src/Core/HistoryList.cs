@@ -83,14 +83,16 @@ namespace DorlaBex.MediaLoader.Core
         #region Loading from Database
         private void InitialLoadFromDatabase()
         {
-            IStatelessSession session = _sessionFactory.OpenStatelessSession();
-            // Newest first so that the cap keeps the most recent plays; RetrieveItems re-sorts
-            // oldest first.
-            var allItems = session.CreateCriteria<HistoryItemImmutable>()
-                .AddOrder(Order.Desc("DatePlayed"))
-                .SetMaxResults(MaxHistoryItems).List();
+            using (IStatelessSession session = _sessionFactory.OpenStatelessSession())
+            {
+                // Newest first so that the cap keeps the most recent plays; RetrieveItems re-sorts
+                // oldest first.
+                var allItems = session.CreateCriteria<HistoryItemImmutable>()
+                    .AddOrder(Order.Desc("DatePlayed"))
+                    .SetMaxResults(MaxHistoryItems).List();
 
-            CacheItems(allItems.Cast<IHistoryItemImmutable>());
+                CacheItems(allItems.Cast<IHistoryItemImmutable>());
+            }
         }
 
         private void LoadFromDatabase(IEnumerable<Guid> itemIds)
