@@ -103,6 +103,10 @@ namespace DorlaBex.MediaLoader.Core
             // A cancelled download skips the unzip, so no completion event is raised for it.
             if (!e.Cancelled)
                 Unzip();
+
+            var abortedEvent = provisioningAbortedResetEvent;
+            if (abortedEvent != null)
+                abortedEvent.Set();
         }
 
         private static bool UrlReady(string url)
