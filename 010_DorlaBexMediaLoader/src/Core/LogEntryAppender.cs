@@ -30,6 +30,7 @@ namespace DorlaBex.MediaLoader.Core
                 // never mixes entries from two server lists.
                 if (this.serverLogEntryList != null)
                 {
+                    this.serverLogEntryList.Changed -= ServerLogEntryListChangedEventHandler;
                     this.RemoveServerLogEntriesFromQueue();
                 }
 
@@ -101,9 +102,9 @@ namespace DorlaBex.MediaLoader.Core
 
             lock (this.locker)
             {
-                // The sort and Take run inside the lock, but the result is a deferred query over
-                // the live queue, so enumerating it later happens outside the lock.
-                return this.entries.OrderByDescending(x => x.LoggedDate).Take(max).AsEnumerable<ILogEntry>();
+                // The sort and Take run inside the lock, and the result is copied to a list before
+                // the lock is released, so callers enumerate a snapshot.
+                return this.entries.OrderByDescending(x => x.LoggedDate).Take(max).ToList().AsEnumerable<ILogEntry>();
             }
         }
 
