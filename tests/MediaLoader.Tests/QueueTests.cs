@@ -84,6 +84,14 @@ namespace MediaLoader.Tests
 				queue.Clear();
 				Assert.Equal(0, queue.Count);
 				Assert.Equal(0, Reopen(session).Count);
+
+				// Moved after A, C lands there, B already follows C and stays, and E goes after B.
+				var more = AddTracks(session, "D", "E");
+				queue.AddToBottom(new[] { tracks[0], tracks[1], tracks[2], more[0], more[1] });
+				var items = queue.RetrieveItems().ToList();
+				queue.Move(new[] { items[2], items[1], items[4] }, items[0]);
+				Assert.Equal(new[] { "A", "C", "B", "E", "D" }, Titles(queue));
+				Assert.Equal(Titles(queue), Titles(Reopen(session)));
 			}
 		}
 

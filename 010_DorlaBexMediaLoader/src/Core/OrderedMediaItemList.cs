@@ -412,8 +412,9 @@ namespace DorlaBex.MediaLoader.Core
                         }
 
                         // An item that is already the anchor, or directly follows it, keeps its
-                        // node and sort value. Only the anchor advances. Moving [A, B] after X
-                        // when the list is X, A, B changes nothing.
+                        // node and sort value. The anchor advances, and later moved items get
+                        // values from the new anchor. Moving [A, B] after X when the list is
+                        // X, A, B changes nothing.
                         if (startNode != null)
                         {
                             // if the already starts after the start node, or the start node, do
@@ -421,13 +422,14 @@ namespace DorlaBex.MediaLoader.Core
                             if (itemToMove.OwnerItem == startNode || itemToMove.OwnerItem == startNode.Next)
                             {
                                 startNode = startNode.Next;
+                                calculatedSortValue = null;
                                 continue;
                             }
                         }
 
                         this.InMemoryList.Remove(itemToMove.OwnerItem);
 
-                        // One calculation per move gives evenly spaced values for the whole group.
+                        // One calculation per run of moved items gives evenly spaced values for that run.
                         // It is sized by the total item count, so the skipped items simply leave
                         // some of the gap unused.
                         if (calculatedSortValue == null)
@@ -500,7 +502,7 @@ namespace DorlaBex.MediaLoader.Core
                         localProgress.StepValue();
                     }
 
-                    var sourceItems = this.InMemoryList.Cast<IOrderedMediaItem>();
+                    var sourceItems = this.InMemoryList.Cast<IOrderedMediaItem>().ToList();
                     // Every row is rewritten, because every sort value changed.
                     this.table.UpdateSortValue(sourceItems);
                     this.OnChanged(delayedEvents, Guid.NewGuid(), OrderedListChangedAction.Shuffle, sourceItems);
