@@ -21,10 +21,11 @@ namespace DorlaBex.MediaLoader.Core.Persistence
             {
                 if (!Subscribers.TryGetValue(key, out subscribers))
                     return;
+                subscribers = subscribers.ToList();
             }
 
-            // Runs outside the lock over the live list, so a concurrent Register or Unregister on
-            // the same key can break the enumeration.
+            // Runs outside the lock over a copy of the list, so a concurrent Register or Unregister on
+            // the same key does not affect the enumeration.
             foreach (ActionInfo info in subscribers)
             {
                 info.Action(eventToPublish);
