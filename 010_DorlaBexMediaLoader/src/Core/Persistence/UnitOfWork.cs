@@ -281,9 +281,9 @@ namespace DorlaBex.MediaLoader.Core.Persistence
                         {
                             Type entityType = removeDirtyObject.Entity.GetType();
                             var clasMetadata = _sessionFactory.GetClassMetadata(entityType);
-                            // No null check is made on the metadata here, so a removal of an
-                            // unmapped type throws at this line.
-                            var entityInSession = session.Get(clasMetadata.EntityName, removeDirtyObject.Id);
+                            // A removal whose type has no metadata cannot be looked up, so it is
+                            // skipped.
+                            var entityInSession = clasMetadata != null ? session.Get(clasMetadata.EntityName, removeDirtyObject.Id) : null;
                             if (entityInSession != null)
                             {
                                 _dirtyEntities.Add(removeDirtyObject);
