@@ -128,15 +128,17 @@ namespace DorlaBex.MediaLoader.Core
         {
             // A stateless session keeps loaded entries out of any first-level cache, since they
             // are read-only.
-            var statelessSession = _sessionFactory.OpenStatelessSession();
-
-            // Only entries from the last 24 hours in UTC, newest first, capped at 1000. With more
-            // than that, the oldest in the window are dropped.
-            IList itemsAsList = statelessSession.CreateCriteria<ServerLogEntryReadOnly>()
-                .Add(Restrictions.Ge("LoggedDate", DateTime.UtcNow.AddDays(-1)))
-                .AddOrder(Order.Desc("LoggedDate"))
-                .SetMaxResults(MaxServerLogEntryItems)
-                .List();
+            IList itemsAsList;
+            using (var statelessSession = _sessionFactory.OpenStatelessSession())
+            {
+                // Only entries from the last 24 hours in UTC, newest first, capped at 1000. With more
+                // than that, the oldest in the window are dropped.
+                itemsAsList = statelessSession.CreateCriteria<ServerLogEntryReadOnly>()
+                    .Add(Restrictions.Ge("LoggedDate", DateTime.UtcNow.AddDays(-1)))
+                    .AddOrder(Order.Desc("LoggedDate"))
+                    .SetMaxResults(MaxServerLogEntryItems)
+                    .List();
+            }
 
             IEnumerable<IServerLogEntryReadOnly> itemsToLoad = itemsAsList.Cast<IServerLogEntryReadOnly>();
 
