@@ -202,9 +202,8 @@ namespace DorlaBex.MediaLoader.Core.Synchronization
 							continue;
 
 						// The loop waits for the larger of the 5 s floor and the failure backoff,
-						// measured from lastSync. Because a failed attempt returns
-						// default(DateTime), lastSync becomes a very old time after any failure,
-						// so this check passes on the next request that follows.
+						// measured from lastSync, which is set when each attempt ends, whether it
+						// succeeds or fails.
 						if (lastSync.AddMilliseconds(Math.Max(minimumWaitBetweenUpdates, syncFailedWaitTime)) >= DateTime.UtcNow)
 						{ // don't update TOO often
 							continue;
@@ -232,6 +231,7 @@ namespace DorlaBex.MediaLoader.Core.Synchronization
 					}
 					finally
 					{
+						lastSync = DateTime.UtcNow;
 						_progress.StepProgress("Sync completed");
 						_progress.SetDone(true);
 					}
