@@ -295,6 +295,8 @@ namespace MediaLoader.Model
     {
       // Only _sortedList is a data member, so it is rebuilt here to write the set's current
       // contents in position order.
+      if (_lineItems == null)
+        _lineItems = new HashSet<IClockwheelLineItem>((_sortedList ?? new List<ClockwheelLineItem>()).Cast<IClockwheelLineItem>().ToList());
       this.SortLineItems();
     }
   }
