@@ -25,6 +25,7 @@ namespace MediaLoader.Model
     private Guid _genreId;
     private string _name;
     private long _mediaLibraryReferenceId;
+    private bool _createdFromReadOnly;
 
     /// <summary>
     /// Every instance gets a new id, so chained constructors start from a non-empty id unless they
@@ -72,6 +73,7 @@ namespace MediaLoader.Model
       _genreId = genreReadOnly.GenreId;
       _name = genreReadOnly.Name.TrimConstrainStringLength(100);
       _mediaLibraryReferenceId = genreReadOnly.IsModifiable ? (long)1 : (long)0;
+      _createdFromReadOnly = true;
       // Any raised PropertyChanged fails. As the first subscriber, this handler runs before later
       // listeners are reached.
       this.PropertyChanged += delegate(object s, PropertyChangedEventArgs e)
@@ -156,6 +158,10 @@ namespace MediaLoader.Model
         }
         if (_name != value)
         {
+          if (_createdFromReadOnly)
+          {
+            throw new InvalidOperationException("Not able to modify Genre created from Read-Only interface");
+          }
           _name = value.TrimConstrainStringLength(100);
           this.RaisePropertyChanged(PropertyChanged, () => Name);
         }
