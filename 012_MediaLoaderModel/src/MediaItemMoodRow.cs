@@ -55,10 +55,10 @@ namespace MediaLoader.Model
 
             else
             {
-                // Only MoodId is compared here, so two rows for different media items that share a
-                // mood count as equal.
+                // Both MediaItemId and MoodId are compared, so rows are equal only when they link
+                // the same media item to the same mood.
                 var other = obj as MediaItemMoodRow;
-                if (other != null && MoodId == other.MoodId)
+                if (other != null && MediaItemId == other.MediaItemId && MoodId == other.MoodId)
                 {
                     result = true;
                 }
@@ -70,8 +70,8 @@ namespace MediaLoader.Model
 
         public override int GetHashCode()
         {
-            // The hash comes from MediaItemId while equality tests MoodId, so equal rows can
-            // produce different hashes in hashed collections.
+            // The hash comes from MediaItemId, which equality also tests, so equal rows
+            // produce the same hash in hashed collections.
             return MediaItemId != Guid.Empty ? MediaItemId.GetHashCode() : base.GetHashCode();
         }
 
