@@ -128,7 +128,7 @@ namespace MediaLoader.Model
             get { return this._typeName; }
             set
             {
-                if (this.IsModifiable)
+                if (!this.IsModifiable)
                 {
                     throw new NotSupportedException("MediaType not modifiable");
                 }
@@ -146,7 +146,7 @@ namespace MediaLoader.Model
             get { return this._typeCode; }
             set
             {
-                if (this.IsModifiable)
+                if (!this.IsModifiable)
                 {
                     throw new NotSupportedException("MediaType not modifiable");
                 }
