@@ -218,7 +218,7 @@ namespace MediaLoader.Model
 
 			set
 			{
-                if (this.IsModifiable)
+                if (!this.IsModifiable)
                 {
                     throw new NotSupportedException("Mood not modifiable");
                 }
