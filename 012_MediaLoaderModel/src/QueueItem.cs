@@ -260,7 +260,7 @@ namespace MediaLoader.Model
             get { return this._mediaLibraryReferenceId; }
             set { this._mediaLibraryReferenceId = value; }
         }
-        private readonly object _locker = new object();
+        private object _locker = new object();
         /// <summary>
         /// This is not a data member, so a deserialized category has 0 here and reports
         /// IsModifiable false.
@@ -280,6 +280,15 @@ namespace MediaLoader.Model
                 return;
             }
             this.Name = sourceInstance.Name;
+        }
+
+        /// <summary>
+        /// Deserialization runs no constructors or field initializers, so the lock is created here.
+        /// </summary>
+        [OnDeserializing]
+        internal void OnDeserializing(StreamingContext context)
+        {
+            if (_locker == null) _locker = new object();
         }
         #endregion
     }
