@@ -215,9 +215,9 @@ namespace MediaLoader.Model
 
         public virtual ITaskReadOnly AddTask(ITaskReadOnly task)
         {
-            // The sort value is the count at insertion, so after a removal it can repeat. For
-            // example A=0 and B=1; remove A, add C, and C also gets 1.
-            int sortValue = _scheduledEventTasks.Count;
+            // The sort value is one past the highest existing value, so it stays unique after
+            // removals. For example A=0 and B=1; remove A, add C, and C gets 2.
+            var sortValue = _scheduledEventTasks.Count == 0 ? 0 : _scheduledEventTasks.Cast<ScheduledEventTask>().Max((x) => x.SortValue) + 1;
             var item = new ScheduledEventTask { Task = task, SortValue = sortValue };
             _scheduledEventTasks.Add(item);
             _sortedList = null;
@@ -267,6 +267,17 @@ namespace MediaLoader.Model
             // This re-sorts on every serialization, so the serialized list matches the current set
             // even if Tasks was never read.
             this.SortLineItems();
+        }
+
+        [OnDeserialized]
+        private void OnDeserializedRebuildTasks(StreamingContext context)
+        {
+            _scheduledEventTasks = new HashSet<IScheduledEventTask>();
+            if (_sortedList != null)
+            {
+                foreach (var item in _sortedList)
+                    _scheduledEventTasks.Add(item);
+            }
         }
         #endregion
     }
