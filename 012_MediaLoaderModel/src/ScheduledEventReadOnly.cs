@@ -260,7 +260,7 @@ namespace MediaLoader.Model
                     }
                 }
                 // Move to the first of next month
-                periodStart = new DateTime(periodStart.Year, periodStart.Month, 1, periodStart.Hour, periodStart.Minute, periodStart.Second, DateTimeKind.Utc)
+                periodStart = new DateTime(periodStart.Year, periodStart.Month, 1, 0, 0, 0, DateTimeKind.Utc)
                     .AddMonths(1);
             }
 
@@ -292,12 +292,16 @@ namespace MediaLoader.Model
                         dayOfMonth--;
                     }
                     eventTime = new DateTime(runningDate.Year, runningDate.Month, dayOfMonth, x.DateStart.Hour, x.DateStart.Minute, x.DateStart.Second, DateTimeKind.Utc);
+                    if (eventTime >= periodStart && eventTime <= periodEnd)
+                    {
+                        return true;
+                    }
 
                 }
                 runningDate = runningDate.AddDays(1);
             } while (runningDate <= periodEnd);
-            // Only the last month end reached in the walk is tested; earlier month ends in a long
-            // window are overwritten.
+            // Each month end reached is tested in the walk; this covers the case where none was
+            // reached.
             return eventTime >= periodStart && eventTime <= periodEnd;
         }
 
@@ -336,7 +340,7 @@ namespace MediaLoader.Model
                         return true;
                 }
                 // Move to the first day of next month
-                periodStart = new DateTime(periodStart.Year, periodStart.Month, 1, periodStart.Hour, periodStart.Minute, periodStart.Second, DateTimeKind.Utc)
+                periodStart = new DateTime(periodStart.Year, periodStart.Month, 1, 0, 0, 0, DateTimeKind.Utc)
                     .AddMonths(1);
             }
 
@@ -361,8 +365,8 @@ namespace MediaLoader.Model
             int weekdayOffset = (int)x.DateStart.ToLocalTime().DayOfWeek;
             int weekdayOffset2 = (int)periodStart.ToLocalTime().DayOfWeek;
             // Since we are looping on number of days, account for time diffferences within
-            // a day (even though max is 7 days) by bringing up the upper limit of days by +1
-            for (int i = weekdayOffset2, limit = weekdayOffset2 + (int)totalTime.TotalDays; i <= limit; i++)
+            // a day (even though max is 7 days) by counting calendar days between the local dates
+            for (int i = weekdayOffset2, limit = weekdayOffset2 + (int)(periodEnd.ToLocalTime().Date - periodStart.ToLocalTime().Date).TotalDays; i <= limit; i++)
             {
                 // The modulo wraps past Saturday: 7 % 7 is Sunday.
                 if (weekdayOffset == i % 7)

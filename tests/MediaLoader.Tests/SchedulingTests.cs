@@ -353,6 +353,8 @@ namespace MediaLoader.Tests
 				var week = new DateTime(2030, 4, 1, 0, 0, 0, DateTimeKind.Local).ToUniversalTime();
 				Assert.Contains(schedule.RetrieveScheduledEventsForPeriod(week, week.AddDays(7)), e => e.ScheduledEventId == saved.ScheduledEventId);
 				Assert.DoesNotContain(schedule.RetrieveScheduledEventsForPeriod(week.AddYears(1), week.AddYears(1).AddDays(7)), e => e.ScheduledEventId == saved.ScheduledEventId);
+				// From Sunday 22:00 to Monday 02:00 the window reaches the event's weekday.
+				Assert.Contains(schedule.RetrieveScheduledEventsForPeriod(week.AddHours(-2), week.AddHours(2)), e => e.ScheduledEventId == saved.ScheduledEventId);
 
 				// Opened again, the editor shows the local start time and the tasks in order.
 				messenger.Send(new ScheduledEventMessage(saved.ScheduledEventId));
@@ -371,6 +373,19 @@ namespace MediaLoader.Tests
 				}
 
 				Assert.DoesNotContain(schedule.ScheduledEvents, e => e.ScheduledEventId == saved.ScheduledEventId);
+
+				// An event on the 1st of each month at 08:00 is found in a window that starts after
+				// February's and takes in March's.
+				using (var edit = schedule.Edit())
+				{
+					var monthly = edit.ScheduledEventManager.Add(new DateTime(2030, 1, 1, 8, 0, 0, DateTimeKind.Utc));
+					monthly.Description = "Monthly show";
+					monthly.RepeatMode = ScheduledEventRepeatMode.RepeatingMonthlyDay;
+					edit.Save();
+				}
+				var february = new DateTime(2030, 2, 1, 9, 0, 0, DateTimeKind.Utc);
+				Assert.Contains(schedule.RetrieveScheduledEventsForPeriod(february, february.AddMonths(1)), e => e.Description == "Monthly show");
+
 				using (var edit = schedule.Edit())
 				{
 					edit.TaskManager.Remove(shuffle.TaskId);
