@@ -57,7 +57,7 @@ namespace MediaLoader.Model
 
             if (object.ReferenceEquals(this, obj))
             {
-                returnValue = true;
+                return true;
             }
             else if (obj == null)
             {
@@ -65,7 +65,7 @@ namespace MediaLoader.Model
             }
 
             // An empty id means the entry is not yet identified, so it never equals another entry
-            // here, even itself.
+            // here; it equals only itself.
             if (this.ServerLogEntryId == Guid.Empty)
             {
                 returnValue = false;
