@@ -524,6 +524,8 @@ DependencyProperty.RegisterAttached("DropAtBottom", typeof(bool), typeof(DragDro
         {
             FrameworkElement element = sender as FrameworkElement;
 
+            AdornerCleanup();
+
             // GetAdornerLayer returns null when no AdornerDecorator is above the element; the Add
             // call below would then throw.
             AdornerLayer layer = AdornerLayer.GetAdornerLayer(element);
