@@ -52,10 +52,11 @@ namespace DorlaBex.MediaLoader.ViewModels
             if (e.Action == SetChangedAction.Add)
             {
                 var dispatcher = DependencyInjectionContainer.GetContainer().Resolve<Dispatcher>();
-                // Adds are always queued to the dispatcher, even when already on the UI thread, so
+                // Adds run inline when already on the UI thread, otherwise they are queued, so
                 // ObservableCollection changes reach bound controls from the thread that owns
                 // them.
-                dispatcher.BeginInvoke(new Action<System.Collections.Generic.IEnumerable<ICategoryTreeNode>>(AddChildren), e.ChangedItems);
+                if (dispatcher.CheckAccess()) AddChildren(e.ChangedItems);
+                else dispatcher.BeginInvoke(new Action<System.Collections.Generic.IEnumerable<ICategoryTreeNode>>(AddChildren), e.ChangedItems);
             }
             else if (e.Action == SetChangedAction.Remove)
             {
