@@ -168,10 +168,15 @@ namespace DorlaBex.MediaLoader.ViewModels
         }
 
         /// <summary>
-        /// SelectedItem must not be null here, because its ClockwheelId is read without a check.
+        /// Does nothing when SelectedItem is null.
         /// </summary>
         private void DoEditCommand()
         {
+            if (this.SelectedItem == null)
+            {
+                return;
+            }
+
             bool found = this._scheduleAndRotationManagerReadOnly.Clockwheels.Any(x => x.ClockwheelId == this.SelectedItem.ClockwheelId);
             
             if (found == false)
@@ -187,6 +192,11 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         private void DoRemoveCommand()
         {
+            if (this.SelectedItem == null)
+            {
+                return;
+            }
+
             // The edit scope is disposed even when Remove or Save throws. Only
             // InvalidOperationException is caught and shown; other exceptions propagate.
             using (IScheduleAndRotationManager clockwheelManager = this._scheduleAndRotationManagerReadOnly.Edit())
