@@ -159,9 +159,9 @@ namespace DorlaBex.MediaLoader.ViewModels
                 return;
             _groupByValues.SetRange(treeNode.GroupByValues);
             // If the chosen value has disappeared from the category, the first remaining value is
-            // selected instead. First throws when no values remain.
+            // selected instead. When no values remain, the default of T is used.
             if (!_groupByValues.Contains(GroupByValue))
-                GroupByValue = _groupByValues.First();
+                GroupByValue = _groupByValues.FirstOrDefault();
             GetItemsForGroupByOperation();
         }
 
