@@ -42,9 +42,8 @@ namespace DorlaBex.MediaLoader.ViewModels {
 					_numberOfEntriesToDisplay = value;
 					_entries.Clear();
 					_entries.AddRange(_logEntryManager.RetrieveEntries(_numberOfEntriesToDisplay).Select(x => new LogEntryViewModel(x)));
-					// The property name is raised as a string because it is not declared here;
-					// bindings watching that name are told to refresh.
-					RaisePropertyChanged("NumberOfEntriesToDisplayCollection");
+					// Bindings watching the limit are told to refresh.
+					RaisePropertyChanged(() => NumberOfEntriesToDisplay);
 					RaisePropertyChanged(() => Entries);
 				}
 			}
@@ -186,8 +185,8 @@ namespace DorlaBex.MediaLoader.ViewModels {
 		}
 
 		private bool CanCopy() {
-			// Throws while no selection list has been attached yet.
-			return SelectedItems.Count != 0;
+			// Copy is unavailable while no selection list has been attached yet.
+			return SelectedItems != null && SelectedItems.Count != 0;
 		}
 
 		private void AddEntry(LogEntryViewModel entry)
