@@ -180,9 +180,9 @@ namespace DorlaBex.MediaLoader.ViewModels
         private void DoPreviousItemCommand()
         {
             // Wraps around: from index 0 it goes to the last item. If SelectedItem is not in the
-            // list, IndexOf gives -1, which is decremented to -2 and indexing throws.
+            // list, IndexOf gives -1, so the last item is selected.
             int i = _mediaItems.IndexOf(SelectedItem);
-            if (i == 0)
+            if (i <= 0)
             {
                 i = _mediaItems.Count - 1;
             }
