@@ -199,7 +199,7 @@ namespace DorlaBex.MediaLoader.ViewModels
         /// <returns>True if the object is acceptable, false otherwise.</returns>
         private static bool CanHandleDrop(IDataObject dragData)
         {
-            // Accepts both library items and shell file drops. HandleDrop, however, throws for
+            // Accepts both library items and shell file drops. HandleDrop, however, rejects
             // anything that is not a file drop.
             return dragData.GetDataPresent(typeof(IEnumerable<IMediaItemReadOnly>)) || dragData.GetDataPresent(DataFormats.FileDrop);
         }
@@ -227,7 +227,7 @@ namespace DorlaBex.MediaLoader.ViewModels
         {
             if (CanHandleDrop(e.Data))
             {
-                // Library item drops pass CanHandleDrop but reach the throw below.
+                // Library item drops pass CanHandleDrop but are rejected below.
                 if (e.Data.GetDataPresent(DataFormats.FileDrop))
                 {
                     //must check if drop file rights first
@@ -269,7 +269,7 @@ namespace DorlaBex.MediaLoader.ViewModels
                 }
                 else
                 {
-                    throw new InvalidOperationException("Unsupported drag data");
+                    e.Effects = DragDropEffects.None;
                 }
 
                 e.Handled = true;
