@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 
@@ -30,6 +31,7 @@ namespace DorlaBex.MediaLoader.ViewModels
         private Action _checkReadyItems;
         private AsyncCallback _checkReadyItemsCallback;
         private Uri _tipsLocation;
+        private volatile bool _stopRequested;
         #endregion
 
         #region Public Properties
@@ -77,12 +79,18 @@ namespace DorlaBex.MediaLoader.ViewModels
         #endregion
         #region Business Methods
 
+        public override void Cleanup()
+        {
+            _stopRequested = true;
+            base.Cleanup();
+        }
+
 
 		private void CheckIfAnyItemsReady()
 		{
 			int rtnVal = 0;
-			// Loops until at least one item is ready; with an empty library it never ends.
-			while(true)
+			// Loops until at least one item is ready or Cleanup is called.
+			while(!_stopRequested)
 			{
 				// Re-reads the whole library each pass; only items whose status is Available count, so
 				// uploads still in progress keep the loop going.
@@ -105,6 +113,19 @@ namespace DorlaBex.MediaLoader.ViewModels
 		/// </summary>
 		private void CheckReadyItemsCallback(IAsyncResult result)
 		{
+			try
+			{
+				_checkReadyItems.EndInvoke(result);
+			}
+			catch (Exception ex)
+			{
+				Trace.TraceError(ex.ToString());
+				return;
+			}
+			if (_stopRequested)
+			{
+				return;
+			}
 			// we have a qualifying item... move to the next state.
 			SignalStateTransition();
 		}
