@@ -284,10 +284,9 @@ namespace DorlaBex.MediaLoader.ViewModels
         {
             get
             {
-                var days = DateTime.DaysInMonth(SelectedYear, (int)SelectedMonth);
-                // For a 30-day month, end is start plus 29 days plus 23:59:59, which is the last
-                // second of the last day; the final fraction of a second is not covered.
-                return RangeStart.AddDays(days - 1).Add(new TimeSpan(23, 59, 59));
+                // The last second of the month's last local day, in UTC, also in a month with a
+                // daylight saving change; the final fraction of a second is not covered.
+                return RangeStart.ToLocalTime().AddMonths(1).ToUniversalTime().AddSeconds(-1);
             }
         }
 
@@ -298,8 +297,9 @@ namespace DorlaBex.MediaLoader.ViewModels
         private IEnumerable<ScheduledEventReadOnlyViewModel> UpdateScheduledEventsForPeriod(List<IScheduledEventReadOnly> scheduledEvents)
         {
             List<ScheduledEventReadOnlyViewModel> eventsForPeriod = new List<ScheduledEventReadOnlyViewModel>();
+            DateTime localDayStart = RangeStart.ToLocalTime();
             DateTime dayStart = RangeStart;
-            DateTime dayEnd = dayStart.Add(new TimeSpan(23, 59, 59));
+            DateTime dayEnd = localDayStart.AddDays(1).ToUniversalTime().AddSeconds(-1);
             DateTime rangeEnd = RangeEnd;
 
             while (dayStart <= rangeEnd)
@@ -307,8 +307,9 @@ namespace DorlaBex.MediaLoader.ViewModels
                 var eventsForTheDay = scheduledEvents.Where(x => x.IsInPeriod(dayStart, dayEnd)).Select(x => new ScheduledEventReadOnlyViewModel(x, dayStart));
                 eventsForPeriod.AddRange(eventsForTheDay);
 
-                dayStart = dayStart.AddDays(1);
-                dayEnd = dayEnd.AddDays(1);
+                localDayStart = localDayStart.AddDays(1);
+                dayStart = localDayStart.ToUniversalTime();
+                dayEnd = localDayStart.AddDays(1).ToUniversalTime().AddSeconds(-1);
             }
             return eventsForPeriod;
         }
