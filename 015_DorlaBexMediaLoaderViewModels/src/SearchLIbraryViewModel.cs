@@ -258,15 +258,17 @@ namespace DorlaBex.MediaLoader.ViewModels
         /// </summary>
         private void CloseOperation()
         {
-            // Setting SearchTerm through its property triggers a refresh. With the term now empty,
-            // that refresh clears the results. The advanced fields are written directly, so they
-            // raise no change notification and start no search of their own.
-            this.SearchTerm = String.Empty;
+            // The advanced fields are written directly first, so they start no search of their
+            // own. The view is then notified of the cleared terms, and the refresh below clears
+            // the results.
             this.matchAll = String.Empty;
             this.matchAny1 = String.Empty;
             this.matchAny2 = String.Empty;
             this.matchAny3 = String.Empty;
             this.matchExact = String.Empty;
+            this.SearchTerm = String.Empty;
+            this.RaisePropertyChanged("AdvancedSearchTerm");
+            this.RefreshOperation();
         }
 
         /// <summary>
