@@ -27,6 +27,11 @@ namespace DorlaBex.MediaLoader.ViewModels
                 _complete.Reset();
                 this.Work();
             }
+            catch (Exception ex)
+            {
+                // An exception left unhandled on this thread would end the whole process.
+                System.Diagnostics.Trace.WriteLine(ex);
+            }
             finally
             {
                 // Signalled in finally so completion is reported even when Work throws.
