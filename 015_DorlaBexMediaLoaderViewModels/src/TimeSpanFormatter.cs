@@ -70,6 +70,11 @@ namespace DorlaBex.MediaLoader.ViewModels
             {
                 StringBuilder sb = new StringBuilder();
 
+                if (RoundToNearest100(duration.Value.Milliseconds) >= 1000)
+                {
+                    duration = duration.Value.Add(TimeSpan.FromMilliseconds(1000 - duration.Value.Milliseconds));
+                }
+
                 int hourCount = (int)Math.Truncate(duration.Value.TotalHours);
 
                 if (hourCount > 0)
