@@ -60,8 +60,13 @@ namespace DorlaBex.Callezo.Core
             {
                 using (var cryptoStream = new CryptoStream(stream, aes.CreateDecryptor(key, iv), CryptoStreamMode.Read))
                 {
-                    cryptoStream.Read(outputBuffer, 0, buffer.Length);
-                    string output = Encoding.Unicode.GetString(outputBuffer);
+                    int total = 0;
+                    int read;
+                    while ((read = cryptoStream.Read(outputBuffer, total, buffer.Length - total)) > 0)
+                    {
+                        total += read;
+                    }
+                    string output = Encoding.Unicode.GetString(outputBuffer, 0, total);
                     return output.TrimEnd('\0');
                 }
             }
