@@ -124,10 +124,8 @@ namespace DorlaBex.MediaLoader.ViewModels
 
         void DoCleanUpCallBack(IAsyncResult result)
         {
-            // The delegate passed as state is the clean-up action, not the startup one, despite
-            // the local's name.
-            Action startupProcess = (Action)result.AsyncState;
-            startupProcess.EndInvoke(result);
+            Action cleanup = (Action)result.AsyncState;
+            cleanup.EndInvoke(result);
             HideWizard();
         }
 
