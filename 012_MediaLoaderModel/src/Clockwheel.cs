@@ -105,7 +105,7 @@ namespace MediaLoader.Model
 
     protected Clockwheel()
     {
-      _stationReferenceId = (long)1;
+      _stationReferenceId = 1;
     }
 
     public Clockwheel(IEnumerable<IClockwheelLineItem> items)

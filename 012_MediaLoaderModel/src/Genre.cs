@@ -72,7 +72,7 @@ namespace MediaLoader.Model
     {
       _genreId = genreReadOnly.GenreId;
       _name = genreReadOnly.Name.TrimConstrainStringLength(100);
-      _mediaLibraryReferenceId = genreReadOnly.IsModifiable ? (long)1 : (long)0;
+      _mediaLibraryReferenceId = genreReadOnly.IsModifiable ? 1 : 0;
       _createdFromReadOnly = true;
       // Any raised PropertyChanged fails. As the first subscriber, this handler runs before later
       // listeners are reached.
