@@ -174,7 +174,7 @@ namespace MediaLoader.Tests
 	}
 
 	/// <summary>
-	/// The updater (002) beneath its window: the package named by the manifest's url downloaded
+	/// The updater beneath its window: the package named by the manifest's url downloaded
 	/// from a loopback server, and the MSI taken out of it.
 	/// </summary>
 	public class UpdaterTests
