@@ -24,8 +24,8 @@ namespace DorlaBex.MediaLoader.Core.Persistence
                 subscribers = subscribers.ToList();
             }
 
-            // Runs outside the lock over a copy of the list, so a concurrent Register or Unregister on
-            // the same key does not affect the enumeration.
+            // Runs outside the lock over a copy of the list, so a concurrent Register or
+            // Unregister on the same key does not affect the enumeration.
             foreach (ActionInfo info in subscribers)
             {
                 info.Action(eventToPublish);
