@@ -47,6 +47,8 @@ namespace MediaLoader.Tests
 				queue.Remove(queue.RetrieveItems().Where(x => x.Item.Title == "First Song").ToList());
 				Assert.Equal(new[] { "Day Break", "Second Song", "Second Song", "Night Drive" }, Titles(queue));
 
+				// A background write that fails is logged, and the writes queued after it still run.
+				session.Container.Resolve<IAsyncCommandManager>().QuickEnqueue(new ActionCommand(() => { throw new IOException("The disk is full."); }));
 				Assert.Equal(Titles(queue), Titles(Reopen(session)));
 			}
 		}

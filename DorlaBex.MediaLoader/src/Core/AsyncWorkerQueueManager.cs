@@ -336,11 +336,9 @@ namespace DorlaBex.MediaLoader.Core
                         {
                             string msg = "Exception on AsyncWorkerQueueManager to process item: " + typeof(T).Name;
 
-                            // Any other failure is logged as fatal and rethrown, which ends this
-                            // worker.
+                            // Any other failure is logged as fatal; the worker goes on with the
+                            // next item.
                             logger.Fatal(msg, oex);
-
-                            throw;
                         }
                     }
                 }
