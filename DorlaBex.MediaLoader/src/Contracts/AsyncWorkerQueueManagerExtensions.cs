@@ -24,12 +24,12 @@ namespace DorlaBex.MediaLoader.Contracts
 		}
 
 		/// <summary>
-		/// Has the same signature as the queue's own DequeueRange, so which method the inner call
-		/// binds to depends on the interface.
+		/// The queue has no DequeueRange of its own for this call to hand on to: queued items are
+		/// taken only by the queue's worker.
 		/// </summary>
 		public static void DequeueRange<T>(this IAsyncWorkerQueueManager<T> asyncWorkerQueue, IEnumerable<T> items)
 		{
-            asyncWorkerQueue.DequeueRange(items);
+            throw new System.NotSupportedException("The queue's items are taken only by its worker.");
 		}
 
 		/// <summary>
