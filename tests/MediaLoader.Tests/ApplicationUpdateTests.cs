@@ -211,8 +211,8 @@ namespace MediaLoader.Tests
 		/// The updater as the update notice's Install starts it: on the switches the client builds,
 		/// its upgrade process downloads the package named by the manifest from a loopback server,
 		/// takes the MSI out of it and starts msiexec on it, which is Windows only and not found
-		/// here. The manager is made without its constructor, whose window messaging needs
-		/// Windows; with the program not running there is nothing to message.
+		/// here. A package the server hasn't got stops the upgrade at the download, with nothing
+		/// left to install.
 		/// </summary>
 		[Fact]
 		public void UpdaterStartedByInstallDownloadsThePackageAndInstallsIt()
@@ -222,6 +222,7 @@ namespace MediaLoader.Tests
 			var messaging = bool.Parse(Regex.Match(switches, "/usewindowsmessaging:(\\w+)").Groups[1].Value);
 
 			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "medialoader-updater-" + Guid.NewGuid().ToString("N")));
+			var program = Path.Combine(folder.FullName, "DravoDex.Bootstrapper.exe");
 			var msi = Encoding.ASCII.GetBytes("the installer database");
 			var package = MakePackage(
 				new KeyValuePair<string, byte[]>("setup.exe", Encoding.ASCII.GetBytes("launcher copy")),
@@ -235,45 +236,64 @@ namespace MediaLoader.Tests
 			{
 				server.Prefixes.Add(new Uri(downloadUri, "/").AbsoluteUri);
 				server.Start();
-				server.BeginGetContext(result =>
+				AsyncCallback answer = null;
+				answer = result =>
 				{
-					var context = server.EndGetContext(result);
+					HttpListenerContext context;
+					try
+					{
+						context = server.EndGetContext(result);
+						server.BeginGetContext(answer, null);
+					}
+					catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+					{
+						return;
+					}
+
 					context.Response.StatusCode = context.Request.Url.AbsolutePath == downloadUri.AbsolutePath ? 200 : 404;
 					context.Response.ContentLength64 = package.Length;
 					context.Response.OutputStream.Write(package, 0, package.Length);
 					context.Response.Close();
-				}, null);
-
-				// Then the updater's folder, the program's path, its downloader and installer.
-				var manager = (ApplicationUpgradeManager)FormatterServices.GetUninitializedObject(typeof(ApplicationUpgradeManager));
-				var downloader = new FileDownloader();
-				downloader.downloadComplete += (AsyncCompletedEventHandler)Delegate.CreateDelegate(typeof(AsyncCompletedEventHandler), manager, "fileDownloader_downloadComplete");
-				var fields = new Dictionary<string, object>
-				{
-					{ "locker", new object() }, { "updateOptions", option }, { "useWindowsMessaging", messaging },
-					{ "downloadUri", downloadUri }, { "updatePackageFileName", downloadUri.Segments.Last() },
-					{ "localExecutablePath", folder.FullName }, { "mainExecutablePathAndFileName", Path.Combine(folder.FullName, "DravoDex.Bootstrapper.exe") },
-					{ "fileDownloader", downloader }, { "installerProcess", new Process() }, { "processIds", new List<int>() },
 				};
-				foreach (var field in fields)
-				{
-					typeof(ApplicationUpgradeManager).GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, field.Value);
-				}
+				server.BeginGetContext(answer, null);
 
-				var steps = new List<ApplicationUpgradeManager.CurrentProcess>();
-				manager.currentProcessChanged += (sender, step) => steps.Add(step);
-				var upgrade = typeof(ApplicationUpgradeManager).GetMethod("UpgradeProcess", BindingFlags.NonPublic | BindingFlags.Instance);
-				var thrown = Assert.Throws<TargetInvocationException>(() => upgrade.Invoke(manager, new object[] { new ThreadCancellationToken() }));
-				Assert.IsType<Win32Exception>(thrown.InnerException);
+				var installer = new Process();
+				Exception thrown;
+				var steps = UpgradeManagerRun.Upgrade(UpgradeManagerRun.MakeManager(option, messaging, downloadUri, folder.FullName, program, installer), out thrown);
+				Assert.IsType<Win32Exception>(Assert.IsType<TargetInvocationException>(thrown).InnerException);
 
 				Assert.Equal(new[] { ApplicationUpgradeManager.CurrentProcess.DownloadInstallationFile, ApplicationUpgradeManager.CurrentProcess.CloseMainApplication, ApplicationUpgradeManager.CurrentProcess.InstallSoftware }, steps.ToArray());
 				Assert.Equal(package, File.ReadAllBytes(Path.Combine(folder.FullName, "MediaLoaderSetup.exe")));
 				Assert.Equal(msi, File.ReadAllBytes(Path.Combine(folder.FullName, "MediaLoader.msi")));
 				Assert.False(File.Exists(Path.Combine(folder.FullName, "setup.exe")));
-				var installer = (Process)fields["installerProcess"];
 				Assert.Equal("msiexec.exe", installer.StartInfo.FileName);
 				Assert.StartsWith("/i \"" + Path.Combine(folder.FullName, "MediaLoader.msi") + "\"", installer.StartInfo.Arguments);
-				downloader.Dispose();
+
+				// The cancelled upgrade's message box needs WPF, which is missing here.
+				var missing = new Uri(downloadUri, "MissingSetup.exe");
+				steps = UpgradeManagerRun.Upgrade(UpgradeManagerRun.MakeManager(option, messaging, missing, folder.FullName, program, new Process()), out thrown);
+				Assert.Equal(new[] { ApplicationUpgradeManager.CurrentProcess.DownloadInstallationFile }, steps.ToArray());
+				Assert.False(File.Exists(Path.Combine(folder.FullName, "MissingSetup.exe")));
+			}
+
+			folder.Delete(true);
+		}
+
+		/// <summary>
+		/// The close step counts the running copies of the program by its file name, which may hold
+		/// spaces and the letters "exe".
+		/// </summary>
+		[Fact]
+		public void UpdaterCountsTheRunningProgramByItsFileName()
+		{
+			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "medialoader updater " + Guid.NewGuid().ToString("N")));
+			var program = Path.Combine(folder.FullName, "Flexer app.exe");
+			File.Copy("/bin/sleep", program);
+			using (var running = Process.Start(new ProcessStartInfo(program, "30") { UseShellExecute = false }))
+			{
+				var manager = UpgradeManagerRun.MakeManager(ApplicationUpdateOption.Both, true, new Uri("http://127.0.0.1/MediaLoaderSetup.exe"), folder.FullName, program, new Process());
+				Assert.Equal(1, typeof(ApplicationUpgradeManager).GetMethod("GetMainProcessCount", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null));
+				running.Kill();
 			}
 
 			folder.Delete(true);
@@ -296,6 +316,51 @@ namespace MediaLoader.Tests
 			Assert.Throws<InvalidDataException>(() => new ExeMsiExtractor(escaping, destination).ExtractInstallationFiles());
 			Assert.False(File.Exists(Path.Combine(folder.FullName, "evil.msi")));
 			folder.Delete(true);
+		}
+	}
+
+	/// <summary>
+	/// The updater's upgrade manager beneath its window. These helpers stand apart from the public
+	/// test classes, whose method signatures the test discovery reads: a signature naming a type of
+	/// the WPF program loads it ahead of the service API, where Mono's WCF fails on it.
+	/// </summary>
+	internal static class UpgradeManagerRun
+	{
+		/// <summary>
+		/// The updater's upgrade manager for the program at the given path and the package at the
+		/// given address, made without its constructor, whose window messaging needs Windows; with
+		/// the program not running there is nothing to message.
+		/// </summary>
+		internal static ApplicationUpgradeManager MakeManager(ApplicationUpdateOption option, bool messaging, Uri downloadUri, string folder, string program, Process installer)
+		{
+			var manager = (ApplicationUpgradeManager)FormatterServices.GetUninitializedObject(typeof(ApplicationUpgradeManager));
+			var downloader = new FileDownloader();
+			downloader.downloadComplete += (AsyncCompletedEventHandler)Delegate.CreateDelegate(typeof(AsyncCompletedEventHandler), manager, "fileDownloader_downloadComplete");
+			var fields = new Dictionary<string, object>
+			{
+				{ "locker", new object() }, { "updateOptions", option }, { "useWindowsMessaging", messaging },
+				{ "downloadUri", downloadUri }, { "updatePackageFileName", downloadUri.Segments.Last() },
+				{ "localExecutablePath", folder }, { "mainExecutablePathAndFileName", program },
+				{ "fileDownloader", downloader }, { "installerProcess", installer }, { "processIds", new List<int>() },
+				{ "cancellationToken", new ThreadCancellationToken() },
+			};
+			foreach (var field in fields)
+			{
+				typeof(ApplicationUpgradeManager).GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, field.Value);
+			}
+
+			return manager;
+		}
+
+		/// <summary>The manager's upgrade process run on the test's thread, with the steps it announced.</summary>
+		internal static List<ApplicationUpgradeManager.CurrentProcess> Upgrade(ApplicationUpgradeManager manager, out Exception thrown)
+		{
+			var steps = new List<ApplicationUpgradeManager.CurrentProcess>();
+			manager.currentProcessChanged += (sender, step) => steps.Add(step);
+			var token = typeof(ApplicationUpgradeManager).GetField("cancellationToken", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+			var upgrade = typeof(ApplicationUpgradeManager).GetMethod("UpgradeProcess", BindingFlags.NonPublic | BindingFlags.Instance);
+			thrown = Record.Exception(() => upgrade.Invoke(manager, new[] { token }));
+			return steps;
 		}
 	}
 }

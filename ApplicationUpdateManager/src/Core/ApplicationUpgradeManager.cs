@@ -641,7 +641,7 @@ namespace ApplicationUpdateManager.Core
         {
             int result = 0;
             Uri uri = new Uri(mainExecutablePathAndFileName);
-            string exeName = Regex.Replace(uri.Segments[uri.Segments.Count() - 1], ".exe", String.Empty, RegexOptions.IgnoreCase);
+            string exeName = Regex.Replace(Uri.UnescapeDataString(uri.Segments[uri.Segments.Count() - 1]), @"\.exe$", String.Empty, RegexOptions.IgnoreCase);
             if (!String.IsNullOrEmpty(exeName))
             {
                 Process[] currentProcesses = Process.GetProcesses();
@@ -773,7 +773,17 @@ namespace ApplicationUpdateManager.Core
 
         private void fileDownloader_downloadComplete(object sender, AsyncCompletedEventArgs e)
         {
-            stepCompleted = true;
+            // Only a finished download completes the step; a failed or cut-off one leaves no
+            // package behind and cancels the upgrade.
+            if (e.Error != null || e.Cancelled)
+            {
+                File.Delete(Path.Combine(localExecutablePath, updatePackageFileName));
+                Stop();
+            }
+            else
+            {
+                stepCompleted = true;
+            }
 
             if (downloadComplete != null)
             {
