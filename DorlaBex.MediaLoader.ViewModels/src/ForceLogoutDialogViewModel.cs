@@ -85,9 +85,10 @@ namespace DorlaBex.MediaLoader.ViewModels
 
                 _messenger = ViewModelContainer.Resolve<GalaSoft.MvvmLight.Messaging.Messenger>();
 
-                // Any GeneralDialogMessage on this messenger fills the dialog and shows it,
-                // overwriting whatever was displayed before.
-                _messenger.Register<GeneralDialogMessage>(this, HandleMessage);
+                // A GeneralDialogMessage sent with the ForceLogoutDialogMessage type as its token
+                // fills the dialog and shows it, overwriting whatever was displayed before; the
+                // general dialog takes the messages sent without it.
+                _messenger.Register<GeneralDialogMessage>(this, typeof(ForceLogoutDialogMessage), HandleMessage);
             }
             else
             {
