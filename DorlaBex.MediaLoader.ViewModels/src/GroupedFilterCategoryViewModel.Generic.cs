@@ -102,7 +102,7 @@ namespace DorlaBex.MediaLoader.ViewModels
             ExportPlaylistCommand = new SecureRelayCommand(ExportPlaylistOperation, ContainsItems);
             EditSingleItemCommand = new SecureRelayCommand<CategoryMediaItemViewModel>(EditSingleItemOperation, null, ResourcePermissions.EditItemTag);
             EditSelectedItemsCommand = new SecureRelayCommand(EditSelectedItemsOperation, ContainsSelectedItems, ResourcePermissions.EditItemTag);
-            AddToPlaylistCommand = new SecureRelayCommand(AddToPlaylistOperation, ContainsSelectedItems, ResourcePermissions.RemoveItems);
+            AddToPlaylistCommand = new SecureRelayCommand(AddToPlaylistOperation, ContainsSelectedItems, ResourcePermissions.AddToPlaylist);
         }
 
         private void CategoryItemsChanged(object sender, EventArgs e)
